@@ -1,0 +1,113 @@
+using System;
+using System.Windows.Input;
+using System.Linq;
+using System.Windows.Controls;
+using Jalrovik.Driver.Core;
+using Jalrovik.Driver.Core.Features;
+using Jalrovik.Driver.Core.Features.ViewModel.ImagingTab;
+using Jalrovik.Driver.DesktopApp.Helpers.Help;
+using Telemetry.TelemetryDispatcher;
+
+namespace Jalrovik.Driver.DesktopApp.Features.View.ImagingTab
+{
+    public partial class ColorReproductionUserControl
+    {
+        public ColorReproductionUserControl()
+        {
+            InitializeComponent();
+        }
+
+        private void UserControl_KeyDown(object sender, KeyEventArgs e)
+        {
+            Key key = e.SystemKey == Key.None ? e.Key : e.SystemKey;
+
+            if (key == Key.F1)
+            {
+                HelpProvider.DisplayHTML(HelpHTML.IDH_Color_Reproduction);
+            }
+        }
+
+        protected bool? ShowColorCorrectionWindow()
+        {
+            ViewModelContainer v = (ViewModelContainer)this.DataContext;
+
+            ColorCorrectionWindow colorCorrectionWindow = new ColorCorrectionWindow();
+            colorCorrectionWindow.DataContext = this.DataContext;
+
+            v.NotifySubDialogOpen();
+            v.SaveState();
+            bool? result = colorCorrectionWindow.ShowDialog();
+            if (result == true)
+            {
+                v.NotifySubDialogClose(true);
+                v.CommitState();
+            }
+            else
+            {
+                v.NotifySubDialogClose(false);
+                v.RestoreState();
+            }
+
+            colorCorrectionWindow.DataContext = null;
+            return result;
+        }
+
+        private void ColorReproductionComboBox_DropDownClosed(object sender, EventArgs e)
+        {
+            if (ColorReproductionComboBox.SelectedItem != null)
+            {
+                var selectedItem = ColorReproductionComboBox.SelectedItem as FListElement<ColorReproductionViewModel.ColorReproductionValue>;
+                if (selectedItem != null &&
+                    selectedItem.enumType == ColorReproductionViewModel.ColorReproductionValue.CustomProfile)
+                {
+                    ShowColorCorrectionWindow();
+                }
+            }
+        }
+
+        private void ColorReproductionComboBox_SelectionChanged(object sender, SelectionChangedEventArgs e)
+        {
+            var selectedItem = ColorReproductionComboBox.SelectedItem as FListElement<ColorReproductionViewModel.ColorReproductionValue>;
+            if (selectedItem != null &&
+                selectedItem.enumType == ColorReproductionViewModel.ColorReproductionValue.CustomProfile &&
+                ColorReproductionComboBox.IsFocused)
+            {
+                ShowColorCorrectionWindow();
+            }
+        }
+
+        protected void ColorReproductionComboBox_KeyPressed(KeyEventArgs e)
+        {
+            if (e.Key == Key.Return)
+            {
+                if ((ColorReproductionComboBox.SelectedItem as FListElement<ColorReproductionViewModel.ColorReproductionValue>)?.enumType == ColorReproductionViewModel.ColorReproductionValue.CustomProfile)
+                { 
+                    ShowColorCorrectionWindow();
+                    e.Handled = true;
+                }
+            }
+        }
+
+        private void ColorReproductionComboBox_KeyDown(object sender, KeyEventArgs e)
+        {
+            ColorReproductionComboBox_KeyPressed(e);
+        }
+
+        private void ColorReproductionEdit_Click(object sender, System.Windows.RoutedEventArgs e)
+        {
+            ColorReproductionComboBox.IsDropDownOpen = false;
+
+            var target = ColorReproductionComboBox.Items.OfType<FListElement<ColorReproductionViewModel.ColorReproductionValue>>().ToList().
+                Find(x => x.enumType == ColorReproductionViewModel.ColorReproductionValue.CustomProfile);
+
+            if (ColorReproductionComboBox.SelectedItem != target)
+            {
+                ColorReproductionComboBox.SelectedItem = target;
+            }
+            else
+            {
+                ShowColorCorrectionWindow();
+            }
+        }
+    }
+}

@@ -1,0 +1,244 @@
+using System.Windows.Controls;
+using System.Windows.Media.Effects;
+using Jalrovik.Driver.Core.Features;
+using Jalrovik.Driver.Core.Features.ViewModel;
+using System.ComponentModel;
+using Microsoft.ApplicationInsights.DataContracts;
+using Jalrovik.Driver.DesktopApp.Helpers.Controls;
+using Jalrovik.Driver.Core;
+using Jalrovik.Driver.Core.Models;
+using Jalrovik.Driver.Core.Modules;
+
+namespace Jalrovik.Driver.DesktopApp.Features.View
+{
+    /// <summary>
+    /// Interaction logic for PrintPreferencesPreviewUserControl.xaml
+    /// </summary>
+    public partial class PrintPreferencesPreviewUserControl : UserControl
+    {
+        private ViewModelContainer vmContainer;
+        private PreviewEnum selected;
+        public enum PreviewEnum
+        {
+            Device,
+            Layout,
+            Imaging,
+        }
+       
+
+        public PrintPreferencesPreviewUserControl()
+        {
+            InitializeComponent();
+            this.LayoutUpdated += delegate (object sender, System.EventArgs e)
+            {
+                //When there is a change, we would like to see it in the preview immediately.
+                vmContainer = this.DataContext as ViewModelContainer;
+                if (vmContainer != null)
+                {
+                    if (vmContainer.TabVM.SelectedTabInTabEnumType.Equals(TabEnum.LayoutTab) &&
+                        this.selected != PreviewEnum.Layout)
+                    {
+                        this.DocumentPreview.IsSelected = true;
+                        this.selected = PreviewEnum.Layout;
+                    }
+                    else if (vmContainer.TabVM.SelectedTabInTabEnumType.Equals(TabEnum.ImagingTab) &&
+                       this.selected != PreviewEnum.Imaging)
+                    {
+                        this.ImagingPreview.IsSelected = true;
+                        this.selected = PreviewEnum.Imaging;
+                    }
+
+                }
+            };
+
+            this.DataContextChanged += PrintPreferencesPreviewUserControl_DataContextChanged;
+        }
+
+        private void PrintSize_PropertyChanged(object sender, PropertyChangedEventArgs e)
+        {
+            if (e.PropertyName == ("PrintSize"))
+            {
+                if (vmContainer.TabVM.SelectedTabInTabEnumType.Equals(TabEnum.OriginalsTab))
+                {
+                    if (!this.DocumentPreview.IsSelected)
+                    {
+                        this.DocumentPreview.IsSelected = true;
+                    }
+                }
+            }
+        }
+
+        private void Orientation_PropertyChanged(object sender, PropertyChangedEventArgs e)
+        {
+            if (e.PropertyName == ("OrientationProp"))
+            {
+                if (vmContainer.TabVM.SelectedTabInTabEnumType.Equals(TabEnum.OriginalsTab) || vmContainer.TabVM.SelectedTabInTabEnumType.Equals(TabEnum.BasicTab))
+                {
+                    if (!this.DocumentPreview.IsSelected)
+                    {
+                        this.DocumentPreview.IsSelected = true;
+                    }
+                }
+            }
+        }
+
+        private void CollateReverse_PropertyChanged(object sender, PropertyChangedEventArgs e)
+        {
+            if (e.PropertyName == ("CollateReverse"))
+            {
+                if (vmContainer.TabVM.SelectedTabInTabEnumType.Equals(TabEnum.OriginalsTab) ||
+                    vmContainer.TabVM.SelectedTabInTabEnumType.Equals(TabEnum.BasicTab))
+                {
+                    if (!this.DocumentPreview.IsSelected)
+                    {
+                        this.DocumentPreview.IsSelected = true;
+                    }
+                }
+            }
+        }
+
+        private void Duplex_PropertyChanged(object sender, PropertyChangedEventArgs e)
+        {
+            if (e.PropertyName == ("DuplexProp"))
+            {
+                if (vmContainer.TabVM.SelectedTabInTabEnumType.Equals(TabEnum.OriginalsTab) ||
+                    vmContainer.TabVM.SelectedTabInTabEnumType.Equals(TabEnum.BasicTab))
+                {
+                    if (!this.DocumentPreview.IsSelected)
+                    {
+                        this.DocumentPreview.IsSelected = true;
+                    }
+                }
+            }
+        }
+
+        private void NUp_PropertyChanged(object sender, PropertyChangedEventArgs e)
+        {
+            if (e.PropertyName == ("NUpBool") || e.PropertyName == ("NUpFiltered") || e.PropertyName == ("NUpDirection") || e.PropertyName == ("NUpBorderStyle"))
+            {
+                if (vmContainer.TabVM.SelectedTabInTabEnumType.Equals(TabEnum.LayoutTab) ||
+                    vmContainer.TabVM.SelectedTabInTabEnumType.Equals(TabEnum.BasicTab))
+                {
+                    if (!this.DocumentPreview.IsSelected)
+                    {
+                        this.DocumentPreview.IsSelected = true;
+                    }
+                }
+            }
+        }
+
+        private void Staple_PropertyChanged(object sender, PropertyChangedEventArgs e)
+        {
+            if (e.PropertyName == ("StapleBool") || e.PropertyName == ("StapleFiltered"))
+            {
+                if (vmContainer.TabVM.SelectedTabInTabEnumType.Equals(TabEnum.FinishingTabTypeA0) ||
+                    vmContainer.TabVM.SelectedTabInTabEnumType.Equals(TabEnum.BasicTab))
+                {
+                    if (!this.DocumentPreview.IsSelected)
+                    {
+                        this.DocumentPreview.IsSelected = true;
+                    }
+                }
+            }
+        }
+
+        private void Punch_PropertyChanged(object sender, PropertyChangedEventArgs e)
+        {
+            if (e.PropertyName == ("PunchProp"))
+            {
+                if (vmContainer.TabVM.SelectedTabInTabEnumType.Equals(TabEnum.FinishingTabTypeA0) ||
+                    vmContainer.TabVM.SelectedTabInTabEnumType.Equals(TabEnum.BasicTab))
+                {
+                    if (!this.DocumentPreview.IsSelected)
+                    {
+                        this.DocumentPreview.IsSelected = true;
+                    }
+                }
+            }
+        }
+
+        private void Source_PropertyChanged(object sender, PropertyChangedEventArgs e)
+        {
+            if (e.PropertyName == ("Source"))
+            {
+                if (vmContainer.TabVM.SelectedTabInTabEnumType.Equals(TabEnum.OriginalsTab))
+                {
+                    if (!this.DevicePreview.IsSelected)
+                    {
+                        this.DevicePreview.IsSelected = true;
+                    }
+                }
+            }
+        }
+
+        private void Destination_PropertyChanged(object sender, PropertyChangedEventArgs e)
+        {
+            if (e.PropertyName == ("Destination"))
+            {
+                if (vmContainer.TabVM.SelectedTabInTabEnumType.Equals(TabEnum.OriginalsTab))
+                {
+                    if (!this.DevicePreview.IsSelected)
+                    {
+                        this.DevicePreview.IsSelected = true;
+                    }
+                }
+            }
+        }
+
+        private void Poster_PropertyChanged(object sender, PropertyChangedEventArgs e)
+        {
+            if (e.PropertyName == ("PosterBool") || e.PropertyName == ("PosterFiltered"))
+            {
+                if (vmContainer.TabVM.SelectedTabInTabEnumType.Equals(TabEnum.LayoutTab))
+                {
+                    if (!this.DocumentPreview.IsSelected)
+                    {
+                        this.DocumentPreview.IsSelected = true;
+                    }
+                }
+            }
+        }
+
+        private void BindingEdge_PropertyChanged(object sender, PropertyChangedEventArgs e)
+        {
+            if (e.PropertyName == ("BindingEdgeBooklet") || e.PropertyName == ("FeedingEdgeBool") || e.PropertyName == ("FeedingEdgeFiltered") || e.PropertyName == ("GutterX") || e.PropertyName == ("GutterY"))
+            {
+                if (vmContainer.TabVM.SelectedTabInTabEnumType.Equals(TabEnum.LayoutTab))
+                {
+                    if (!this.DocumentPreview.IsSelected)
+                    {
+                        this.DocumentPreview.IsSelected = true;
+                    }
+                }
+            }
+        }
+
+        private void ColorAdjustment_PropertyChanged(object sender, PropertyChangedEventArgs e)
+        {
+            if (e.PropertyName == ("ColorAdjustmentOption"))
+            {
+                if (vmContainer.TabVM.SelectedTabInTabEnumType.Equals(TabEnum.ImagingTab))
+                {
+                    if (!this.ImagingPreview.IsSelected)
+                    {
+                        this.ImagingPreview.IsSelected = true;
+                    }
+                }
+            }
+        }
+
+        private void JobStorage_PropertyChanged(object sender, PropertyChangedEventArgs e)
+        {
+            if (e.PropertyName == ("JobStorageBool"))
+            {
+                if (vmContainer.TabVM.SelectedTabInTabEnumType.Equals(TabEnum.JobStorageTab))
+                {
+                    if (!this.DevicePreview.IsSelected)
+                    {
+                        this.DevicePreview.IsSelected = true;
+                    }
+                }
+            }
+        }
+    }
+}

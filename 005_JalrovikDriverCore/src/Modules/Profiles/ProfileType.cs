@@ -1,0 +1,9 @@
+namespace Jalrovik.Driver.Core.Modules.Profiles
+{
+    public enum ProfileType
+    {
+        Base,
+
+        Custom
+    }
+}

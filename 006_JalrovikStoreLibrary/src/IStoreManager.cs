@@ -1,0 +1,11 @@
+namespace Jalrovik.StoreLibrary
+{
+    public interface  IStoreManager
+    {
+        FindPackageResult GetUserMainPackages(string userSid);
+
+        FindPackageResult GetAllPackages();
+
+        string GetCurrentUserSid();
+    }
+}
