@@ -1,0 +1,8 @@
+using Xunit;
+
+namespace Jalrovik.Tests
+{
+    public class ConfigUpdaterTests
+    {
+    }
+}
