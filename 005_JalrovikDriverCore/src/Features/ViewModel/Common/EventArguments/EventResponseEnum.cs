@@ -1,0 +1,7 @@
+namespace Jalrovik.Driver.Core.Features.ViewModel.Common.EventArguments
+{
+    public enum EventResponseEnum
+    {
+        None
+    }
+}
