@@ -1,0 +1,6 @@
+namespace Jalrovik.Driver.Core.Types
+{
+    public interface IPrintSchemaPageImageableSize
+    {
+    }
+}

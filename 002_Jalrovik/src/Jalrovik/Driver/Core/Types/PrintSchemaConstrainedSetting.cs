@@ -1,0 +1,10 @@
+namespace Jalrovik.Driver.Core.Types
+{
+    public enum PrintSchemaConstrainedSetting
+    {
+        None,
+        PrintTicket,
+        Admin,
+        Device
+    }
+}

@@ -1,0 +1,8 @@
+namespace Jalrovik.Driver.Core.Types
+{
+    public enum PrintSchemaSelectionType
+    {
+        PickOne,
+        PickMany
+    }
+}

@@ -1,0 +1,8 @@
+using System;
+
+namespace Jalrovik.Driver.Core.Types
+{
+    public class PrinterQueueEventArgs : EventArgs
+    {
+    }
+}
