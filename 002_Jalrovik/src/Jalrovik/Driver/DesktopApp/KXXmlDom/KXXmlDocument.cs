@@ -39,7 +39,7 @@ namespace Jalrovik.Driver.DesktopApp.KXXmlDom
 
         public Task<bool> SaveAsync(Stream stream)
         {
-            throw new System.NotImplementedException();
+            return Task.Run(() => Save(stream));
         }
 
         public IKXXmlAttribute CreateAttribute(string prefix, string localName, string uri)

@@ -49,9 +49,7 @@ namespace Jalrovik.Driver.DesktopApp.KXXmlDom
 
         public bool RemoveChild(IKXXmlNode node)
         {
-            KXXmlNode nodeClassRef = (KXXmlNode)node;
-            xmlElement.RemoveChild(nodeClassRef.xmlNode);
-            return true;
+            return new KXXmlNode(xmlElement).RemoveChild(node);
         }
 
         public string GetInnerText()
@@ -81,9 +79,7 @@ namespace Jalrovik.Driver.DesktopApp.KXXmlDom
 
         public bool AppendChild(IKXXmlNode child)
         {
-            KXXmlNode childClassRef = (KXXmlNode)child;
-            xmlElement.AppendChild(childClassRef.xmlNode);
-            return true;
+            return new KXXmlNode(xmlElement).AppendChild(child);
         }
 
         public bool ReplaceChild(IKXXmlNode newChild, IKXXmlNode oldChild)
@@ -106,12 +102,12 @@ namespace Jalrovik.Driver.DesktopApp.KXXmlDom
 
         public IKXXmlNodeList SelectNodes(string xpath, IKXXmlNamespaceManager namespaceManager)
         {
-            throw new NotImplementedException();
+            return new KXXmlNode(xmlElement).SelectNodes(xpath, namespaceManager);
         }
 
         public IKXXmlNode SelectSingleNode(string xPath, IKXXmlNamespaceManager namespaceManager)
         {
-            throw new NotImplementedException();
+            return new KXXmlNode(xmlElement).SelectSingleNode(xPath, namespaceManager);
         }
     }
 }

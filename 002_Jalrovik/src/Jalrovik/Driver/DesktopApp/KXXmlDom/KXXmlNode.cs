@@ -39,13 +39,21 @@ namespace Jalrovik.Driver.DesktopApp.KXXmlDom
 
         public IKXXmlNode GetFirstChild()
         {
+            if (xmlNode.FirstChild is null)
+                return null;
             return new KXXmlNode(xmlNode.FirstChild);
         }
 
         public bool RemoveChild(IKXXmlNode node)
         {
-            KXXmlNode nodeClassRef = (KXXmlNode)node;
-            xmlNode.RemoveChild(nodeClassRef.xmlNode);
+            if (node is KXXmlNode nodeClassRef)
+            {
+                xmlNode.RemoveChild(nodeClassRef.xmlNode);
+            }
+            else if (node is KXXmlElement nodeClassRefIKXXmlElement)
+            {
+                xmlNode.RemoveChild(nodeClassRefIKXXmlElement.xmlElement);
+            }
             return true;
         }
 

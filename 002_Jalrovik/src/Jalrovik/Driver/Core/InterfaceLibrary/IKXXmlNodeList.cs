@@ -1,0 +1,11 @@
+using System.Collections.Generic;
+
+namespace Jalrovik.Driver.Core.InterfaceLibrary
+{
+    /// <summary>
+    /// XMLノードのリスト
+    /// </summary>
+    public interface IKXXmlNodeList : IEnumerable<IKXXmlNode>
+    {
+    }
+}
