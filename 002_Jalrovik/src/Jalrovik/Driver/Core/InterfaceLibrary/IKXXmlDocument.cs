@@ -19,5 +19,7 @@ namespace Jalrovik.Driver.Core.InterfaceLibrary
         IKXXmlAttribute CreateAttribute(string prefix, string localName, string uri);
 
         IKXXmlElement CreateElement(string qualifiedName, string uri);
+
+        IKXXmlNode ImportNode(IKXXmlNode node, bool deep);
     }
 }

@@ -11,6 +11,12 @@ namespace Jalrovik.Driver.Core.InterfaceLibrary
 
         bool RemoveChild(IKXXmlNode node);
 
+        bool RemoveAttribute(IKXXmlAttribute attribute);
+
+        bool ReplaceChild(IKXXmlNode newChild, IKXXmlNode oldChild);
+
+        IKXXmlDocument GetOwnerDocument();
+
         string GetInnerText();
 
         bool SetInnerText(string value);
