@@ -1,0 +1,9 @@
+namespace Jalrovik.Driver.Core.InterfaceLibrary
+{
+    /// <summary>
+    /// Information on the hosting application.
+    /// </summary>
+    public interface IApplicationInfo
+    {
+    }
+}

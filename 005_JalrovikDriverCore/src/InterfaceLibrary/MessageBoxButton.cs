@@ -1,0 +1,10 @@
+namespace Jalrovik.Driver.Core.InterfaceLibrary
+{
+    /// <summary>
+    /// Buttons of a message box shown through IMessageBox.
+    /// </summary>
+    public enum MessageBoxButton
+    {
+        MB_OK
+    }
+}

@@ -1,0 +1,9 @@
+namespace Jalrovik.Driver.Core.InterfaceLibrary.Tools
+{
+    /// <summary>
+    /// Encryption for old printers.
+    /// </summary>
+    public interface IKyAes
+    {
+    }
+}
