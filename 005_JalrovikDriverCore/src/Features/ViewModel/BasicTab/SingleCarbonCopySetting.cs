@@ -1,8 +1,8 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using Jalrovik.Driver.Core.Features.ViewModel.Common;
 using Jalrovik.Driver.Core.Helpers;
-using Jalrovik.Driver.Core.Modules.KXPrintSchema;
 using Jalrovik.Driver.Core.Modules.ModelSpecificOptions;
 
 namespace Jalrovik.Driver.Core.Features.ViewModel.BasicTab
@@ -14,6 +14,7 @@ namespace Jalrovik.Driver.Core.Features.ViewModel.BasicTab
     {
         public static readonly string CarbonCopyCountProperty = "CarbonCopyCount";
 
+        protected ViewModelContainer viewModelContainer;
         protected MSOContainer msoContainer;
         protected Action<bool> setModified;
         protected Action<object, object> featureChangeNotification;
@@ -28,11 +29,10 @@ namespace Jalrovik.Driver.Core.Features.ViewModel.BasicTab
             Action<bool> setModified, Action<object, object> featureChangeNotification)
         {
             this._CarbonCopySettingNumber = carbonCopySettingNumber;
+            this.viewModelContainer = viewModelContainer;
             this.msoContainer = helperContainer.MsoContainer;
             this.setModified = setModified;
             this.featureChangeNotification = featureChangeNotification;
-            ResetSourceList();
-            UpdateCarbonCopyMediaTypeList();
         }
 
         #region Properties
@@ -54,7 +54,19 @@ namespace Jalrovik.Driver.Core.Features.ViewModel.BasicTab
 
         public int CarbonCopyCountMaxValue { get; set; }
 
-        public List<FListElement<SourceViewModel.SourceValue>> CarbonCopyMediaSourceList { get; protected set; }
+        //  Filled from the source and media type view models when first read, after they are initialized.
+        private List<FListElement<SourceViewModel.SourceValue>> _CarbonCopyMediaSourceList;
+        public List<FListElement<SourceViewModel.SourceValue>> CarbonCopyMediaSourceList
+        {
+            get
+            {
+                if (_CarbonCopyMediaSourceList == null)
+                {
+                    ResetSourceList();
+                }
+                return _CarbonCopyMediaSourceList;
+            }
+        }
 
         private FListElement<SourceViewModel.SourceValue> _CarbonCopyMediaSource;
         public FListElement<SourceViewModel.SourceValue> CarbonCopyMediaSource
@@ -70,7 +82,18 @@ namespace Jalrovik.Driver.Core.Features.ViewModel.BasicTab
             }
         }
 
-        public List<FListElement<MediaTypeViewModel.MediaTypeValue>> CarbonCopyMediaTypeList { get; protected set; }
+        private List<FListElement<MediaTypeViewModel.MediaTypeValue>> _CarbonCopyMediaTypeList;
+        public List<FListElement<MediaTypeViewModel.MediaTypeValue>> CarbonCopyMediaTypeList
+        {
+            get
+            {
+                if (_CarbonCopyMediaTypeList == null)
+                {
+                    UpdateCarbonCopyMediaTypeList();
+                }
+                return _CarbonCopyMediaTypeList;
+            }
+        }
 
         private FListElement<MediaTypeViewModel.MediaTypeValue> _CarbonCopyMediaType;
         public FListElement<MediaTypeViewModel.MediaTypeValue> CarbonCopyMediaType
@@ -88,45 +111,36 @@ namespace Jalrovik.Driver.Core.Features.ViewModel.BasicTab
         #endregion
 
         #region Methods
-        //  The sources of the model; one that is not installed is constrained by the device settings.
+        //  The sources of the source view model (an uninstalled one is constrained by the device settings).
         public void ResetSourceList()
         {
-            List<FListElement<SourceViewModel.SourceValue>> sourceList = new List<FListElement<SourceViewModel.SourceValue>>();
-            if (msoContainer?.MediaSources != null)
+            SourceViewModel vmSource = viewModelContainer?.GetFeatureViewModel(FeatureType.Source) as SourceViewModel;
+            _CarbonCopyMediaSourceList = new List<FListElement<SourceViewModel.SourceValue>>();
+            if (vmSource?.SourceList != null)
             {
-                foreach (IMediaSource mediaSource in msoContainer.MediaSources)
-                {
-                    FListElement<SourceViewModel.SourceValue> item = new FListElement<SourceViewModel.SourceValue>(mediaSource.Value,
-                        mediaSource.IsAvailable ? ConstraintType.None : ConstraintType.DeviceSettings);
-                    item.displayName = mediaSource.DisplayName;
-                    sourceList.Add(item);
-                }
+                _CarbonCopyMediaSourceList.AddRange(vmSource.SourceList);
             }
-            CarbonCopyMediaSourceList = sourceList;
             NotifyPropertyChange("CarbonCopyMediaSourceList");
         }
 
-        //  The media types the selected source takes.
+        //  The media types of the media type view model that the selected source takes.
         public void UpdateCarbonCopyMediaTypeList()
         {
-            List<FListElement<MediaTypeViewModel.MediaTypeValue>> mediaTypeList = new List<FListElement<MediaTypeViewModel.MediaTypeValue>>();
-            List<MediaTypeViewModel.MediaTypeValue> supportedMediaTypes;
-            if (msoContainer != null && _CarbonCopyMediaSource != null &&
-                msoContainer.GetSupportedMediaTypesOfSource(_CarbonCopyMediaSource.enumType, out supportedMediaTypes) == ErrStatus.STATUS_OK)
+            MediaTypeViewModel vmMediaType = viewModelContainer?.GetFeatureViewModel(FeatureType.MediaType) as MediaTypeViewModel;
+            _CarbonCopyMediaTypeList = new List<FListElement<MediaTypeViewModel.MediaTypeValue>>();
+            if (vmMediaType?.MediaTypeList != null)
             {
-                foreach (MediaTypeViewModel.MediaTypeValue mediaType in supportedMediaTypes)
+                List<MediaTypeViewModel.MediaTypeValue> supportedMediaTypes;
+                if (msoContainer != null && _CarbonCopyMediaSource != null &&
+                    msoContainer.GetSupportedMediaTypesOfSource(_CarbonCopyMediaSource.enumType, out supportedMediaTypes) == ErrStatus.STATUS_OK)
                 {
-                    mediaTypeList.Add(new FListElement<MediaTypeViewModel.MediaTypeValue>(mediaType, ConstraintType.None));
+                    _CarbonCopyMediaTypeList.AddRange(vmMediaType.MediaTypeList.Where(x => supportedMediaTypes.Contains(x.enumType)));
+                }
+                else
+                {
+                    _CarbonCopyMediaTypeList.AddRange(vmMediaType.MediaTypeList);
                 }
             }
-            else if (msoContainer?.MediaTypes != null)
-            {
-                foreach (IMediaType mediaType in msoContainer.MediaTypes)
-                {
-                    mediaTypeList.Add(new FListElement<MediaTypeViewModel.MediaTypeValue>(mediaType.Value, ConstraintType.None));
-                }
-            }
-            CarbonCopyMediaTypeList = mediaTypeList;
             NotifyPropertyChange("CarbonCopyMediaTypeList");
         }
 
