@@ -48,6 +48,7 @@ namespace Jalrovik.Driver.Core.UPDLibrary
                     pt.LoadFromPT(stream);
 
                     _PTPCLibrary.PrintTicketToData(pt, _Stream);
+                    _Stream.SetLength(_Stream.Position);
                 }
 
                 _StreamCompleted?.Invoke(this, new PrintSchemaAsyncOperationEventArgs(_PrintTicketCommit, 0));

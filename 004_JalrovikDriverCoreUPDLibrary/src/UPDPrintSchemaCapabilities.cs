@@ -1,5 +1,4 @@
 using Jalrovik.Driver.Core.Types;
-using Jalrovik.Driver.Core.UPDLibrary.PrintCapability;
 using System;
 using System.Collections.Generic;
 using System.IO;

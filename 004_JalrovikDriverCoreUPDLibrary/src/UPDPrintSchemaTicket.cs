@@ -1,9 +1,7 @@
-using Jalrovik.Driver.Core.Collections;
 using Jalrovik.Driver.Core.Types;
 using Jalrovik.Driver.Core.UPDLibrary.Data;
 using Jalrovik.Driver.Core.UPDLibrary.GPD;
 using Jalrovik.Driver.Core.UPDLibrary.PrintTicket;
-using Jalrovik.Driver.Core.UPDLibrary.PrintTicket.Feature;
 using System;
 using System.IO;
 using System.Linq;

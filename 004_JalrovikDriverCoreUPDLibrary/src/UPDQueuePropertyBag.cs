@@ -1,4 +1,3 @@
-using Jalrovik.Driver.Core.Collections;
 using Jalrovik.Driver.Core.Types;
 using Jalrovik.Driver.Core.UPDLibrary.GPD;
 using System;
