@@ -4,55 +4,13 @@ using System.Linq;
 using System.IO;
 using System.Runtime.Serialization.Json;
 using Jalrovik.Driver.Core.Types;
+using Jalrovik.Driver.Core.Modules.ModelSpecificOptions;
 using System.Runtime.Serialization;
 
 namespace Jalrovik.Driver.Core.UPDLibrary.Features
 {
     internal abstract class BaseModelFeature : BaseFeature, IFeature
     {
-        [DataContract]
-        public class MD_MEDIA_SIZE
-        {
-            [DataMember]
-            public ushort StringID;
-            [DataMember]
-            public ushort Description;
-            [DataMember]
-            public ushort ValueID;
-            [DataMember]
-            public uint BitmapID;
-            [DataMember]
-            public ushort Mode;
-            [DataMember]
-            public ushort PageSizeMmX;
-            [DataMember]
-            public ushort PageSizeMmY;
-            [DataMember]
-            public ushort[] PageOffsetPortMmX;
-            [DataMember]
-            public ushort[] PageOffsetPortMmY;
-            [DataMember]
-            public ushort[] PrintablePortX;
-            [DataMember]
-            public ushort[] PrintablePortY;
-            [DataMember]
-            public ushort[] PageOffsetLandMmX;
-            [DataMember]
-            public ushort[] PageOffsetLandMmY;
-            [DataMember]
-            public ushort[] PrintableLandX;
-            [DataMember]
-            public ushort[] PrintableLandY;
-            [DataMember]
-            public bool bStaple;
-            [DataMember]
-            public bool bDuplex;
-            [DataMember]
-            public ushort Punch;
-            [DataMember]
-            public ushort Fold;
-        }
-
         [DataContract]
         public class MD_DEFAULT_RESOLUTION
         {
@@ -76,54 +34,6 @@ namespace Jalrovik.Driver.Core.UPDLibrary.Features
             public ushort DefResDraft;
             [DataMember]
             public ushort DefResCustom;
-        }
-
-        [DataContract]
-        public class MD_OUTPUT_BIN
-        {
-            [DataMember]
-            public ushort StringID;
-            [DataMember]
-            public ushort ValueID;
-            [DataMember]
-            public ushort Finisher;
-            [DataMember]
-            public ushort Direction;
-            [DataMember]
-            public bool bIsSorter;
-            [DataMember]
-            public ushort Mailbox;
-        }
-
-        [DataContract]
-        public struct MD_FINISHER
-        {
-            [DataMember]
-            public bool bSort;
-            [DataMember]
-            public bool bStaple;
-            [DataMember]
-            public bool bCollate;
-            [DataMember]
-            public bool bBulkMailbox;
-            [DataMember]
-            public ushort Punch;
-            [DataMember]
-            public bool bOffset;
-            [DataMember]
-            public bool bBookletStitch;
-            [DataMember]
-            public ushort Direction;
-            [DataMember]
-            public uint MediaSize_FD;
-            [DataMember]
-            public uint MediaSize_FU;
-            [DataMember]
-            public bool bStapleCount;
-            [DataMember]
-            public ushort MAXStapleA;
-            [DataMember]
-            public ushort MAXStapleB;
         }
 
         private MD_DEFAULT_RESOLUTION _MdsDefaultResolution;
@@ -154,51 +64,6 @@ namespace Jalrovik.Driver.Core.UPDLibrary.Features
                 { 73, "DestJobSeparator2FD" },
                 { 74, "DestFinisherTopFD" },
                 { 75, "DestUpperLeftFD" },
-            };
-
-        protected readonly Dictionary<int, string> DeviceOptionMap = new Dictionary<int, string>()
-            {
-                {330, "BulkFeeder"},
-                {1002, "EnvelopeFeeder"},
-                {1023, "HardDisk"},
-                {1024, "RAMDisk"},
-                {1031, "Cassette1"},
-                {1032, "Cassette2"},
-                {1033, "Cassette3"},
-                {1034, "Cassette4"},
-                {1035, "Cassette12"},
-                {1036, "Cassette34"},
-                {1049, "Cassette5"},
-                {1060, "1000SheetFinisher"},
-                {1061, "3000SheetFinisher"},
-                {1062, "500SheetFinisher"},
-                {1078, "Mailbox"},
-                {1080, "LargeCapacityFeeder"},
-                {1086, "InternalFinisher"},
-                {1089, "JobSeparator"},
-                {1095, "FoldingUnit"},
-                {1135, "InternalFinisher"},
-                {1136, "InnerFinisher"},
-                {6802, "MultipurposeFeeder2"},
-                {6803, "MultipurposeFeeder3"},
-                {6804, "MultipurposeFeeder4"},
-                {6805, "MultipurposeFeeder5"},
-                {6806, "SideFeeder567"},
-                {6807, "LargeCapacityFeeder34"},
-                {6808, "LargeCapacitySideFeeder567"},
-                {6809, "RightJobSeparator"},
-                {6810, "InnerJobSeparator"},
-                {6811, "4000SheetFinisher"},
-                {6812, "SideFeeder5"},
-                {6813, "PrinterSSD"},
-                {6814, "PrinterSDCard"},
-                {6815, "MailboxMainUnit"},
-                {6816, "MailboxFinisher"},
-                {6817, "InnerShiftTray"},
-                {6818, "Inserter"},
-                {6819, "ZFoldUnit"},
-                {6822, "4000SheetFinisherDF7130"},
-                {6823, "4000SheetFinisherDF7150"},
             };
 
         protected static Dictionary<int, string> MediaSizeValuesMap = new Dictionary<int, string>()

@@ -1,4 +1,5 @@
 using Jalrovik.Driver.Core.Types;
+using Jalrovik.Driver.Core.Modules.ModelSpecificOptions;
 using Jalrovik.Driver.Core.UPDLibrary.PrintTicket;
 using System;
 using System.Collections.Generic;
