@@ -9,7 +9,7 @@ namespace Jalrovik.Telemetry
         /// </summary>
         public static string GAEncode(this string s, int length) 
         {
-            if (!string.IsNullOrEmpty(s) && (s.Length <= length)) 
+            if (!string.IsNullOrEmpty(s))
             {
                 var result = HttpUtility.UrlEncode(s);
 
