@@ -393,6 +393,56 @@ namespace Jalrovik.Driver.Core.UPDLibrary.Features
             }
         }
 
+        /// <summary>
+        /// Reads string parameters stored behind an offset table at data[tableIndex] (one offset per parameter, 0 = not stored);
+        /// each string is its length followed by the words of its base64 data.
+        /// </summary>
+        /// <returns>false if the data does not match the table.</returns>
+        protected static bool ReadStringParameters(ushort[] data, int tableIndex, string[] parameters, Dictionary<string, string> values)
+        {
+            int size = tableIndex + parameters.Length;
+            for (int i = 0; i < parameters.Length; i++)
+            {
+                int offset = data[tableIndex + i];
+                if (offset == 0)
+                {
+                    values.Add(parameters[i], "");
+                }
+                else if (offset < data.Length && offset + 1 + data[offset] <= data.Length)
+                {
+                    values.Add(parameters[i], UPDData.GetBase64EncodedData(data, offset + 1, data[offset]));
+                    size += data[offset] + 1;
+                }
+                else
+                {
+                    return false;
+                }
+            }
+
+            return size == data.Length;
+        }
+
+        /// <summary>
+        /// Appends an offset table for <paramref name="parameters"/> and the strings found in <paramref name="values"/> to <paramref name="head"/>.
+        /// </summary>
+        protected static ushort[] WriteStringParameters(ushort[] head, string[] parameters, Dictionary<string, string> values)
+        {
+            List<ushort> data = new List<ushort>(head);
+            data.AddRange(new ushort[parameters.Length]);
+            for (int i = 0; i < parameters.Length; i++)
+            {
+                if (values.ContainsKey(parameters[i]))
+                {
+                    ushort[] str = UPDData.GetData(values[parameters[i]]);
+                    data[head.Length + i] = (ushort)data.Count;
+                    data.Add((ushort)str.Length);
+                    data.AddRange(str);
+                }
+            }
+
+            return data.ToArray();
+        }
+
         protected static class Common
         {
             // Off and On dropdownlists

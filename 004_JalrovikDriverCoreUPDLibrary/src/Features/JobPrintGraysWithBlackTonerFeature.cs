@@ -15,8 +15,8 @@ namespace Jalrovik.Driver.Core.UPDLibrary.Features
             {
                 case Feature:
                     return KxPTPCNamespace.Private;
-                case BaseFeature.Off:
-                case BaseFeature.On:
+                case Common.Off:
+                case Common.On:
                     return KxPTPCNamespace.Public;
                 default:
                     throw new NotSupportedException();

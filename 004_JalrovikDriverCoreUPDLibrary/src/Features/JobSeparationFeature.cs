@@ -31,7 +31,7 @@ namespace Jalrovik.Driver.Core.UPDLibrary.Features
                 case Offset:
                 case Rotate:
                     return KxPTPCNamespace.Private;
-                case BaseFeature.Off:
+                case Common.Off:
                     return KxPTPCNamespace.Public;
                 default:
                     throw new NotSupportedException();

@@ -14,14 +14,16 @@ namespace Jalrovik.Driver.Core.UPDLibrary.PrintTicket
         String = 0,
         Int,
         Decimal,
-        QName
+        QName,
+        None
     }
 
     internal enum KxPTPCConstraint
     {
         None = 0,
         DeviceSettings,
-        PrintSettings
+        PrintSettings,
+        Locked
     }
 
     internal enum KxPTPCNamespace

@@ -1,4 +1,3 @@
-using Jalrovik.Driver.Core.UPDLibrary.InstallableOptions;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
@@ -154,6 +153,7 @@ namespace Jalrovik.Driver.Core.UPDLibrary.PrintTicket
 
             switch (constraint)
             {
+                case KxPTPCConstraint.Locked: //未装着のオプション
                 case KxPTPCConstraint.DeviceSettings: //デバイス設定
                     _XmlWriter.WriteAttributeString(null, "constrained", null, PSK + ":DeviceSettings");
                     break;
