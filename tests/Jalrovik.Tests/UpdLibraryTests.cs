@@ -60,7 +60,7 @@ namespace Jalrovik.Tests
             var colour = Read(Session(Colour, new MemoryStream()).Ticket.GetReadStream());
             var mono = Read(Session(Mono, new MemoryStream()).Ticket.GetReadStream());
 
-            Assert.Equal("ISOA4", Option(colour, "PageMediaSize"));
+            Assert.Equal("NorthAmericaLetter", Option(colour, "PageMediaSize"));
             Assert.Equal("None", Option(colour, "PageNegativeImage"));
             Assert.Equal("Color", Option(colour, "PageOutputColor"));
             Assert.Equal("Monochrome", Option(mono, "PageOutputColor"));
@@ -133,7 +133,7 @@ namespace Jalrovik.Tests
             var full = Read(Session(Colour, new MemoryStream()).ConvertUpdPTStream(CompactTicket(NegativeNUpBlob)));
 
             Assert.Equal("Negative", Option(full, "PageNegativeImage"));
-            Assert.Equal("ISOA4", Option(full, "PageMediaSize"));
+            Assert.Equal("NorthAmericaLetter", Option(full, "PageMediaSize"));
         }
 
         [Fact]
