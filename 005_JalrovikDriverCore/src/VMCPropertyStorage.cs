@@ -4,10 +4,7 @@ using System.Linq;
 using Jalrovik.Driver.Core.Features;
 using Jalrovik.Driver.Core.Helpers;
 using Jalrovik.Driver.Core.Helpers.Data;
-using Jalrovik.Driver.Core.Helpers.Pdl;
 using System.IO;
-using Jalrovik.Driver.Core.Helpers.Error;
-using Jalrovik.Driver.Core.InterfaceLibrary.Library;
 
 namespace Jalrovik.Driver.Core
 {

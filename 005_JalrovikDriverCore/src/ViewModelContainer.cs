@@ -4,18 +4,13 @@ using System.Linq;
 using Jalrovik.Driver.Core.Features;
 using Jalrovik.Driver.Core.Helpers;
 using Jalrovik.Driver.Core.Features.ViewModel;
-using Jalrovik.Driver.Core.Features.ViewModel.NotifyProperty;
 using Jalrovik.Driver.Core.Features.ViewModel.PrinterProperties;
 using Jalrovik.Driver.Core.Features.ViewModel.QuickPrintTab;
-using Jalrovik.Driver.Core.Helpers.Pdl;
-using Jalrovik.Driver.Core.InterfaceLibrary.Library;
 using Jalrovik.Driver.Core.InterfaceLibrary.Tools;
 using Jalrovik.Driver.Core.Modules;
 using Jalrovik.Driver.Core.Modules.KNetManager;
 using Jalrovik.Driver.Core.Modules.LockSettings;
-using Jalrovik.Driver.Core.Modules.License;
 using Jalrovik.Driver.Core.Modules.Profiles;
-using Jalrovik.Driver.Core.Modules.TerminalSetting.SetAccount;
 using Jalrovik.Driver.Core.Modules.TabReset;
 
 namespace Jalrovik.Driver.Core

@@ -8,7 +8,6 @@ using Jalrovik.Driver.Core.Modules.Profiles;
 using Jalrovik.Driver.Core.Helpers;
 using System.ComponentModel;
 using System.Linq;
-using Jalrovik.Driver.Core.Interfaces;
 using Jalrovik.Driver.Core.InterfaceLibrary.Tools;
 using Jalrovik.Driver.Core.Modules.ModelSpecificOptions;
 using Jalrovik.Driver.Core.Properties;
@@ -1780,7 +1779,7 @@ namespace Jalrovik.Driver.Core.Features
         }
         protected virtual ErrStatus FeatureChangeNotificationSend( FeatureType featureType, params object[] args )
         {
-            for (int iii = 0; iii < 4; iii++) {
+            for (int iii = 0; iii < 5; iii++) {
                 if (featureChangeNotifierWithPriority[iii] != null) {
                     featureChangeNotifierWithPriority[iii](featureType, this, args);
                 }

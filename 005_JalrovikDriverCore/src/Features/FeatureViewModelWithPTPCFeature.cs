@@ -1,8 +1,6 @@
 using Jalrovik.Driver.Core.Modules;
 using Jalrovik.Driver.Core.Modules.KXPrintSchema;  // PSFeature
 using Jalrovik.Driver.Core.Helpers;
-using Jalrovik.Driver.Core.Features.ViewModels;
-using Jalrovik.Driver.Core.DevModeAnalyze;
 
 
 namespace Jalrovik.Driver.Core.Features

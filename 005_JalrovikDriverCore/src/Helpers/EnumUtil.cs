@@ -5,7 +5,7 @@ namespace Jalrovik.Driver.Core.Helpers
     /// <summary>
     /// Helper classes dealing with enums
     /// </summary>
-    public class EnumUtil
+    public static class EnumUtil
     {
         // http://social.msdn.microsoft.com/Forums/en-US/csharpgeneral/thread/43faf615-2ffc-411c-a9ec-e3b1e3057aff
         // Never write code for a System that doesn't work because it is "cute" or "clever" it will break and someone will hate you.
@@ -33,7 +33,7 @@ namespace Jalrovik.Driver.Core.Helpers
         /// <param name="arg1">The object being tested</param>
         /// <param name="value2">Value to test to</param>
         /// <returns>True, if the object is right type and is equal to the given value</returns>
-        public static bool Compare<T>(object arg1, T value2)
+        public static bool Compare<T>(this object arg1, T value2)
         {
             if (arg1.GetType() != value2.GetType())
                 return false;
@@ -49,7 +49,7 @@ namespace Jalrovik.Driver.Core.Helpers
         /// </summary>
         /// <param name="arg1">Input parameter</param>
         /// <returns>arg1 as type T</returns>
-        public static T Compare<T>(object arg1)
+        public static T Compare<T>(this object arg1)
         {
             // Will fail if not the right type.  Oh well.
             T returnValue = (T)arg1;

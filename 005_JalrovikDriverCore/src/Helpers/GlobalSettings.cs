@@ -111,7 +111,7 @@ namespace Jalrovik.Driver.Core.Helpers
             _DriverPropertyBag = driverPropertyBag;
             IsExtendedUserLogin = false;
             int isExtendedLogin;
-            if (_DriverPropertyBag != null && _DriverPropertyBag.GetInt("ExtUserLogin", out isExtendedLogin) == ErrorCode.OK)
+            if (_DriverPropertyBag != null && _DriverPropertyBag.GetInt("ExtUserLogin", out isExtendedLogin) == ErrStatus.STATUS_OK)
             {
                 if (isExtendedLogin == 1)
                 {
@@ -165,7 +165,7 @@ namespace Jalrovik.Driver.Core.Helpers
                 if (_DriverPropertyBag != null)
                 {
                     var result = _DriverPropertyBag.GetBool("ColorSynk", out isColorSynk);
-                    if (result == ErrorCode.OK)
+                    if (result == ErrStatus.STATUS_OK)
                     {
                         return isColorSynk;
                     }
@@ -224,7 +224,7 @@ namespace Jalrovik.Driver.Core.Helpers
             {
                 // This is a critical value so we won't have default values and we'll throw an exception if we don't see a value.
                 int oemResValue;
-                if (_DriverPropertyBag != null && _DriverPropertyBag.GetInt("OEMResID", out oemResValue) == ErrorCode.OK)
+                if (_DriverPropertyBag != null && _DriverPropertyBag.GetInt("OEMResID", out oemResValue) == ErrStatus.STATUS_OK)
                     return oemResValue;
                 throw new InvalidOperationException();
             }
@@ -236,7 +236,7 @@ namespace Jalrovik.Driver.Core.Helpers
             {
                 // Do not throw exception when not found
                 int vendorValue;
-                if (_DriverPropertyBag != null && _DriverPropertyBag.GetInt("Vendor", out vendorValue) == ErrorCode.OK)
+                if (_DriverPropertyBag != null && _DriverPropertyBag.GetInt("Vendor", out vendorValue) == ErrStatus.STATUS_OK)
                     return vendorValue;
                 else
                     return -1;
@@ -249,7 +249,7 @@ namespace Jalrovik.Driver.Core.Helpers
             {
                 // This is a critical value so we won't have default values and we'll throw an exception if we don't see a value.
                 int groupID;
-                if (_DriverPropertyBag != null && _DriverPropertyBag.GetInt("GroupID", out groupID) == ErrorCode.OK)
+                if (_DriverPropertyBag != null && _DriverPropertyBag.GetInt("GroupID", out groupID) == ErrStatus.STATUS_OK)
                     return groupID;
                 throw new InvalidOperationException();
             }
@@ -261,7 +261,7 @@ namespace Jalrovik.Driver.Core.Helpers
             {
                 // Do not throw exception when not found
                 int value;
-                if (_DriverPropertyBag != null && _DriverPropertyBag.GetInt("ExtGroupIDValue", out value) == ErrorCode.OK)
+                if (_DriverPropertyBag != null && _DriverPropertyBag.GetInt("ExtGroupIDValue", out value) == ErrStatus.STATUS_OK)
                     return value;
                 else
                     return -1;
@@ -291,7 +291,7 @@ namespace Jalrovik.Driver.Core.Helpers
                 {
                     var result = _DriverPropertyBag.GetBool("OEMID", out isOem);
 
-                    if (result == ErrorCode.OK)
+                    if (result == ErrStatus.STATUS_OK)
                     {
                         return isOem;
                     }
@@ -381,7 +381,7 @@ namespace Jalrovik.Driver.Core.Helpers
 
                     if (_DriverPropertyBag != null)
                     {
-                        if (_DriverPropertyBag.GetInt("MaxUserName", out userNameLength) == ErrorCode.OK)
+                        if (_DriverPropertyBag.GetInt("MaxUserName", out userNameLength) == ErrStatus.STATUS_OK)
                         {
                             _MaxUserNameLength = userNameLength;
                         }
@@ -456,7 +456,7 @@ namespace Jalrovik.Driver.Core.Helpers
                     _IsA3Machine = false;
                     bool isA3Machine;
                     // Handle DRIVER-7823 for driver who instantiated GlobalSetting without passing property back
-                    if (_DriverPropertyBag != null && _DriverPropertyBag.GetBool("A3Machine", out isA3Machine) == ErrorCode.OK)
+                    if (_DriverPropertyBag != null && _DriverPropertyBag.GetBool("A3Machine", out isA3Machine) == ErrStatus.STATUS_OK)
                     {
                         _IsA3Machine = isA3Machine;
                     }

@@ -1,11 +1,8 @@
 using System.Collections.Generic;
 using Jalrovik.Driver.Core;
 using Jalrovik.Driver.Core.Features.ViewModel;
-using Jalrovik.Driver.Core.Features.Listeners;
 using Jalrovik.Driver.Core.Modules;
 using Jalrovik.Driver.Core.Modules.KXPrintSchema;
-using Jalrovik.Driver.Core.Modules.KXPrintSchema.Interfaces;
-using Jalrovik.Driver.Core.DynamicGefRender;
 using Jalrovik.Driver.Core.Helpers;
 
 namespace Jalrovik.Driver.Core.Features.ViewModel
@@ -313,19 +310,19 @@ namespace Jalrovik.Driver.Core.Features.ViewModel
                     _ModelSupportedOutputDocumentTypeList.Add(option);
                 }
                 else if ( option.enumType == OutputDocumentTypeValue.XPS &&
-                        msoContainer.GetIsPDLSupported(ModelSpecificOptions.PdlId.PD_PDL_ID_XPS, out isPdlSupported) == ErrStatus.STATUS_OK &&
+                        msoContainer.GetIsPDLSupported(PdlId.PD_PDL_ID_XPS, out isPdlSupported) == ErrStatus.STATUS_OK &&
                         isPdlSupported)
                 {
                     _ModelSupportedOutputDocumentTypeList.Add(option);
                 }
                 else if ( option.enumType == OutputDocumentTypeValue.OpenXPS &&
-                        msoContainer.GetIsPDLSupported(ModelSpecificOptions.PdlId.PD_PDL_ID_OPENXPS, out isPdlSupported) == ErrStatus.STATUS_OK &&
+                        msoContainer.GetIsPDLSupported(PdlId.PD_PDL_ID_OPENXPS, out isPdlSupported) == ErrStatus.STATUS_OK &&
                         isPdlSupported)
                 {
                     _ModelSupportedOutputDocumentTypeList.Add(option);
                 }
                 else if(option.enumType == OutputDocumentTypeValue.PCLXL &&
-                        msoContainer.GetIsPDLSupported(ModelSpecificOptions.PdlId.PD_PDL_ID_XL, out isPdlSupported) == ErrStatus.STATUS_OK &&
+                        msoContainer.GetIsPDLSupported(PdlId.PD_PDL_ID_XL, out isPdlSupported) == ErrStatus.STATUS_OK &&
                         isPdlSupported)
                 {
                     _ModelSupportedOutputDocumentTypeList.Add(option);

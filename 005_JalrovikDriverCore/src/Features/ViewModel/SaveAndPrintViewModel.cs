@@ -2,11 +2,8 @@ using System;
 using System.Collections.Generic;
 using Jalrovik.Driver.Core;
 using Jalrovik.Driver.Core.Features.ViewModel;
-using Jalrovik.Driver.Core.Features.Listeners;
 using Jalrovik.Driver.Core.Modules;
 using Jalrovik.Driver.Core.Modules.KXPrintSchema;
-using Jalrovik.Driver.Core.Modules.KXPrintSchema.Interfaces;
-using Jalrovik.Driver.Core.DynamicGefRender;
 using Jalrovik.Driver.Core.Helpers;
 
 namespace Jalrovik.Driver.Core.Features.ViewModel

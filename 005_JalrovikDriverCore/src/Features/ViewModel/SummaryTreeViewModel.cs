@@ -1,4 +1,3 @@
-using Jalrovik.Driver.Core.Contracts;
 using Jalrovik.Driver.Core.Helpers;
 using Jalrovik.Driver.Core.Modules;
 using Jalrovik.Driver.Core.Types;

@@ -227,7 +227,7 @@ namespace Jalrovik.Driver.Core.Helpers.Data
             typeof(Jalrovik.Driver.Core.Modules.Profiles.ProfileItemDetailValue),
             typeof(Jalrovik.Driver.Core.Modules.Profiles.ProfileDetail),
             typeof(Jalrovik.Driver.Core.Modules.Profiles.ProfileFileData),
-            typeof(Jalrovik.Driver.Core.Modules.Profiles.ObservableCollectionEx<Jalrovik.Driver.Core.Features.ViewModel.AdvancedTab.Watermark>),
+            typeof(Jalrovik.Driver.Core.ObservableCollectionEx<Jalrovik.Driver.Core.Features.ViewModel.AdvancedTab.Watermark>),
 
             typeof(Jalrovik.Driver.Core.Features.ViewModel.AdminTab.UserLoginViewModel.UserLoginValue),
             typeof (Jalrovik.Driver.Core.Features.FListElement<Jalrovik.Driver.Core.Features.ViewModel.AdminTab.UserLoginViewModel.UserLoginValue>),

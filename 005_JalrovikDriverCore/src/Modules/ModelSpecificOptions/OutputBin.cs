@@ -4,7 +4,6 @@ using System.Collections.ObjectModel;
 using System.Linq;
 
 using Jalrovik.Driver.Core.Features.ViewModel.BasicTab;
-using Jalrovik.Driver.Core.Utility.KMPrinterDriverUtility;
 
 namespace Jalrovik.Driver.Core.Modules.ModelSpecificOptions
 {

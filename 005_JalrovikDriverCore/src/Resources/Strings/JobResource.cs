@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 
-namespace Jalrovik.Driver.Core.Resources.Strings
+namespace Jalrovik.Driver.Core.Properties.Strings
 {
     public class JobResource
     {

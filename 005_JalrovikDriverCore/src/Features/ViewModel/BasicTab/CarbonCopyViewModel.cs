@@ -215,10 +215,10 @@ namespace Jalrovik.Driver.Core.Features.ViewModel.BasicTab
                     break;
 
                 case FeatureType.KMNetManager:
-                    if (((KNetManagerViewModel.FVMValue)args[0]) == KNetManagerViewModel.FVMValue.NetManagerFeatures)
+                    if (((KNetManagerViewModel.FVMValue)args[0]) == KNetManagerViewModel.FVMValue.NetManager)
                     {
                         IsDisbledFromKM = true;
-                        if (((KNetManagerViewModel.NetManagerValue)args[1]) == KNetManagerViewModel.NetManagerValue.Disable)
+                        if (((KNetManagerViewModel.NetManagerValue)args[1]) == KNetManagerViewModel.NetManagerValue.Off)
                         {
                             FVMIsEnabled = true;
                             NotifyPropertyChange(CanModifyFeatureProperty);

@@ -4,10 +4,10 @@ using Jalrovik.Driver.Core.InterfaceLibrary.Tools;
 using Jalrovik.Driver.Core.Modules;
 using Jalrovik.Driver.Core.Modules.KNetManager;
 using Jalrovik.Driver.Core.Modules.KXPrintSchema;
+using KXPrintSchema = Jalrovik.Driver.Core.Modules.KXPrintSchema;
 using Jalrovik.Driver.Core.Modules.LockSettings;
 using Jalrovik.Driver.Core.Modules.Profiles;
 using Jalrovik.Driver.Core.Modules.TabReset;
-using Jalrovik.Driver.Core.Features.ViewModel.ExceptionForPrinters;
 using Jalrovik.Driver.Core.Features.ViewModel.ImagingTab;
 using Jalrovik.Driver.Core.Features.ViewModel.PrinterProperties;
 using Jalrovik.Driver.Core.Features.ViewModel.QuickPrintTab;
@@ -252,7 +252,7 @@ namespace Jalrovik.Driver.Core.Features.ViewModel.BasicTab
 			switch (featureType)
 			{
 				case FeatureType.KMNetManager:
-					if ((KNetManagerViewModel.FVMValue)args[0] == KNetManagerViewModel.FVMValue.NetManagerValue)
+					if ((KNetManagerViewModel.FVMValue)args[0] == KNetManagerViewModel.FVMValue.NetManager)
 					{
 						flag = true;
 						if ((KNetManagerViewModel.NetManagerValue)args[1] == KNetManagerViewModel.NetManagerValue.Off && IsLockBWMode == false)

@@ -211,7 +211,7 @@ namespace Jalrovik.Driver.Core.Features.ViewModel.BasicTab
                     _MediaSizeWidthMinValue.MM = Math.Round(_MediaSizeWidthMinValue.MM, 1);
                     _MediaSizeWidthMaxValue.MM = Math.Round(_MediaSizeWidthMaxValue.MM, 1);
                 }
-                else if(GlobalSettings.Units == GlobalSettings.UnitOfMeasure.Inches)
+                else if(GlobalSettings.Units == GlobalSettings.UnitOfMeasure.Inch)
                 {
                     _MediaSizeWidthMinValue.Inches = Math.Round(_MediaSizeWidthMinValue.Inches, 2);
                     _MediaSizeWidthMaxValue.Inches = Math.Round(_MediaSizeWidthMaxValue.Inches, 2);
@@ -244,7 +244,7 @@ namespace Jalrovik.Driver.Core.Features.ViewModel.BasicTab
                     _MediaSizeHeightMinValue.MM = Math.Round(_MediaSizeHeightMinValue.MM, 1);
                     _MediaSizeHeightMaxValue.MM = Math.Round(_MediaSizeHeightMaxValue.MM, 1);
                 }
-                else if(GlobalSettings.Units == GlobalSettings.UnitOfMeasure.Inches)
+                else if(GlobalSettings.Units == GlobalSettings.UnitOfMeasure.Inch)
                 {
                     if(_MediaSizeHeightMaxValue.Inches == 48.03m)
                     {
@@ -406,7 +406,7 @@ namespace Jalrovik.Driver.Core.Features.ViewModel.BasicTab
                         widthValue.MM = Math.Round(widthValue.MM, 1);
                         heightValue.MM = Math.Round(heightValue.MM, 1);
                     }
-                    else if(GlobalSettings.Units == GlobalSettings.UnitOfMeasure.Inches)
+                    else if(GlobalSettings.Units == GlobalSettings.UnitOfMeasure.Inch)
                     {
                         widthValue.Inches = Math.Round(widthValue.Inches, 2);
                         heightValue.Inches = Math.Round(heightValue.Inches, 2);

@@ -4,11 +4,9 @@ using Jalrovik.Driver.Core.Features.ViewModel.BasicTab;
 using Jalrovik.Driver.Core.Features.ViewModel.LayoutTab;
 using Jalrovik.Driver.Core.Features.ViewModel.PrinterProperties;
 using Jalrovik.Driver.Core.Modules;
-using Jalrovik.Driver.Core.Modules.Browsing;
 using Jalrovik.Driver.Core.Modules.KNetManager;
 using Jalrovik.Driver.Core.Modules.KXPrintSchema;
 using Jalrovik.Driver.Core.Modules.ModelSpecificOptions;
-using Jalrovik.Driver.Core.Modules.PTPCManager;
 using Jalrovik.Driver.Core.Modules.Profiles;
 using Jalrovik.Driver.Core.Modules.TabReset;
 using Jalrovik.Driver.Core.Properties;
@@ -703,7 +701,7 @@ namespace Jalrovik.Driver.Core.Features.ViewModel.BasicTab
 
             if (mediaSizeValue == PageSizeViewModel.PageSizeValue.CustomMediaSize)
             {
-                if (((GlobalSettings.Units == GlobalSettings.UnitOfMeasure.MM && paperHeight.MM >= 470.1M)) || ((GlobalSettings.Units == GlobalSettings.UnitOfMeasure.Inches && paperHeight.Inches >= 18.51M)))
+                if (((GlobalSettings.Units == GlobalSettings.UnitOfMeasure.MM && paperHeight.MM >= 470.1M)) || ((GlobalSettings.Units == GlobalSettings.UnitOfMeasure.Inch && paperHeight.Inches >= 18.51M)))
                 {
                     isBanner = true;
                 }
@@ -786,7 +784,7 @@ namespace Jalrovik.Driver.Core.Features.ViewModel.BasicTab
                     }
                 });
 
-                if (GlobalSettings.SourceApplication.IsFromApplication())
+                if (KXSystem.IsFromApplication(GlobalSettings.SourceApplication))
                 {
                     //If A3ToA4 Print Policy is enabled 
                     var vmPageSize = viewModelContainer.GetFeatureViewModel(FeatureType.PageSize) as PageSizeViewModel;
@@ -922,7 +920,7 @@ namespace Jalrovik.Driver.Core.Features.ViewModel.BasicTab
                             paperMaxWidth.MM = Math.Round(vmMediaSource.MaximumPaperSize.Width.MM, 1);
                             paperMaxHeight.MM = Math.Round(vmMediaSource.MaximumPaperSize.Height.MM, 1);
                         }
-                        else if (GlobalSettings.Units == GlobalSettings.UnitOfMeasure.Inches)
+                        else if (GlobalSettings.Units == GlobalSettings.UnitOfMeasure.Inch)
                         {
                             paperMinWidth.Inches = Math.Round(vmMediaSource.MinimumPaperSize.Width.Inches, 2);
                             paperMinHeight.Inches = Math.Round(vmMediaSource.MinimumPaperSize.Height.Inches, 2);

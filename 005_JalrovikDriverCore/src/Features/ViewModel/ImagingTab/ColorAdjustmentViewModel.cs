@@ -1,7 +1,6 @@
 using Jalrovik.Driver.Core.Features.ViewModel.BasicTab;
 using Jalrovik.Driver.Core.Helpers;
 using Jalrovik.Driver.Core.Helpers.Storage;
-using Jalrovik.Driver.Core.Service;
 using Jalrovik.Driver.Core.Modules;
 using Jalrovik.Driver.Core.Modules.Profiles;
 using Jalrovik.Driver.Core.Modules.KXPrintSchema;

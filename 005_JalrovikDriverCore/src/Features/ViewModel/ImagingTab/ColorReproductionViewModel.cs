@@ -1,5 +1,4 @@
 using Jalrovik.Driver.Core.Features.ViewModel.BasicTab;
-using Jalrovik.Driver.Core.Getters;
 using Jalrovik.Driver.Core.Helpers;
 using Jalrovik.Driver.Core.Modules;
 using Jalrovik.Driver.Core.Modules.KXPrintSchema;
@@ -623,7 +622,7 @@ namespace Jalrovik.Driver.Core.Features.ViewModel.ImagingTab
             return ErrStatus.STATUS_OK;
         }
 
-        public ErrStatus HandleImportProfile(Modules.VMCPropertyStorage propertyStorage)
+        public ErrStatus HandleImportProfile(VMCPropertyStorage propertyStorage)
         {
             if (viewModelContainer.featureVMListByFeatureType.ContainsKey(FeatureType.Color))
             {
@@ -649,7 +648,7 @@ namespace Jalrovik.Driver.Core.Features.ViewModel.ImagingTab
 
             switch (request)
             {
-                case ProfileRequestType.CheckData:
+                case ProfileRequestType.CheckProfileData:
                     VMCPropertyStorage importPropertyStorage = obj[0] as VMCPropertyStorage;
                     if (importPropertyStorage != null)
                     {
@@ -683,12 +682,12 @@ namespace Jalrovik.Driver.Core.Features.ViewModel.ImagingTab
 
         public static ErrStatus GetColorReproductionFromStorage(VMCPropertyStorage propertyStorage, out ColorReproductionValue colorRep)
         {
-            ErrStatus status = Helpers.ErrStatus.STATUS_NG;
+            ErrStatus status = ErrStatus.STATUS_NG;
             colorRep = ColorReproductionValue.None;
             if (propertyStorage.RestorePropertyFeatureType(ColorReproductionViewModel.ColorReproductionProperty) is FListElement<ColorReproductionValue> tColorRep)
             {
                 colorRep = tColorRep.enumType;
-                status = Helpers.ErrStatus.STATUS_OK;
+                status = ErrStatus.STATUS_OK;
             }
             return status;
 

@@ -4,7 +4,6 @@ using System.Windows.Markup;
 
 using Jalrovik.Driver.Core.Modules;
 using Jalrovik.Driver.Core.Modules.KXPrintSchema;
-using Jalrovik.Driver.Core.Modules.ConstraintSolver;
 using Jalrovik.Driver.Core.Features.ViewModel.BasicTab;
 using Jalrovik.Driver.Core.Modules.Profiles;
 using Jalrovik.Driver.Core.Properties;
@@ -181,7 +180,7 @@ namespace Jalrovik.Driver.Core.Features.ViewModel.ImagingTab
             get
             {
                 ColorViewModel colorFVM = viewModelContainer.GetFeatureViewModel(FeatureType.Color) as ColorViewModel;
-                if (colorFVM != null && colorFVM.Color != null && colorFVM.Color.enumType == ColorViewModel.ColorValue.KofKandCMYK && IsAvailable == true)
+                if (colorFVM != null && colorFVM.Color != null && colorFVM.Color.enumType == ColorViewModel.ColorValue.Color && IsAvailable == true)
                 {
                     return true;
                 }
@@ -199,7 +198,7 @@ namespace Jalrovik.Driver.Core.Features.ViewModel.ImagingTab
             if (EnumUtil.Compare(args[0], ColorViewModel.FVMValue.Color) == true)
             {
                 ColorViewModel.ColorValue colorValue = EnumUtil.Compare<ColorViewModel.ColorValue>(args[1]);
-                if (colorValue == ColorViewModel.ColorValue.KofKandCMYK)
+                if (colorValue == ColorViewModel.ColorValue.Color)
                 {
                     // enable
                     ContinuousToneAvailable = true;

@@ -4,7 +4,6 @@ using System.Windows.Markup;
 
 using Jalrovik.Driver.Core.Modules;
 using Jalrovik.Driver.Core.Modules.KXPrintSchema;
-using Jalrovik.Driver.Core.Modules.ConstraintSolver;
 using Jalrovik.Driver.Core.Features.ViewModel.BasicTab;
 using Jalrovik.Driver.Core.Modules.Profiles;
 using Jalrovik.Driver.Core.Properties;

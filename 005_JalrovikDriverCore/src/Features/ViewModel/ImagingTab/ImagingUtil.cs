@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Jalrovik.Driver.Core.Features.ViewModel.ImagingTab;
 
-using CONSTS = Jalrovik.Driver.Core.Modules.Constants;
 using Jalrovik.Driver.Core.Modules.KXPrintSchema;
 
 namespace Jalrovik.Driver.Core.Features.ViewModel.ImagingTab

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Jalrovik.Driver.Core.Helpers;
 using Jalrovik.Driver.Core.Modules;
-using CONSTS = Jalrovik.Driver.Core.Modules.Constants;
 using Jalrovik.Driver.Core.Modules.KXPrintSchema;
 using Jalrovik.Driver.Core.Modules.Profiles;
 using Jalrovik.Driver.Core.Modules.TabReset;

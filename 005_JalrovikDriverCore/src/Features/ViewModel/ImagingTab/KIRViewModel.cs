@@ -2,12 +2,9 @@ using System;
 using System.Collections.Generic;
 using Jalrovik.Driver.Core.Modules;
 using Jalrovik.Driver.Core.Modules.KXPrintSchema;
-using Jalrovik.Driver.Core.Modules.ConstraintConditions;
-using Jalrovik.Driver.Core.Model;
 using Jalrovik.Driver.Core.Helpers;
 using System.Windows;
 using Jalrovik.Driver.Core.Modules.Profiles;
-using Jalrovik.Driver.Core.Features.ViewModel.EffectsTab;
 using Jalrovik.Driver.Core.Modules.TabReset;
 
 namespace Jalrovik.Driver.Core.Features.ViewModel.ImagingTab

@@ -3,10 +3,8 @@ using System.Collections.Generic;
 using System.Linq;
 using Jalrovik.Driver.Core.Modules;
 using Jalrovik.Driver.Core.Modules.KXPrintSchema;
-using Jalrovik.Driver.Core.Modules.ConstraintConditions;
 using Jalrovik.Driver.Core.Helpers;
 using Jalrovik.Driver.Core.Modules.Profiles;
-using PrinterDriverKm.Def;
 using Jalrovik.Driver.Core.Modules.TabReset;
 
 namespace Jalrovik.Driver.Core.Features.ViewModel.ImagingTab

@@ -1,6 +1,5 @@
 using Jalrovik.Driver.Core.Features.ViewModel.BasicTab;
 using Jalrovik.Driver.Core.Helpers;
-using Jalrovik.Driver.Core.Models.KXPrintModel;
 using Jalrovik.Driver.Core.Modules;
 using Jalrovik.Driver.Core.Modules.KXPrintSchema;
 using Jalrovik.Driver.Core.Modules.Profiles;

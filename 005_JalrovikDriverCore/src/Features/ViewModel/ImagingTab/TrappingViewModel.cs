@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using Jalrovik.Driver.Core.Helpers;
 using Jalrovik.Driver.Core.Modules;
 using Jalrovik.Driver.Core.Modules.KXPrintSchema;
+using KXPrintSchema = Jalrovik.Driver.Core.Modules.KXPrintSchema;
 using Jalrovik.Driver.Core.Modules.Profiles;
 using Jalrovik.Driver.Core.Modules.TabReset;
 using Jalrovik.Driver.Core.Properties;
@@ -270,7 +271,7 @@ namespace Jalrovik.Driver.Core.Features.ViewModel.ImagingTab
 		//*****************************************
 		//** IProfileFeature
 		//**
-		public override ErrStatus SaveState(Modules.Profiles.VMCPropertyStorage stateStorage)
+		public override ErrStatus SaveState(VMCPropertyStorage stateStorage)
 		{
 			HandleSaveStateFeatureType(_Trapping,TrappingList,TrappingProperty,stateStorage);
 			HandleSaveProperty(_TrappingLevel,TrappingLevelProperty,stateStorage);
@@ -278,7 +279,7 @@ namespace Jalrovik.Driver.Core.Features.ViewModel.ImagingTab
 		}
 		
 		
-		public override ErrStatus RestoreState(Modules.Profiles.VMCPropertyStorage stateStorage,
+		public override ErrStatus RestoreState(VMCPropertyStorage stateStorage,
 		                                       RestoreStateTypeEnum type)
 		{
 			HandleRestoreStateFeatureType(ref _Trapping,TrappingList,TrappingProperty,

@@ -10,9 +10,6 @@ using Jalrovik.Driver.Core.Modules.TabReset;
 using Jalrovik.Driver.Core.Helpers;
 using Jalrovik.Driver.Core.Helpers.Events;
 using Jalrovik.Driver.Core.Properties;
-using Jalrovik.Driver.Core.Features.ViewModel.General;
-using Jalrovik.Driver.Core.Features.ViewModel.ProfileManager;
-using Jalrovik.Driver.Core.Features.ViewModel.QueuePrint;
 
 namespace Jalrovik.Driver.Core.Features.ViewModel.JobTab
 {

@@ -8,7 +8,6 @@ using Jalrovik.Driver.Core.Helpers;
 using Jalrovik.Driver.Core.Features.ViewModel.AdminTab;
 
 using Jalrovik.Driver.Core.InterfaceLibrary;
-using Jalrovik.Driver.Core.InterfaceLibrary.Device.Objects;
 using Jalrovik.Driver.Core.InterfaceLibrary.Tools;
 using KXPrintSchema = Jalrovik.Driver.Core.Modules.KXPrintSchema;
 
@@ -650,7 +649,7 @@ namespace Jalrovik.Driver.Core.Features.ViewModel.PrinterProperties
         private bool ValidateUserLoginStringFormat()
         {
             LoginStringCheckUtility.LoginStringCheckResult checkLoginFormatResult = LoginStringCheckUtility.CheckLoginString(UserName, MaxUserNameLength, LoginStringCheckUtility.LoginStringCheckType.Device_Others);
-            if (checkLoginFormatResult != LoginStringCheckUtility.LoginStringCheckResult.OK)
+            if (checkLoginFormatResult != LoginStringCheckUtility.LoginStringCheckResult.Valid)
             {
                 ShowInvalidLoginFormatMessage(checkLoginFormatResult);
 

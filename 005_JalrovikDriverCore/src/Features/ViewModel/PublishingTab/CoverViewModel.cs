@@ -8,12 +8,10 @@ using Jalrovik.Driver.Core.Features.ViewModel.LayoutTab;
 using Jalrovik.Driver.Core.Features.ViewModel.PrinterProperties;
 using Jalrovik.Driver.Core.Helpers;
 using Jalrovik.Driver.Core.InterfaceLibrary.Tools;
-using Jalrovik.Driver.Core.Logging;
 using Jalrovik.Driver.Core.Modules;
 using Jalrovik.Driver.Core.Modules.KNetManager;
 using Jalrovik.Driver.Core.Modules.KXPrintSchema;
 using Jalrovik.Driver.Core.Modules.LockSettings;
-using Jalrovik.Driver.Core.Modules.Msos;
 using Jalrovik.Driver.Core.Modules.Profiles;
 using Jalrovik.Driver.Core.Modules.TabReset;
 using Jalrovik.Driver.Core.Properties;
@@ -926,7 +924,7 @@ namespace Jalrovik.Driver.Core.Features.ViewModel.PublishingTab
                     if ((KNetManagerViewModel.FVMValue)args[0] == KNetManagerViewModel.FVMValue.NetManager)
                     {
                         isModified = true;
-                        if ((KNetManagerViewModel.NetManagerValue)args[1] == KNetManagerViewModel.NetManagerValue.DataRefreshOnChange)
+                        if ((KNetManagerViewModel.NetManagerValue)args[1] == KNetManagerViewModel.NetManagerValue.On)
                         {
                             NotifyPropertyChange(CanModifyFeatureProperty);
                         }
