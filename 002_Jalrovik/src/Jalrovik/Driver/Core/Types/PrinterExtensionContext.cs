@@ -1,7 +1,8 @@
 namespace Jalrovik.Driver.Core.Types
 {
     /// <summary>
-    /// The parts of a printer extension context, as the printer extension host hands them over.
+    /// Stands in for the context object of the Windows printer-extension host (not rebuilt here):
+    /// a plain holder of the parts of a printer extension context.
     /// </summary>
     public class PrinterExtensionContext : IPrinterExtensionContext
     {
