@@ -22,7 +22,7 @@ namespace Jalrovik.Tests
         private static Stream CompactTicket(string blob)
         {
             var xml = "<psf:PrintTicket xmlns:psf=\"" + Psf.NamespaceName + "\" xmlns:xsi=\"http://www.w3.org/2001/XMLSchema-instance\""
-                + " xmlns:xsd=\"http://www.w3.org/2001/XMLSchema\" xmlns:ns0000=\"http://schemas.printvendor.example/printers/KxDriver/v_1_0_\" version=\"1\">"
+                + " xmlns:xsd=\"http://www.w3.org/2001/XMLSchema\" xmlns:ns0000=\"http://schemas.jalrovik.com/printers/KxDriver/v_1_0\" version=\"1\">"
                 + "<psf:ParameterInit name=\"ns0000:PageUPDPrintSettings\"><psf:Value xsi:type=\"xsd:string\">" + blob + "</psf:Value></psf:ParameterInit>"
                 + "</psf:PrintTicket>";
             return new MemoryStream(Encoding.UTF8.GetBytes(xml));

@@ -70,7 +70,7 @@ namespace Jalrovik.Driver.Core.UPDLibrary.PrintTicket
             {XSI, "http://www.w3.org/2001/XMLSchema-instance"}, 
             {PSK, "http://schemas.microsoft.com/windows/2003/08/printing/printschemakeywords"},
             {PSF, "http://schemas.microsoft.com/windows/2003/08/printing/printschemaframework"},
-            {Private, "http://schemas.printvendor.example/printers/KxDriver/v_1_0_"},
+            {Private, "http://schemas.jalrovik.com/printers/KxDriver/v_1_0"},
             {XSD, "http://www.w3.org/2001/XMLSchema"}
         };
 
