@@ -4,55 +4,13 @@ using System.Linq;
 using System.IO;
 using System.Runtime.Serialization.Json;
 using Jalrovik.Driver.Core.Types;
+using Jalrovik.Driver.Core.Modules.ModelSpecificOptions;
 using System.Runtime.Serialization;
 
 namespace Jalrovik.Driver.Core.UPDLibrary.Features
 {
     internal abstract class BaseModelFeature : BaseFeature, IFeature
     {
-        [DataContract]
-        public class MD_MEDIA_SIZE
-        {
-            [DataMember]
-            public ushort StringID;
-            [DataMember]
-            public ushort Description;
-            [DataMember]
-            public ushort ValueID;
-            [DataMember]
-            public uint BitmapID;
-            [DataMember]
-            public ushort Mode;
-            [DataMember]
-            public ushort PageSizeMmX;
-            [DataMember]
-            public ushort PageSizeMmY;
-            [DataMember]
-            public ushort[] PageOffsetPortMmX;
-            [DataMember]
-            public ushort[] PageOffsetPortMmY;
-            [DataMember]
-            public ushort[] PrintablePortX;
-            [DataMember]
-            public ushort[] PrintablePortY;
-            [DataMember]
-            public ushort[] PageOffsetLandMmX;
-            [DataMember]
-            public ushort[] PageOffsetLandMmY;
-            [DataMember]
-            public ushort[] PrintableLandX;
-            [DataMember]
-            public ushort[] PrintableLandY;
-            [DataMember]
-            public bool bStaple;
-            [DataMember]
-            public bool bDuplex;
-            [DataMember]
-            public ushort Punch;
-            [DataMember]
-            public ushort Fold;
-        }
-
         [DataContract]
         public class MD_DEFAULT_RESOLUTION
         {
@@ -76,54 +34,6 @@ namespace Jalrovik.Driver.Core.UPDLibrary.Features
             public ushort DefResDraft;
             [DataMember]
             public ushort DefResCustom;
-        }
-
-        [DataContract]
-        public class MD_OUTPUT_BIN
-        {
-            [DataMember]
-            public ushort StringID;
-            [DataMember]
-            public ushort ValueID;
-            [DataMember]
-            public ushort Finisher;
-            [DataMember]
-            public ushort Direction;
-            [DataMember]
-            public bool bIsSorter;
-            [DataMember]
-            public ushort Mailbox;
-        }
-
-        [DataContract]
-        public struct MD_FINISHER
-        {
-            [DataMember]
-            public bool bSort;
-            [DataMember]
-            public bool bStaple;
-            [DataMember]
-            public bool bCollate;
-            [DataMember]
-            public bool bBulkMailbox;
-            [DataMember]
-            public ushort Punch;
-            [DataMember]
-            public bool bOffset;
-            [DataMember]
-            public bool bBookletStitch;
-            [DataMember]
-            public ushort Direction;
-            [DataMember]
-            public uint MediaSize_FD;
-            [DataMember]
-            public uint MediaSize_FU;
-            [DataMember]
-            public bool bStapleCount;
-            [DataMember]
-            public ushort MAXStapleA;
-            [DataMember]
-            public ushort MAXStapleB;
         }
 
         private MD_DEFAULT_RESOLUTION _MdsDefaultResolution;
@@ -156,85 +66,7 @@ namespace Jalrovik.Driver.Core.UPDLibrary.Features
                 { 75, "DestUpperLeftFD" },
             };
 
-        protected readonly Dictionary<int, string> DeviceOptionMap = new Dictionary<int, string>()
-            {
-                {330, "BulkFeeder"},
-                {1002, "EnvelopeFeeder"},
-                {1023, "HardDisk"},
-                {1024, "RAMDisk"},
-                {1031, "Cassette1"},
-                {1032, "Cassette2"},
-                {1033, "Cassette3"},
-                {1034, "Cassette4"},
-                {1035, "Cassette12"},
-                {1036, "Cassette34"},
-                {1049, "Cassette5"},
-                {1060, "1000SheetFinisher"},
-                {1061, "3000SheetFinisher"},
-                {1062, "500SheetFinisher"},
-                {1078, "Mailbox"},
-                {1080, "LargeCapacityFeeder"},
-                {1086, "InternalFinisher"},
-                {1089, "JobSeparator"},
-                {1095, "FoldingUnit"},
-                {1135, "InternalFinisher"},
-                {1136, "InnerFinisher"},
-                {6802, "MultipurposeFeeder2"},
-                {6803, "MultipurposeFeeder3"},
-                {6804, "MultipurposeFeeder4"},
-                {6805, "MultipurposeFeeder5"},
-                {6806, "SideFeeder567"},
-                {6807, "LargeCapacityFeeder34"},
-                {6808, "LargeCapacitySideFeeder567"},
-                {6809, "RightJobSeparator"},
-                {6810, "InnerJobSeparator"},
-                {6811, "4000SheetFinisher"},
-                {6812, "SideFeeder5"},
-                {6813, "PrinterSSD"},
-                {6814, "PrinterSDCard"},
-                {6815, "MailboxMainUnit"},
-                {6816, "MailboxFinisher"},
-                {6817, "InnerShiftTray"},
-                {6818, "Inserter"},
-                {6819, "ZFoldUnit"},
-                {6822, "4000SheetFinisherDF7130"},
-                {6823, "4000SheetFinisherDF7150"},
-            };
-
-        protected static Dictionary<int, string> MediaSizeValuesMap = new Dictionary<int, string>()
-            {
-                {1, "NorthAmericaLetter"}, {2, "NorthAmericaLetter"}, {3, "NorthAmericaTabloid"}, {4, "NorthAmericaLetter"}, {5, "NorthAmericaLegal"},
-                {6, "NorthAmericaStatement"}, {7, "NorthAmericaExecutive"}, {8, "ISOA3"}, {9, "ISOA4"}, {10, "NorthAmericaLetter"},
-                {11, "ISOA5"}, {12, "JISB4"}, {13, "JISB5"}, {14, "OtherMetricFolio"}, {15, "NorthAmericaLetter"},
-                {16, "NorthAmericaLetter"}, {17, "NorthAmericaLetter"}, {18, "NorthAmericaLetter"}, {19, "NorthAmericaNumber9Envelope"}, {20, "NorthAmericaNumber10Envelope"},
-                {21, "NorthAmericaLetter"}, {22, "NorthAmericaLetter"}, {23, "NorthAmericaLetter"}, {24, "NorthAmericaLetter"}, {25, "NorthAmericaLetter"},
-                {26, "NorthAmericaLetter"}, {27, "ISODLEnvelope"}, {28, "ISOC5Envelope"}, {29, "NorthAmericaLetter"}, {30, "ISOC4Envelope"},
-                {31, "JapanYou2Envelope"}, {32, "NorthAmericaLetter"}, {33, "NorthAmericaLetter"}, {34, "NorthAmericaLetter"}, {35, "NorthAmericaLetter"},
-                {36, "NorthAmericaLetter"}, {37, "NorthAmericaMonarchEnvelope"}, {38, "NorthAmericaLetter"}, {39, "NorthAmericaLetter"}, {40, "NorthAmericaLetter"},
-                {41, "NorthAmericaLetter"}, {42, "NorthAmericaLetter"}, {43, "JapanHagakiPostcard"}, {44, "NorthAmericaLetter"}, {45, "NorthAmericaLetter"},
-                {46, "NorthAmericaLetter"}, {47, "NorthAmericaLetter"}, {48, "NorthAmericaLetter"}, {49, "NorthAmericaLetter"}, {50, "NorthAmericaLetter"},
-                {51, "NorthAmericaLetter"}, {52, "NorthAmericaLetter"}, {53, "NorthAmericaLetter"}, {54, "NorthAmericaLetter"}, {55, "NorthAmericaLetter"},
-                {56, "NorthAmericaLetter"}, {57, "NorthAmericaLetter"}, {58, "NorthAmericaLetter"}, {59, "NorthAmericaLetter"}, {60, "NorthAmericaLetter"},
-                {61, "NorthAmericaLetter"}, {62, "NorthAmericaLetter"}, {63, "NorthAmericaLetter"}, {64, "NorthAmericaLetter"}, {65, "NorthAmericaLetter"},
-                {66, "NorthAmericaLetter"}, {67, "NorthAmericaLetter"}, {68, "NorthAmericaLetter"}, {69, "NorthAmericaLetter"}, {70, "NorthAmericaLetter"},
-                {71, "KAKUGATA2"}, {72, "NorthAmericaLetter"}, {73, "NAGAGATA3"}, {74, "NAGAGATA4"}, {75, "NorthAmericaLetter"},
-                {76, "NorthAmericaLetter"}, {77, "NorthAmericaLetter"}, {78, "NorthAmericaLetter"}, {79, "NorthAmericaLetter"}, {80, "NorthAmericaLetter"},
-                {81, "NorthAmericaLetter"}, {82, "JapanDoubleHagakiPostcardRotated"}, {83, "NorthAmericaLetter"}, {84, "NorthAmericaLetter"}, {85, "NorthAmericaLetter"},
-                {86, "NorthAmericaLetter"}, {87, "NorthAmericaLetter"}, {88, "NorthAmericaLetter"}, {89, "NorthAmericaLetter"}, {90, "NorthAmericaLetter"},
-                {91, "JapanYou4Envelope"}, {92, "NorthAmericaLetter"}, {93, "NorthAmericaLetter"}, {94, "NorthAmericaLetter"}, {95, "NorthAmericaLetter"},
-                {96, "NorthAmericaLetter"}, {97, "NorthAmericaLetter"}, {98, "NorthAmericaLetter"}, {99, "NorthAmericaLetter"}, {100, "NorthAmericaLetter"},
-                {101, "NorthAmericaLetter"}, {102, "NorthAmericaLetter"}, {103, "NorthAmericaLetter"}, {104, "NorthAmericaLetter"}, {105, "NorthAmericaLetter"},
-                {106, "NorthAmericaLetter"}, {107, "NorthAmericaLetter"}, {108, "NorthAmericaLetter"}, {109, "NorthAmericaLetter"}, {110, "NorthAmericaLetter"},
-                {111, "NorthAmericaLetter"}, {112, "NorthAmericaLetter"}, {113, "NorthAmericaLetter"}, {114, "NorthAmericaLetter"}, {115, "NorthAmericaLetter"},
-                {116, "NorthAmericaLetter"}, {117, "NorthAmericaLetter"}, {118, "NorthAmericaLetter"}, {256, "NorthAmericaLetter"}, {257, "ISOA6"}, {258, "JISB6"}, {259, "ISOB5Envelope"}, {260, "NorthAmericaPersonalEnvelope"},
-                {265, "NorthAmericaLetter"}, {266, "Stockform"}, {267, "JapanHagakiPostcard"}, {268, "JapanDoubleHagakiPostcardRotated"},
-                {269, "NorthAmericaLetter"}, {270, "NorthAmericaLetter"}, {271, "NorthAmericaLetter"}, {272, "NorthAmericaLetter"}, {273, "NorthAmericaLetter"},
-                {274, "NorthAmericaLetter"}, {275, "NorthAmericaLetter"}, {276, "NorthAmericaLetter"}, {277, "NorthAmericaLetter"}, {278, "NorthAmericaLetter"},
-                {279, "JapanYou2Envelope"}, {280, "JapanYou4Envelope"}, {281, "Oficio2"},
-                {283, "NorthAmericaLetter"}, {284, "NorthAmericaLetter"}, {285, "LedgerFull"}, {286, "PRC8K"}, {287, "PRC16K"}, {288, "Oficio"},
-                {289, "Oficio"}, {290, "Oficio"}, {291, "NorthAmericaLetter"}, {292, "Foolscap"}, {293, "ISOA0"}, {294, "ISOA1"}, {295, "ISOA2"}, {296, "JISB1"}, {297, "JISB2"}, {298, "JISB3"}, {299, "ISOSRA3"},
-                {396, "NorthAmericaLetter"}, {540, "YOUNAGA3"},
-            };
+        protected static Dictionary<int, string> MediaSizeValuesMap = MD_MEDIA_SIZE.MediaSizeValuesMap;
 
         protected BaseModelFeature(IPrinterPropertyBag dpb)
         {
