@@ -1190,6 +1190,25 @@ namespace Jalrovik.Driver.Core.Features.ViewModel.PublishingTab
             return value;
         }
 
+        //  After a restore: the properties that follow from the restored covers and media.
+        private void NotifyProperties()
+        {
+            NotifyPropertyChange(CoverBoolProperty);
+            NotifyPropertyChange(CoverBackBoolProperty);
+            NotifyPropertyChange(CoverFrontPrintOntoFrontProperty);
+            NotifyPropertyChange(CoverFrontPrintOntoBackProperty);
+            NotifyPropertyChange(CoverBackPrintOntoFrontProperty);
+            NotifyPropertyChange(CoverBackPrintOntoBackProperty);
+            NotifyPropertyChange(CoverPrintOntoFrontBoolProperty);
+            NotifyPropertyChange(CoverPrintOntoBackBoolProperty);
+            NotifyPropertyChange(CanPrintOnBackSideProperty);
+            NotifyPropertyChange(nameof(IsCustomizeTextBlockStyle));
+            NotifyPropertyChange(nameof(IsCustomizeTextBlockStyleBackBool));
+            NotifyPropertyChange(nameof(IsCustomizedTextBlockStyleFrontBool));
+            NotifyPropertyChange(nameof(IsCustomizedTextBlockStylPrintOnto));
+            NotifyPropertyChange(nameof(IsSourceForBackCoverSupported));
+        }
+
         private void UpdateSummaryTree()
         {
             ViewModelContainer viewModelContainer = this.viewModelContainer;
