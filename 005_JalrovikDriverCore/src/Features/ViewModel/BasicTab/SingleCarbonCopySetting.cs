@@ -123,7 +123,7 @@ namespace Jalrovik.Driver.Core.Features.ViewModel.BasicTab
             NotifyPropertyChange("CarbonCopyMediaSourceList");
         }
 
-        //  The media types of the media type view model that the selected source takes.
+        //  The media types of the media type view model that the selected source takes (all when the model data names none).
         public void UpdateCarbonCopyMediaTypeList()
         {
             MediaTypeViewModel vmMediaType = viewModelContainer?.GetFeatureViewModel(FeatureType.MediaType) as MediaTypeViewModel;
@@ -132,7 +132,8 @@ namespace Jalrovik.Driver.Core.Features.ViewModel.BasicTab
             {
                 List<MediaTypeViewModel.MediaTypeValue> supportedMediaTypes;
                 if (msoContainer != null && _CarbonCopyMediaSource != null &&
-                    msoContainer.GetSupportedMediaTypesOfSource(_CarbonCopyMediaSource.enumType, out supportedMediaTypes) == ErrStatus.STATUS_OK)
+                    msoContainer.GetSupportedMediaTypesOfSource(_CarbonCopyMediaSource.enumType, out supportedMediaTypes) == ErrStatus.STATUS_OK &&
+                    supportedMediaTypes.Count > 0)
                 {
                     _CarbonCopyMediaTypeList.AddRange(vmMediaType.MediaTypeList.Where(x => supportedMediaTypes.Contains(x.enumType)));
                 }
