@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Jalrovik.Driver.Core.Features.ViewModel.Common;
 using Jalrovik.Driver.Core.Helpers;
+using Jalrovik.Driver.Core.Modules.KXPrintSchema;
 using Jalrovik.Driver.Core.Modules.ModelSpecificOptions;
 
 namespace Jalrovik.Driver.Core.Features.ViewModel.BasicTab
@@ -123,23 +124,29 @@ namespace Jalrovik.Driver.Core.Features.ViewModel.BasicTab
             NotifyPropertyChange("CarbonCopyMediaSourceList");
         }
 
-        //  The media types of the media type view model that the selected source takes (all when the model data names none).
+        //  The media types the selected source takes (all when the model data names none for it),
+        //  as the media type view model offers them, else as the model data lists them.
         public void UpdateCarbonCopyMediaTypeList()
         {
             MediaTypeViewModel vmMediaType = viewModelContainer?.GetFeatureViewModel(FeatureType.MediaType) as MediaTypeViewModel;
+            List<MediaTypeViewModel.MediaTypeValue> supportedMediaTypes = null;
+            if (msoContainer == null || _CarbonCopyMediaSource == null ||
+                msoContainer.GetSupportedMediaTypesOfSource(_CarbonCopyMediaSource.enumType, out supportedMediaTypes) != ErrStatus.STATUS_OK ||
+                supportedMediaTypes.Count == 0)
+            {
+                supportedMediaTypes = null;
+            }
+
             _CarbonCopyMediaTypeList = new List<FListElement<MediaTypeViewModel.MediaTypeValue>>();
             if (vmMediaType?.MediaTypeList != null)
             {
-                List<MediaTypeViewModel.MediaTypeValue> supportedMediaTypes;
-                if (msoContainer != null && _CarbonCopyMediaSource != null &&
-                    msoContainer.GetSupportedMediaTypesOfSource(_CarbonCopyMediaSource.enumType, out supportedMediaTypes) == ErrStatus.STATUS_OK &&
-                    supportedMediaTypes.Count > 0)
+                _CarbonCopyMediaTypeList.AddRange(vmMediaType.MediaTypeList.Where(x => supportedMediaTypes == null || supportedMediaTypes.Contains(x.enumType)));
+            }
+            else if (msoContainer?.MediaTypes != null)
+            {
+                foreach (IMediaType mediaType in msoContainer.MediaTypes.Where(x => supportedMediaTypes == null || supportedMediaTypes.Contains(x.Value)))
                 {
-                    _CarbonCopyMediaTypeList.AddRange(vmMediaType.MediaTypeList.Where(x => supportedMediaTypes.Contains(x.enumType)));
-                }
-                else
-                {
-                    _CarbonCopyMediaTypeList.AddRange(vmMediaType.MediaTypeList);
+                    _CarbonCopyMediaTypeList.Add(new FListElement<MediaTypeViewModel.MediaTypeValue>(mediaType.Value, ConstraintType.None));
                 }
             }
             NotifyPropertyChange("CarbonCopyMediaTypeList");
