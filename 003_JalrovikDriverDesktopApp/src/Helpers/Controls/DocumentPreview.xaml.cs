@@ -460,7 +460,7 @@ namespace Jalrovik.Driver.DesktopApp.Helpers.Controls
                         }
 
                         duplexVM = vmContainer.GetFeatureViewModel(FeatureType.Duplex) as DuplexViewModel;
-                        if (!duplexVM.Duplex.enumType.Equals(DuplexViewModel.DuplexValue.Nil) && feedingEdgeVM.BindingEdgeBooklet == BindAllDocumentsViewModel.BookletBindingEdgeValue.None)
+                        if (!duplexVM.Duplex.enumType.Equals(DuplexViewModel.DuplexValue.OneSided) && feedingEdgeVM.BindingEdgeBooklet == BindAllDocumentsViewModel.BookletBindingEdgeValue.None)
                         {
                             DrawDuplex();
                         }
@@ -1256,7 +1256,7 @@ namespace Jalrovik.Driver.DesktopApp.Helpers.Controls
             bool isOrientationPortrait = portrait && 
                 (nupVM.NUp.enumType.Equals(NUpViewModel.NUpValue.Four) || nupVM.NUp.enumType.Equals(NUpViewModel.NUpValue.Nine) || nupVM.NUp.enumType.Equals(NUpViewModel.NUpValue.Sixteen) || nupVM.NUp.enumType.Equals(NUpViewModel.NUpValue.TwentyFive));
 
-            if (duplexVM.Duplex.enumType.Equals(DuplexViewModel.DuplexValue.LongEdge))
+            if (duplexVM.Duplex.enumType.Equals(DuplexViewModel.DuplexValue.TwoSidedLongEdge))
             {
                 if ((!nupVM.NUpBool && portrait) || nupVM.NUpBool && isOrientationPortrait || nupVM.NUpBool && isOrientationLandscape)
                 {
@@ -1343,7 +1343,7 @@ namespace Jalrovik.Driver.DesktopApp.Helpers.Controls
                     }
                 }
             }
-            else if (duplexVM.Duplex.enumType.Equals(DuplexViewModel.DuplexValue.ShortEdge))
+            else if (duplexVM.Duplex.enumType.Equals(DuplexViewModel.DuplexValue.TwoSidedShortEdge))
             {
                 if ((!nupVM.NUpBool && portrait) || nupVM.NUpBool && isOrientationPortrait || nupVM.NUpBool && isOrientationLandscape)
                 {
