@@ -259,7 +259,7 @@ namespace Jalrovik.Driver.DesktopApp.Helpers.Controls
                 logicalPage.Children.Add(horzLineShape);
                 horzLine += increment;
             }
-            if ((nupVM.NUpBool == true) && (feedingEdgeVM.BindingEdgeBooklet == BindAllDocumentsViewModel.BookletBindingEdgeValue.None))
+            if ((nupVM.NUpBool == true) && (feedingEdgeVM.BindingEdgeBooklet == BindAllDocumentsViewModel.BookletBindingEdgeValue.Off))
             {
                 Ellipse ellipse = new Ellipse();
                 ellipse.StrokeThickness = 1.0;
@@ -274,28 +274,28 @@ namespace Jalrovik.Driver.DesktopApp.Helpers.Controls
                 int nPageNo;
                 switch (nupVM.NUpDirection.enumType)
                 {
-                    case NUpViewModel.PresentationDirectionValue.DirectionTopright:
+                    case NUpViewModel.PresentationDirectionValue.TopRight:
                         nPageNo = x * pageCountY + y + 1;
                         break;
-                    case NUpViewModel.PresentationDirectionValue.DirectionTopleft:
+                    case NUpViewModel.PresentationDirectionValue.TopLeft:
                         nPageNo = (pageCountX * pageCountY) - ((x + 1) * pageCountY - y) + 1;
                         break;
-                    case NUpViewModel.PresentationDirectionValue.DirectionBottomleft:
+                    case NUpViewModel.PresentationDirectionValue.BottomLeft:
                         nPageNo = (x + 1) * pageCountY - y;
                         break;
-                    case NUpViewModel.PresentationDirectionValue.DirectionBottomright:
+                    case NUpViewModel.PresentationDirectionValue.BottomRight:
                         nPageNo = (pageCountX * pageCountY) - (x * pageCountY + y + 1) + 1;
                         break;
-                    case NUpViewModel.PresentationDirectionValue.DirectionRighttop:
+                    case NUpViewModel.PresentationDirectionValue.RightTop:
                         nPageNo = y * pageCountX + x + 1;
                         break;
-                    case NUpViewModel.PresentationDirectionValue.DirectionRightbottom:
+                    case NUpViewModel.PresentationDirectionValue.RightBottom:
                         nPageNo = (pageCountX * pageCountY) - ((y + 1) * pageCountX - x) + 1;
                         break;
-                    case NUpViewModel.PresentationDirectionValue.DirectionLefttop:
+                    case NUpViewModel.PresentationDirectionValue.LeftTop:
                         nPageNo = (y + 1) * pageCountX - x;
                         break;
-                    case NUpViewModel.PresentationDirectionValue.DirectionLeftbottom:
+                    case NUpViewModel.PresentationDirectionValue.LeftBottom:
                         nPageNo = (pageCountX * pageCountY) - (y * pageCountX + x + 1) + 1;
                         break;
                     default:
@@ -418,7 +418,7 @@ namespace Jalrovik.Driver.DesktopApp.Helpers.Controls
                         }
 
                     // print   Nup order table
-                    if ((nupVM.NUpBool == true) && (feedingEdgeVM.BindingEdgeBooklet == BindAllDocumentsViewModel.BookletBindingEdgeValue.None))
+                    if ((nupVM.NUpBool == true) && (feedingEdgeVM.BindingEdgeBooklet == BindAllDocumentsViewModel.BookletBindingEdgeValue.Off))
                     {
                         nupGrid = nupGrid.OrderBy(t => t.First()).ToList();
                         DrawNupArrows(nupGrid, minScale, logicalPageWidth, logicalPageHeight, PachesPerSheetX, PachesPerSheetY);
@@ -442,7 +442,7 @@ namespace Jalrovik.Driver.DesktopApp.Helpers.Controls
                             DrawGutter();
                         }
 
-                        if (feedingEdgeVM.BindingEdgeBooklet != BindAllDocumentsViewModel.BookletBindingEdgeValue.None)
+                        if (feedingEdgeVM.BindingEdgeBooklet != BindAllDocumentsViewModel.BookletBindingEdgeValue.Off)
                         {
                             DrawBookletPageNumber();
                         }
@@ -460,7 +460,7 @@ namespace Jalrovik.Driver.DesktopApp.Helpers.Controls
                         }
 
                         duplexVM = vmContainer.GetFeatureViewModel(FeatureType.Duplex) as DuplexViewModel;
-                        if (!duplexVM.Duplex.enumType.Equals(DuplexViewModel.DuplexValue.Nil) && feedingEdgeVM.BindingEdgeBooklet == BindAllDocumentsViewModel.BookletBindingEdgeValue.None)
+                        if (!duplexVM.Duplex.enumType.Equals(DuplexViewModel.DuplexValue.Nil) && feedingEdgeVM.BindingEdgeBooklet == BindAllDocumentsViewModel.BookletBindingEdgeValue.Off)
                         {
                             DrawDuplex();
                         }
@@ -506,7 +506,7 @@ namespace Jalrovik.Driver.DesktopApp.Helpers.Controls
             bool leftGutter = false;
             bool rightGutter = false;
 
-            if (feedingEdgeVM.FeedingEdge.enumType.Equals(BindAllDocumentsViewModel.FeedingEdgeValue.SmallPaper))
+            if (feedingEdgeVM.FeedingEdge.enumType.Equals(BindAllDocumentsViewModel.FeedingEdgeValue.MixedFeeding))
             {
                 nupVM = vmContainer.GetFeatureViewModel(FeatureType.NUp) as NUpViewModel;
 
@@ -521,26 +521,26 @@ namespace Jalrovik.Driver.DesktopApp.Helpers.Controls
                 {
                     if (IsSingleOrientationFeedPaper() == true)                             //single orientation
                         topGutter = true;
-                    else if (feedingEdgeVM.BindingEdgeSmallPaperPortrait == BindAllDocumentsViewModel.BindingEdgeValue.Left)
+                    else if (feedingEdgeVM.BindingEdgeSmallPaperPortrait == BindAllDocumentsViewModel.BindingEdgeValue.BindLeft)
                         leftGutter = true;
-                    else if (feedingEdgeVM.BindingEdgeSmallPaperPortrait == BindAllDocumentsViewModel.BindingEdgeValue.Top)
+                    else if (feedingEdgeVM.BindingEdgeSmallPaperPortrait == BindAllDocumentsViewModel.BindingEdgeValue.BindTop)
                         topGutter = true;
-                    else if (feedingEdgeVM.BindingEdgeSmallPaperPortrait == BindAllDocumentsViewModel.BindingEdgeValue.Right)
+                    else if (feedingEdgeVM.BindingEdgeSmallPaperPortrait == BindAllDocumentsViewModel.BindingEdgeValue.BindRight)
                         rightGutter = true;
-                    else if (feedingEdgeVM.BindingEdgeSmallPaperPortrait == BindAllDocumentsViewModel.BindingEdgeValue.Bottom)
+                    else if (feedingEdgeVM.BindingEdgeSmallPaperPortrait == BindAllDocumentsViewModel.BindingEdgeValue.BindBottom)
                         bottomGutter = true;
                 }
                 else
                 {
                     if (IsSingleOrientationFeedPaper() == true)                             //single orientation
                         leftGutter = true;
-                    else if (feedingEdgeVM.BindingEdgeSmallPaperLandscape == BindAllDocumentsViewModel.BindingEdgeValue.Left)
+                    else if (feedingEdgeVM.BindingEdgeSmallPaperLandscape == BindAllDocumentsViewModel.BindingEdgeValue.BindLeft)
                         leftGutter = true;
-                    else if (feedingEdgeVM.BindingEdgeSmallPaperLandscape == BindAllDocumentsViewModel.BindingEdgeValue.Top)
+                    else if (feedingEdgeVM.BindingEdgeSmallPaperLandscape == BindAllDocumentsViewModel.BindingEdgeValue.BindTop)
                         topGutter = true;
-                    else if (feedingEdgeVM.BindingEdgeSmallPaperLandscape == BindAllDocumentsViewModel.BindingEdgeValue.Right)
+                    else if (feedingEdgeVM.BindingEdgeSmallPaperLandscape == BindAllDocumentsViewModel.BindingEdgeValue.BindRight)
                         rightGutter = true;
-                    else if (feedingEdgeVM.BindingEdgeSmallPaperLandscape == BindAllDocumentsViewModel.BindingEdgeValue.Bottom)
+                    else if (feedingEdgeVM.BindingEdgeSmallPaperLandscape == BindAllDocumentsViewModel.BindingEdgeValue.BindBottom)
                         bottomGutter = true;
                 }
             }
@@ -550,7 +550,7 @@ namespace Jalrovik.Driver.DesktopApp.Helpers.Controls
             double px = (gx - DocumentPreview.GutterBase) / 0.01 * .125;
             double py = (gy - DocumentPreview.GutterBase) / 0.01 * .125;
 
-            if (feedingEdgeVM.FeedingEdge.enumType.Equals(BindAllDocumentsViewModel.FeedingEdgeValue.Left) || leftGutter)
+            if (feedingEdgeVM.FeedingEdge.enumType.Equals(BindAllDocumentsViewModel.FeedingEdgeValue.BindLeft) || leftGutter)
             {
                 rect.Width = 10.0;
                 rect.Height = PaperGrid.ActualHeight;
@@ -581,7 +581,7 @@ namespace Jalrovik.Driver.DesktopApp.Helpers.Controls
                     }
                 }
             }
-            else if (feedingEdgeVM.FeedingEdge.enumType.Equals(BindAllDocumentsViewModel.FeedingEdgeValue.Top) || topGutter)
+            else if (feedingEdgeVM.FeedingEdge.enumType.Equals(BindAllDocumentsViewModel.FeedingEdgeValue.BindTop) || topGutter)
             {
                 rect.Width = PaperGrid.ActualWidth;
                 rect.Height = 10.0;
@@ -612,7 +612,7 @@ namespace Jalrovik.Driver.DesktopApp.Helpers.Controls
                     }
                 }
             }
-            else if (feedingEdgeVM.FeedingEdge.enumType.Equals(BindAllDocumentsViewModel.FeedingEdgeValue.Right) || rightGutter)
+            else if (feedingEdgeVM.FeedingEdge.enumType.Equals(BindAllDocumentsViewModel.FeedingEdgeValue.BindRight) || rightGutter)
             {
                 rect.Width = 10.0;
                 rect.Height = PaperGrid.ActualHeight;
@@ -643,7 +643,7 @@ namespace Jalrovik.Driver.DesktopApp.Helpers.Controls
                     }
                 }
             }
-            else if (feedingEdgeVM.FeedingEdge.enumType.Equals(BindAllDocumentsViewModel.FeedingEdgeValue.Bottom) || bottomGutter)
+            else if (feedingEdgeVM.FeedingEdge.enumType.Equals(BindAllDocumentsViewModel.FeedingEdgeValue.BindBottom) || bottomGutter)
             {
                 rect.Width = PaperGrid.ActualWidth;
                 rect.Height = 10.0;
@@ -690,19 +690,19 @@ namespace Jalrovik.Driver.DesktopApp.Helpers.Controls
             
             StapleViewModel.StapleValue staple = stapleVM.Staple.enumType;
 
-            if (staple.Equals(StapleViewModel.StapleValue.uli))
+            if (staple.Equals(StapleViewModel.StapleValue.StapleTopLeft))
             {
                 l1.X1 = 5.0; l1.Y1 = 13.0; l1.X2 = 13.0; l1.Y2 = 5.0;
             }
-            else if (staple.Equals(StapleViewModel.StapleValue.uri))
+            else if (staple.Equals(StapleViewModel.StapleValue.StapleTopRight))
             {
                 l1.X1 = PaperGrid.ActualWidth - 5.0; l1.Y1 = 13.0; l1.X2 = PaperGrid.ActualWidth - 13.0; l1.Y2 = 5.0;
             }
-            else if (staple.Equals(StapleViewModel.StapleValue.lli))
+            else if (staple.Equals(StapleViewModel.StapleValue.StapleBottomLeft))
             {
                 l1.X1 = 5.0; l1.Y1 = PaperGrid.ActualHeight - 13.0; l1.X2 = 13.0; l1.Y2 = PaperGrid.ActualHeight - 5.0;
             }
-            else if (staple.Equals(StapleViewModel.StapleValue.lri))
+            else if (staple.Equals(StapleViewModel.StapleValue.StapleBottomRight))
             {
                 l1.X1 = PaperGrid.ActualWidth - 5.0; l1.Y1 = PaperGrid.ActualHeight - 13.0; l1.X2 = PaperGrid.ActualWidth - 13.0; l1.Y2 = PaperGrid.ActualHeight - 5.0;
             }
@@ -725,51 +725,51 @@ namespace Jalrovik.Driver.DesktopApp.Helpers.Controls
             {
                 if (IsSingleOrientationFeedPaper() == true)                             //single orientation
                     topGutter = true;
-                else if (feedingEdgeVM.BindingEdgeSmallPaperPortrait == BindAllDocumentsViewModel.BindingEdgeValue.Left)
+                else if (feedingEdgeVM.BindingEdgeSmallPaperPortrait == BindAllDocumentsViewModel.BindingEdgeValue.BindLeft)
                     leftGutter = true;
-                else if (feedingEdgeVM.BindingEdgeSmallPaperPortrait == BindAllDocumentsViewModel.BindingEdgeValue.Top)
+                else if (feedingEdgeVM.BindingEdgeSmallPaperPortrait == BindAllDocumentsViewModel.BindingEdgeValue.BindTop)
                     topGutter = true;
-                else if (feedingEdgeVM.BindingEdgeSmallPaperPortrait == BindAllDocumentsViewModel.BindingEdgeValue.Right)
+                else if (feedingEdgeVM.BindingEdgeSmallPaperPortrait == BindAllDocumentsViewModel.BindingEdgeValue.BindRight)
                     rightGutter = true;
-                else if (feedingEdgeVM.BindingEdgeSmallPaperPortrait == BindAllDocumentsViewModel.BindingEdgeValue.Bottom)
+                else if (feedingEdgeVM.BindingEdgeSmallPaperPortrait == BindAllDocumentsViewModel.BindingEdgeValue.BindBottom)
                     bottomGutter = true;
 
-                if (staple.Equals(StapleViewModel.StapleValue.center))
+                if (staple.Equals(StapleViewModel.StapleValue.SaddleStitch))
                 {
                     l1.X1 = ((PaperGrid.ActualWidth / 4) - 5.0); l1.Y1 = PaperGrid.ActualHeight / 2.0; l1.X2 = ((PaperGrid.ActualWidth / 4) + 5.0); l1.Y2 = PaperGrid.ActualHeight / 2.0;
                     l2.X1 = ((PaperGrid.ActualWidth / 4) * 3.0) - 5.0; l2.Y1 = PaperGrid.ActualHeight / 2.0;
                     l2.X2 = ((PaperGrid.ActualWidth / 4) * 3.0) + 5.0; l2.Y2 = PaperGrid.ActualHeight / 2.0;
                 }
-                else if ((!feedingEdgeVM.FeedingEdgeBool && !IsSingleOrientationFeedPaper()) || (feedingEdgeVM.FeedingEdgeBool && (feedingEdge == BindAllDocumentsViewModel.FeedingEdgeValue.Left || (feedingEdge == BindAllDocumentsViewModel.FeedingEdgeValue.SmallPaper && leftGutter))))
+                else if ((!feedingEdgeVM.FeedingEdgeBool && !IsSingleOrientationFeedPaper()) || (feedingEdgeVM.FeedingEdgeBool && (feedingEdge == BindAllDocumentsViewModel.FeedingEdgeValue.BindLeft || (feedingEdge == BindAllDocumentsViewModel.FeedingEdgeValue.MixedFeeding && leftGutter))))
                 {
-                    if (staple.Equals(StapleViewModel.StapleValue.twol) || staple.Equals(StapleViewModel.StapleValue.twolong))
+                    if (staple.Equals(StapleViewModel.StapleValue.StapleDualLeft) || staple.Equals(StapleViewModel.StapleValue.StapleDual))
                     {
                         l1.X1 = 6.0; l1.Y1 = 40.0; l1.X2 = 6.0; l1.Y2 = 50.0;
                         l2.X1 = 6.0; l2.Y1 = PaperGrid.ActualHeight - 40.0;
                         l2.X2 = 6.0; l2.Y2 = PaperGrid.ActualHeight - 50.0;
                     }
                 }
-                else if (feedingEdgeVM.FeedingEdgeBool && (feedingEdge == BindAllDocumentsViewModel.FeedingEdgeValue.Right || (feedingEdge == BindAllDocumentsViewModel.FeedingEdgeValue.SmallPaper && rightGutter)))
+                else if (feedingEdgeVM.FeedingEdgeBool && (feedingEdge == BindAllDocumentsViewModel.FeedingEdgeValue.BindRight || (feedingEdge == BindAllDocumentsViewModel.FeedingEdgeValue.MixedFeeding && rightGutter)))
                 {
-                    if (staple.Equals(StapleViewModel.StapleValue.twor))
+                    if (staple.Equals(StapleViewModel.StapleValue.StapleDualRight))
                     {
                         l1.X1 = PaperGrid.ActualWidth - 6.0; l1.Y1 = 40.0; l1.X2 = PaperGrid.ActualWidth - 6.0; l1.Y2 = 50.0;
                         l2.X1 = PaperGrid.ActualWidth - 6.0; l2.Y1 = PaperGrid.ActualHeight - 40.0;
                         l2.X2 = PaperGrid.ActualWidth - 6.0; l2.Y2 = PaperGrid.ActualHeight - 50.0;
                     }
                 }
-                else if ((!feedingEdgeVM.FeedingEdgeBool && IsSingleOrientationFeedPaper()) || (feedingEdgeVM.FeedingEdgeBool && (feedingEdge == BindAllDocumentsViewModel.FeedingEdgeValue.Top || (feedingEdge == BindAllDocumentsViewModel.FeedingEdgeValue.SmallPaper && topGutter))))
+                else if ((!feedingEdgeVM.FeedingEdgeBool && IsSingleOrientationFeedPaper()) || (feedingEdgeVM.FeedingEdgeBool && (feedingEdge == BindAllDocumentsViewModel.FeedingEdgeValue.BindTop || (feedingEdge == BindAllDocumentsViewModel.FeedingEdgeValue.MixedFeeding && topGutter))))
                 {
-                    if (staple.Equals(StapleViewModel.StapleValue.twot))
+                    if (staple.Equals(StapleViewModel.StapleValue.StapleDualTop))
                     {
                         l1.X1 = 20.0; l1.Y1 = 6.0; l1.X2 = 30.0; l1.Y2 = 6.0;
                         l2.X1 = PaperGrid.ActualWidth - 20.0; l2.Y1 = 6.0;
                         l2.X2 = PaperGrid.ActualWidth - 30.0; l2.Y2 = 6.0;
                     }
                 }
-                else if (feedingEdgeVM.FeedingEdgeBool && (feedingEdge == BindAllDocumentsViewModel.FeedingEdgeValue.Bottom || (feedingEdge == BindAllDocumentsViewModel.FeedingEdgeValue.SmallPaper && bottomGutter)))
+                else if (feedingEdgeVM.FeedingEdgeBool && (feedingEdge == BindAllDocumentsViewModel.FeedingEdgeValue.BindBottom || (feedingEdge == BindAllDocumentsViewModel.FeedingEdgeValue.MixedFeeding && bottomGutter)))
                 {
-                    if (staple.Equals(StapleViewModel.StapleValue.twob))
+                    if (staple.Equals(StapleViewModel.StapleValue.StapleDualBottom))
                     {
                         l1.X1 = 20.0; l1.Y1 = PaperGrid.ActualHeight - 6.0; l1.X2 = 30.0; l1.Y2 = PaperGrid.ActualHeight - 6.0;
                         l2.X1 = PaperGrid.ActualWidth - 20.0; l2.Y1 = PaperGrid.ActualHeight - 6.0;
@@ -781,51 +781,51 @@ namespace Jalrovik.Driver.DesktopApp.Helpers.Controls
             {
                 if (IsSingleOrientationFeedPaper() == true)                             //single orientation
                     leftGutter = true;
-                else if (feedingEdgeVM.BindingEdgeSmallPaperLandscape == BindAllDocumentsViewModel.BindingEdgeValue.Left)
+                else if (feedingEdgeVM.BindingEdgeSmallPaperLandscape == BindAllDocumentsViewModel.BindingEdgeValue.BindLeft)
                     leftGutter = true;
-                else if (feedingEdgeVM.BindingEdgeSmallPaperLandscape == BindAllDocumentsViewModel.BindingEdgeValue.Top)
+                else if (feedingEdgeVM.BindingEdgeSmallPaperLandscape == BindAllDocumentsViewModel.BindingEdgeValue.BindTop)
                     topGutter = true;
-                else if (feedingEdgeVM.BindingEdgeSmallPaperLandscape == BindAllDocumentsViewModel.BindingEdgeValue.Right)
+                else if (feedingEdgeVM.BindingEdgeSmallPaperLandscape == BindAllDocumentsViewModel.BindingEdgeValue.BindRight)
                     rightGutter = true;
-                else if (feedingEdgeVM.BindingEdgeSmallPaperLandscape == BindAllDocumentsViewModel.BindingEdgeValue.Bottom)
+                else if (feedingEdgeVM.BindingEdgeSmallPaperLandscape == BindAllDocumentsViewModel.BindingEdgeValue.BindBottom)
                     bottomGutter = true;
 
-                if (staple.Equals(StapleViewModel.StapleValue.center))
+                if (staple.Equals(StapleViewModel.StapleValue.SaddleStitch))
                 {
                     l1.X1 = PaperGrid.ActualWidth / 2.0; l1.Y1 = (PaperGrid.ActualHeight / 4.0) - 5.0; l1.X2 = PaperGrid.ActualWidth / 2.0; l1.Y2 = (PaperGrid.ActualHeight / 4.0) + 5.0;
                     l2.X1 = PaperGrid.ActualWidth / 2.0; l2.Y1 = (PaperGrid.ActualHeight / 4.0) * 3.0 - 5.0;
                     l2.X2 = PaperGrid.ActualWidth / 2.0; l2.Y2 = (PaperGrid.ActualHeight / 4.0) * 3.0 + 5.0;
                 }
-                else if ((!feedingEdgeVM.FeedingEdgeBool && !IsSingleOrientationFeedPaper()) || (feedingEdgeVM.FeedingEdgeBool && (feedingEdge == BindAllDocumentsViewModel.FeedingEdgeValue.Top || (feedingEdge == BindAllDocumentsViewModel.FeedingEdgeValue.SmallPaper && topGutter))))
+                else if ((!feedingEdgeVM.FeedingEdgeBool && !IsSingleOrientationFeedPaper()) || (feedingEdgeVM.FeedingEdgeBool && (feedingEdge == BindAllDocumentsViewModel.FeedingEdgeValue.BindTop || (feedingEdge == BindAllDocumentsViewModel.FeedingEdgeValue.MixedFeeding && topGutter))))
                 {
-                    if (staple.Equals(StapleViewModel.StapleValue.twot) || staple.Equals(StapleViewModel.StapleValue.twolong))
+                    if (staple.Equals(StapleViewModel.StapleValue.StapleDualTop) || staple.Equals(StapleViewModel.StapleValue.StapleDual))
                     {
                         l1.X1 = 40.0; l1.Y1 = 6.0; l1.X2 = 50.0; l1.Y2 = 6.0;
                         l2.X1 = PaperGrid.ActualWidth - 40.0; l2.Y1 = 6.0;
                         l2.X2 = PaperGrid.ActualWidth - 50.0; l2.Y2 = 6.0;
                     }
                 }
-                else if (feedingEdgeVM.FeedingEdgeBool && (feedingEdge == BindAllDocumentsViewModel.FeedingEdgeValue.Bottom || (feedingEdge == BindAllDocumentsViewModel.FeedingEdgeValue.SmallPaper && bottomGutter)))
+                else if (feedingEdgeVM.FeedingEdgeBool && (feedingEdge == BindAllDocumentsViewModel.FeedingEdgeValue.BindBottom || (feedingEdge == BindAllDocumentsViewModel.FeedingEdgeValue.MixedFeeding && bottomGutter)))
                 {
-                    if (staple.Equals(StapleViewModel.StapleValue.twob))
+                    if (staple.Equals(StapleViewModel.StapleValue.StapleDualBottom))
                     {
                         l1.X1 = 40.0; l1.Y1 = PaperGrid.ActualHeight - 6.0; l1.X2 = 50.0; l1.Y2 = PaperGrid.ActualHeight - 6.0;
                         l2.X1 = PaperGrid.ActualWidth - 40.0; l2.Y1 = PaperGrid.ActualHeight - 6.0;
                         l2.X2 = PaperGrid.ActualWidth - 50.0; l2.Y2 = PaperGrid.ActualHeight - 6.0;
                     }
                 }
-                else if ((!feedingEdgeVM.FeedingEdgeBool && IsSingleOrientationFeedPaper()) || (feedingEdgeVM.FeedingEdgeBool && (feedingEdge == BindAllDocumentsViewModel.FeedingEdgeValue.Left || (feedingEdge == BindAllDocumentsViewModel.FeedingEdgeValue.SmallPaper && leftGutter))))
+                else if ((!feedingEdgeVM.FeedingEdgeBool && IsSingleOrientationFeedPaper()) || (feedingEdgeVM.FeedingEdgeBool && (feedingEdge == BindAllDocumentsViewModel.FeedingEdgeValue.BindLeft || (feedingEdge == BindAllDocumentsViewModel.FeedingEdgeValue.MixedFeeding && leftGutter))))
                 {
-                    if (staple.Equals(StapleViewModel.StapleValue.twol))
+                    if (staple.Equals(StapleViewModel.StapleValue.StapleDualLeft))
                     {
                         l1.X1 = 6.0; l1.Y1 = 20.0; l1.X2 = 6.0; l1.Y2 = 30.0;
                         l2.X1 = 6.0; l2.Y1 = PaperGrid.ActualHeight - 20.0;
                         l2.X2 = 6.0; l2.Y2 = PaperGrid.ActualHeight - 30.0;
                     }
                 }
-                else if (feedingEdgeVM.FeedingEdgeBool && (feedingEdge == BindAllDocumentsViewModel.FeedingEdgeValue.Right || (feedingEdge == BindAllDocumentsViewModel.FeedingEdgeValue.SmallPaper && rightGutter)))
+                else if (feedingEdgeVM.FeedingEdgeBool && (feedingEdge == BindAllDocumentsViewModel.FeedingEdgeValue.BindRight || (feedingEdge == BindAllDocumentsViewModel.FeedingEdgeValue.MixedFeeding && rightGutter)))
                 {
-                    if (staple.Equals(StapleViewModel.StapleValue.twor))
+                    if (staple.Equals(StapleViewModel.StapleValue.StapleDualRight))
                     {
                         l1.X1 = PaperGrid.ActualWidth - 6.0; l1.Y1 = 20.0; l1.X2 = PaperGrid.ActualWidth - 6.0; l1.Y2 = 30.0;
                         l2.X1 = PaperGrid.ActualWidth - 6.0; l2.Y1 = PaperGrid.ActualHeight - 20.0;
@@ -878,42 +878,42 @@ namespace Jalrovik.Driver.DesktopApp.Helpers.Controls
                 {
                     if (IsSingleOrientationFeedPaper() == true)                         //single orientation
                         onTop = true;
-                    else if (feedingEdgeVM.BindingEdgeSmallPaperPortrait == BindAllDocumentsViewModel.BindingEdgeValue.Left)
+                    else if (feedingEdgeVM.BindingEdgeSmallPaperPortrait == BindAllDocumentsViewModel.BindingEdgeValue.BindLeft)
                         onLeft = true;
-                    else if (feedingEdgeVM.BindingEdgeSmallPaperPortrait == BindAllDocumentsViewModel.BindingEdgeValue.Top)
+                    else if (feedingEdgeVM.BindingEdgeSmallPaperPortrait == BindAllDocumentsViewModel.BindingEdgeValue.BindTop)
                         onTop = true;
-                    else if (feedingEdgeVM.BindingEdgeSmallPaperPortrait == BindAllDocumentsViewModel.BindingEdgeValue.Right)
+                    else if (feedingEdgeVM.BindingEdgeSmallPaperPortrait == BindAllDocumentsViewModel.BindingEdgeValue.BindRight)
                         onRight = true;
-                    else if (feedingEdgeVM.BindingEdgeSmallPaperPortrait == BindAllDocumentsViewModel.BindingEdgeValue.Bottom)
+                    else if (feedingEdgeVM.BindingEdgeSmallPaperPortrait == BindAllDocumentsViewModel.BindingEdgeValue.BindBottom)
                         onBottom = true;
 
-                    if (punchVM.Punch.enumType.Equals(PunchViewModel.PunchValue.TwoHoles))
+                    if (punchVM.Punch.enumType.Equals(PunchViewModel.PunchValue.TwoHole))
                     {
                         ellip2.StrokeThickness = ellip1.StrokeThickness = 1d;
                         ellip2.Stroke = ellip1.Stroke = Brushes.Black;
                         ellip2.Fill = ellip1.Fill = Brushes.White;
-                        if ((!feedingEdgeVM.FeedingEdgeBool && !IsSingleOrientationFeedPaper()) || (feedingEdgeVM.FeedingEdgeBool && (feedingEdgeVM.FeedingEdge.enumType == BindAllDocumentsViewModel.FeedingEdgeValue.Left || (feedingEdgeVM.FeedingEdge.enumType == BindAllDocumentsViewModel.FeedingEdgeValue.SmallPaper && onLeft))))
+                        if ((!feedingEdgeVM.FeedingEdgeBool && !IsSingleOrientationFeedPaper()) || (feedingEdgeVM.FeedingEdgeBool && (feedingEdgeVM.FeedingEdge.enumType == BindAllDocumentsViewModel.FeedingEdgeValue.BindLeft || (feedingEdgeVM.FeedingEdge.enumType == BindAllDocumentsViewModel.FeedingEdgeValue.MixedFeeding && onLeft))))
                         {
                             Canvas.SetTop(ellip1, PaperGrid.ActualHeight / 2.0 - 20.0);
                             Canvas.SetLeft(ellip1, 4.0);
                             Canvas.SetTop(ellip2, PaperGrid.ActualHeight / 2.0 + 16.0);
                             Canvas.SetLeft(ellip2, 4.0);
                         }
-                        else if (feedingEdgeVM.FeedingEdgeBool && (feedingEdgeVM.FeedingEdge.enumType == BindAllDocumentsViewModel.FeedingEdgeValue.Right || (feedingEdgeVM.FeedingEdge.enumType == BindAllDocumentsViewModel.FeedingEdgeValue.SmallPaper && onRight)))
+                        else if (feedingEdgeVM.FeedingEdgeBool && (feedingEdgeVM.FeedingEdge.enumType == BindAllDocumentsViewModel.FeedingEdgeValue.BindRight || (feedingEdgeVM.FeedingEdge.enumType == BindAllDocumentsViewModel.FeedingEdgeValue.MixedFeeding && onRight)))
                         {
                             Canvas.SetTop(ellip1, PaperGrid.ActualHeight / 2.0 - 20.0);
                             Canvas.SetLeft(ellip1, PaperGrid.ActualWidth - 10.0);
                             Canvas.SetTop(ellip2, PaperGrid.ActualHeight / 2.0 + 16.0);
                             Canvas.SetLeft(ellip2, PaperGrid.ActualWidth - 10.0);
                         }
-                        else if ((!feedingEdgeVM.FeedingEdgeBool && IsSingleOrientationFeedPaper()) || (feedingEdgeVM.FeedingEdgeBool && (feedingEdgeVM.FeedingEdge.enumType == BindAllDocumentsViewModel.FeedingEdgeValue.Top || (feedingEdgeVM.FeedingEdge.enumType == BindAllDocumentsViewModel.FeedingEdgeValue.SmallPaper && onTop))))
+                        else if ((!feedingEdgeVM.FeedingEdgeBool && IsSingleOrientationFeedPaper()) || (feedingEdgeVM.FeedingEdgeBool && (feedingEdgeVM.FeedingEdge.enumType == BindAllDocumentsViewModel.FeedingEdgeValue.BindTop || (feedingEdgeVM.FeedingEdge.enumType == BindAllDocumentsViewModel.FeedingEdgeValue.MixedFeeding && onTop))))
                         {
                             Canvas.SetTop(ellip1, 4.0);
                             Canvas.SetLeft(ellip1, PaperGrid.ActualWidth / 2.0 - 15.0);
                             Canvas.SetTop(ellip2, 4.0);
                             Canvas.SetLeft(ellip2, PaperGrid.ActualWidth / 2.0 + 11.0);
                         }
-                        else if (feedingEdgeVM.FeedingEdgeBool && (feedingEdgeVM.FeedingEdge.enumType == BindAllDocumentsViewModel.FeedingEdgeValue.Bottom || (feedingEdgeVM.FeedingEdge.enumType == BindAllDocumentsViewModel.FeedingEdgeValue.SmallPaper && onBottom)))
+                        else if (feedingEdgeVM.FeedingEdgeBool && (feedingEdgeVM.FeedingEdge.enumType == BindAllDocumentsViewModel.FeedingEdgeValue.BindBottom || (feedingEdgeVM.FeedingEdge.enumType == BindAllDocumentsViewModel.FeedingEdgeValue.MixedFeeding && onBottom)))
                         {
                             Canvas.SetTop(ellip1, PaperGrid.ActualHeight - 10.0);
                             Canvas.SetLeft(ellip1, PaperGrid.ActualWidth / 2.0 - 15.0);
@@ -921,12 +921,12 @@ namespace Jalrovik.Driver.DesktopApp.Helpers.Controls
                             Canvas.SetLeft(ellip2, PaperGrid.ActualWidth / 2.0 + 11.0);
                         }
                     }
-                    else if (punchVM.Punch.enumType.Equals(PunchViewModel.PunchValue.ThreeHoles))
+                    else if (punchVM.Punch.enumType.Equals(PunchViewModel.PunchValue.ThreeHole))
                     {
                         ellip3.StrokeThickness = ellip2.StrokeThickness = ellip1.StrokeThickness = 1.0;
                         ellip3.Stroke = ellip2.Stroke = ellip1.Stroke = Brushes.Black;
                         ellip3.Fill = ellip2.Fill = ellip1.Fill = Brushes.White;
-                        if ((!feedingEdgeVM.FeedingEdgeBool && !IsSingleOrientationFeedPaper()) || (feedingEdgeVM.FeedingEdgeBool && (feedingEdgeVM.FeedingEdge.enumType == BindAllDocumentsViewModel.FeedingEdgeValue.Left || (feedingEdgeVM.FeedingEdge.enumType == BindAllDocumentsViewModel.FeedingEdgeValue.SmallPaper && onLeft))))
+                        if ((!feedingEdgeVM.FeedingEdgeBool && !IsSingleOrientationFeedPaper()) || (feedingEdgeVM.FeedingEdgeBool && (feedingEdgeVM.FeedingEdge.enumType == BindAllDocumentsViewModel.FeedingEdgeValue.BindLeft || (feedingEdgeVM.FeedingEdge.enumType == BindAllDocumentsViewModel.FeedingEdgeValue.MixedFeeding && onLeft))))
                         {
                             Canvas.SetTop(ellip1, PaperGrid.ActualHeight / 2.0 - 43.0);
                             Canvas.SetLeft(ellip1, 4.0);
@@ -935,7 +935,7 @@ namespace Jalrovik.Driver.DesktopApp.Helpers.Controls
                             Canvas.SetTop(ellip3, PaperGrid.ActualHeight / 2.0 + 39.0);
                             Canvas.SetLeft(ellip3, 4.0);
                         }
-                        else if (feedingEdgeVM.FeedingEdgeBool && (feedingEdgeVM.FeedingEdge.enumType == BindAllDocumentsViewModel.FeedingEdgeValue.Right || (feedingEdgeVM.FeedingEdge.enumType == BindAllDocumentsViewModel.FeedingEdgeValue.SmallPaper && onRight)))
+                        else if (feedingEdgeVM.FeedingEdgeBool && (feedingEdgeVM.FeedingEdge.enumType == BindAllDocumentsViewModel.FeedingEdgeValue.BindRight || (feedingEdgeVM.FeedingEdge.enumType == BindAllDocumentsViewModel.FeedingEdgeValue.MixedFeeding && onRight)))
                         {
                             Canvas.SetTop(ellip1, PaperGrid.ActualHeight / 2.0 - 43.0);
                             Canvas.SetLeft(ellip1, PaperGrid.ActualWidth - 10.0);
@@ -944,7 +944,7 @@ namespace Jalrovik.Driver.DesktopApp.Helpers.Controls
                             Canvas.SetTop(ellip3, PaperGrid.ActualHeight / 2.0 + 39.0);
                             Canvas.SetLeft(ellip3, PaperGrid.ActualWidth - 10.0);
                         }
-                        else if ((!feedingEdgeVM.FeedingEdgeBool && IsSingleOrientationFeedPaper()) || (feedingEdgeVM.FeedingEdgeBool && (feedingEdgeVM.FeedingEdge.enumType == BindAllDocumentsViewModel.FeedingEdgeValue.Top || (feedingEdgeVM.FeedingEdge.enumType == BindAllDocumentsViewModel.FeedingEdgeValue.SmallPaper && onTop))))
+                        else if ((!feedingEdgeVM.FeedingEdgeBool && IsSingleOrientationFeedPaper()) || (feedingEdgeVM.FeedingEdgeBool && (feedingEdgeVM.FeedingEdge.enumType == BindAllDocumentsViewModel.FeedingEdgeValue.BindTop || (feedingEdgeVM.FeedingEdge.enumType == BindAllDocumentsViewModel.FeedingEdgeValue.MixedFeeding && onTop))))
                         {
                             Canvas.SetTop(ellip1, 4.0);
                             Canvas.SetLeft(ellip1, PaperGrid.ActualWidth / 2.0 - 37.0);
@@ -953,7 +953,7 @@ namespace Jalrovik.Driver.DesktopApp.Helpers.Controls
                             Canvas.SetTop(ellip3, 4.0);
                             Canvas.SetLeft(ellip3, PaperGrid.ActualWidth / 2.0 + 33.0);
                         }
-                        else if (feedingEdgeVM.FeedingEdgeBool && (feedingEdgeVM.FeedingEdge.enumType == BindAllDocumentsViewModel.FeedingEdgeValue.Bottom || (feedingEdgeVM.FeedingEdge.enumType == BindAllDocumentsViewModel.FeedingEdgeValue.SmallPaper && onBottom)))
+                        else if (feedingEdgeVM.FeedingEdgeBool && (feedingEdgeVM.FeedingEdge.enumType == BindAllDocumentsViewModel.FeedingEdgeValue.BindBottom || (feedingEdgeVM.FeedingEdge.enumType == BindAllDocumentsViewModel.FeedingEdgeValue.MixedFeeding && onBottom)))
                         {
                             Canvas.SetTop(ellip1, PaperGrid.ActualHeight - 10.0);
                             Canvas.SetLeft(ellip1, PaperGrid.ActualWidth / 2.0 - 37.0);
@@ -963,12 +963,12 @@ namespace Jalrovik.Driver.DesktopApp.Helpers.Controls
                             Canvas.SetLeft(ellip3, PaperGrid.ActualWidth / 2.0 + 33.0);
                         }
                     }
-                    else if (punchVM.Punch.enumType.Equals(PunchViewModel.PunchValue.FourHoles))
+                    else if (punchVM.Punch.enumType.Equals(PunchViewModel.PunchValue.FourHole))
                     {
                         ellip4.StrokeThickness = ellip3.StrokeThickness = ellip2.StrokeThickness = ellip1.StrokeThickness = 1.0;
                         ellip4.Stroke = ellip3.Stroke = ellip2.Stroke = ellip1.Stroke = Brushes.Black;
                         ellip4.Fill = ellip3.Fill = ellip2.Fill = ellip1.Fill = Brushes.White;
-                        if ((!feedingEdgeVM.FeedingEdgeBool && !IsSingleOrientationFeedPaper()) || (feedingEdgeVM.FeedingEdgeBool && (feedingEdgeVM.FeedingEdge.enumType == BindAllDocumentsViewModel.FeedingEdgeValue.Left || (feedingEdgeVM.FeedingEdge.enumType == BindAllDocumentsViewModel.FeedingEdgeValue.SmallPaper && onLeft))))
+                        if ((!feedingEdgeVM.FeedingEdgeBool && !IsSingleOrientationFeedPaper()) || (feedingEdgeVM.FeedingEdgeBool && (feedingEdgeVM.FeedingEdge.enumType == BindAllDocumentsViewModel.FeedingEdgeValue.BindLeft || (feedingEdgeVM.FeedingEdge.enumType == BindAllDocumentsViewModel.FeedingEdgeValue.MixedFeeding && onLeft))))
                         {
                             Canvas.SetTop(ellip1, PaperGrid.ActualHeight / 2.0 - 49.0);
                             Canvas.SetLeft(ellip1, 4.0);
@@ -979,7 +979,7 @@ namespace Jalrovik.Driver.DesktopApp.Helpers.Controls
                             Canvas.SetTop(ellip4, PaperGrid.ActualHeight / 2.0 + 45.0);
                             Canvas.SetLeft(ellip4, 4.0);
                         }
-                        else if (feedingEdgeVM.FeedingEdgeBool && (feedingEdgeVM.FeedingEdge.enumType == BindAllDocumentsViewModel.FeedingEdgeValue.Right || (feedingEdgeVM.FeedingEdge.enumType == BindAllDocumentsViewModel.FeedingEdgeValue.SmallPaper && onRight)))
+                        else if (feedingEdgeVM.FeedingEdgeBool && (feedingEdgeVM.FeedingEdge.enumType == BindAllDocumentsViewModel.FeedingEdgeValue.BindRight || (feedingEdgeVM.FeedingEdge.enumType == BindAllDocumentsViewModel.FeedingEdgeValue.MixedFeeding && onRight)))
                         {
                             Canvas.SetTop(ellip1, PaperGrid.ActualHeight / 2.0 - 49.0);
                             Canvas.SetLeft(ellip1, PaperGrid.ActualWidth - 10.0);
@@ -990,7 +990,7 @@ namespace Jalrovik.Driver.DesktopApp.Helpers.Controls
                             Canvas.SetTop(ellip4, PaperGrid.ActualHeight / 2.0 + 45.0);
                             Canvas.SetLeft(ellip4, PaperGrid.ActualWidth - 10.0);
                         }
-                        else if ((!feedingEdgeVM.FeedingEdgeBool && IsSingleOrientationFeedPaper()) || (feedingEdgeVM.FeedingEdgeBool && (feedingEdgeVM.FeedingEdge.enumType == BindAllDocumentsViewModel.FeedingEdgeValue.Top || (feedingEdgeVM.FeedingEdge.enumType == BindAllDocumentsViewModel.FeedingEdgeValue.SmallPaper && onTop))))
+                        else if ((!feedingEdgeVM.FeedingEdgeBool && IsSingleOrientationFeedPaper()) || (feedingEdgeVM.FeedingEdgeBool && (feedingEdgeVM.FeedingEdge.enumType == BindAllDocumentsViewModel.FeedingEdgeValue.BindTop || (feedingEdgeVM.FeedingEdge.enumType == BindAllDocumentsViewModel.FeedingEdgeValue.MixedFeeding && onTop))))
                         {
                             Canvas.SetTop(ellip1, 4.0);
                             Canvas.SetLeft(ellip1, PaperGrid.ActualWidth / 2.0 - 40.0);
@@ -1001,7 +1001,7 @@ namespace Jalrovik.Driver.DesktopApp.Helpers.Controls
                             Canvas.SetTop(ellip4, 4.0);
                             Canvas.SetLeft(ellip4, PaperGrid.ActualWidth / 2.0 + 36.0);
                         }
-                        else if (feedingEdgeVM.FeedingEdgeBool && (feedingEdgeVM.FeedingEdge.enumType == BindAllDocumentsViewModel.FeedingEdgeValue.Bottom || (feedingEdgeVM.FeedingEdge.enumType == BindAllDocumentsViewModel.FeedingEdgeValue.SmallPaper && onBottom)))
+                        else if (feedingEdgeVM.FeedingEdgeBool && (feedingEdgeVM.FeedingEdge.enumType == BindAllDocumentsViewModel.FeedingEdgeValue.BindBottom || (feedingEdgeVM.FeedingEdge.enumType == BindAllDocumentsViewModel.FeedingEdgeValue.MixedFeeding && onBottom)))
                         {
                             Canvas.SetTop(ellip1, PaperGrid.ActualHeight - 10.0);
                             Canvas.SetLeft(ellip1, PaperGrid.ActualWidth / 2.0 - 40.0);
@@ -1018,42 +1018,42 @@ namespace Jalrovik.Driver.DesktopApp.Helpers.Controls
                 {
                     if (IsSingleOrientationFeedPaper() == true)                         //single orientation
                         onLeft = true;
-                    else if (feedingEdgeVM.BindingEdgeSmallPaperLandscape == BindAllDocumentsViewModel.BindingEdgeValue.Left)
+                    else if (feedingEdgeVM.BindingEdgeSmallPaperLandscape == BindAllDocumentsViewModel.BindingEdgeValue.BindLeft)
                         onLeft = true;
-                    else if (feedingEdgeVM.BindingEdgeSmallPaperLandscape == BindAllDocumentsViewModel.BindingEdgeValue.Top)
+                    else if (feedingEdgeVM.BindingEdgeSmallPaperLandscape == BindAllDocumentsViewModel.BindingEdgeValue.BindTop)
                         onTop = true;
-                    else if (feedingEdgeVM.BindingEdgeSmallPaperLandscape == BindAllDocumentsViewModel.BindingEdgeValue.Right)
+                    else if (feedingEdgeVM.BindingEdgeSmallPaperLandscape == BindAllDocumentsViewModel.BindingEdgeValue.BindRight)
                         onRight = true;
-                    else if (feedingEdgeVM.BindingEdgeSmallPaperLandscape == BindAllDocumentsViewModel.BindingEdgeValue.Bottom)
+                    else if (feedingEdgeVM.BindingEdgeSmallPaperLandscape == BindAllDocumentsViewModel.BindingEdgeValue.BindBottom)
                         onBottom = true;
 
-                    if (punchVM.Punch.enumType.Equals(PunchViewModel.PunchValue.TwoHoles))
+                    if (punchVM.Punch.enumType.Equals(PunchViewModel.PunchValue.TwoHole))
                     {
                         ellip2.StrokeThickness = ellip1.StrokeThickness = 1d;
                         ellip2.Stroke = ellip1.Stroke = Brushes.Black;
                         ellip2.Fill = ellip1.Fill = Brushes.White;
-                        if ((!feedingEdgeVM.FeedingEdgeBool && !IsSingleOrientationFeedPaper()) || (feedingEdgeVM.FeedingEdgeBool && (feedingEdgeVM.FeedingEdge.enumType == BindAllDocumentsViewModel.FeedingEdgeValue.Top || (feedingEdgeVM.FeedingEdge.enumType == BindAllDocumentsViewModel.FeedingEdgeValue.SmallPaper && onTop))))
+                        if ((!feedingEdgeVM.FeedingEdgeBool && !IsSingleOrientationFeedPaper()) || (feedingEdgeVM.FeedingEdgeBool && (feedingEdgeVM.FeedingEdge.enumType == BindAllDocumentsViewModel.FeedingEdgeValue.BindTop || (feedingEdgeVM.FeedingEdge.enumType == BindAllDocumentsViewModel.FeedingEdgeValue.MixedFeeding && onTop))))
                         {
                             Canvas.SetTop(ellip1, 4.0);
                             Canvas.SetLeft(ellip1, PaperGrid.ActualWidth / 2.0 - 20.0);
                             Canvas.SetTop(ellip2, 4.0);
                             Canvas.SetLeft(ellip2, PaperGrid.ActualWidth / 2.0 + 16.0);
                         }
-                        else if (feedingEdgeVM.FeedingEdgeBool && (feedingEdgeVM.FeedingEdge.enumType == BindAllDocumentsViewModel.FeedingEdgeValue.Bottom || (feedingEdgeVM.FeedingEdge.enumType == BindAllDocumentsViewModel.FeedingEdgeValue.SmallPaper && onBottom)))
+                        else if (feedingEdgeVM.FeedingEdgeBool && (feedingEdgeVM.FeedingEdge.enumType == BindAllDocumentsViewModel.FeedingEdgeValue.BindBottom || (feedingEdgeVM.FeedingEdge.enumType == BindAllDocumentsViewModel.FeedingEdgeValue.MixedFeeding && onBottom)))
                         {
                             Canvas.SetTop(ellip1, PaperGrid.ActualHeight - 10.0);
                             Canvas.SetLeft(ellip1, PaperGrid.ActualWidth / 2.0 - 20.0);
                             Canvas.SetTop(ellip2, PaperGrid.ActualHeight - 10.0);
                             Canvas.SetLeft(ellip2, PaperGrid.ActualWidth / 2.0 + 16.0);
                         }
-                        else if ((!feedingEdgeVM.FeedingEdgeBool && IsSingleOrientationFeedPaper()) || (feedingEdgeVM.FeedingEdgeBool && (feedingEdgeVM.FeedingEdge.enumType == BindAllDocumentsViewModel.FeedingEdgeValue.Left || (feedingEdgeVM.FeedingEdge.enumType == BindAllDocumentsViewModel.FeedingEdgeValue.SmallPaper && onLeft))))
+                        else if ((!feedingEdgeVM.FeedingEdgeBool && IsSingleOrientationFeedPaper()) || (feedingEdgeVM.FeedingEdgeBool && (feedingEdgeVM.FeedingEdge.enumType == BindAllDocumentsViewModel.FeedingEdgeValue.BindLeft || (feedingEdgeVM.FeedingEdge.enumType == BindAllDocumentsViewModel.FeedingEdgeValue.MixedFeeding && onLeft))))
                         {
                             Canvas.SetTop(ellip1, PaperGrid.ActualHeight / 2.0 - 15.0);
                             Canvas.SetLeft(ellip1, 4.0);
                             Canvas.SetTop(ellip2, PaperGrid.ActualHeight / 2.0 + 11.0);
                             Canvas.SetLeft(ellip2, 4.0);
                         }
-                        else if (feedingEdgeVM.FeedingEdgeBool && (feedingEdgeVM.FeedingEdge.enumType == BindAllDocumentsViewModel.FeedingEdgeValue.Right || (feedingEdgeVM.FeedingEdge.enumType == BindAllDocumentsViewModel.FeedingEdgeValue.SmallPaper && onRight)))
+                        else if (feedingEdgeVM.FeedingEdgeBool && (feedingEdgeVM.FeedingEdge.enumType == BindAllDocumentsViewModel.FeedingEdgeValue.BindRight || (feedingEdgeVM.FeedingEdge.enumType == BindAllDocumentsViewModel.FeedingEdgeValue.MixedFeeding && onRight)))
                         {
                             Canvas.SetTop(ellip1, PaperGrid.ActualHeight / 2.0 - 15.0);
                             Canvas.SetLeft(ellip1, PaperGrid.ActualWidth - 10.0);
@@ -1061,12 +1061,12 @@ namespace Jalrovik.Driver.DesktopApp.Helpers.Controls
                             Canvas.SetLeft(ellip2, PaperGrid.ActualWidth - 10.0);
                         }
                     }
-                    else if (punchVM.Punch.enumType.Equals(PunchViewModel.PunchValue.ThreeHoles))
+                    else if (punchVM.Punch.enumType.Equals(PunchViewModel.PunchValue.ThreeHole))
                     {
                         ellip3.StrokeThickness = ellip2.StrokeThickness = ellip1.StrokeThickness = 1d;
                         ellip3.Stroke = ellip2.Stroke = ellip1.Stroke = Brushes.Black;
                         ellip3.Fill = ellip2.Fill = ellip1.Fill = Brushes.White;
-                        if ((!feedingEdgeVM.FeedingEdgeBool && !IsSingleOrientationFeedPaper()) || (feedingEdgeVM.FeedingEdgeBool && (feedingEdgeVM.FeedingEdge.enumType == BindAllDocumentsViewModel.FeedingEdgeValue.Top || (feedingEdgeVM.FeedingEdge.enumType == BindAllDocumentsViewModel.FeedingEdgeValue.SmallPaper && onTop))))
+                        if ((!feedingEdgeVM.FeedingEdgeBool && !IsSingleOrientationFeedPaper()) || (feedingEdgeVM.FeedingEdgeBool && (feedingEdgeVM.FeedingEdge.enumType == BindAllDocumentsViewModel.FeedingEdgeValue.BindTop || (feedingEdgeVM.FeedingEdge.enumType == BindAllDocumentsViewModel.FeedingEdgeValue.MixedFeeding && onTop))))
                         {
                             Canvas.SetTop(ellip1, 4.0);
                             Canvas.SetLeft(ellip1, PaperGrid.ActualWidth / 2.0 - 43.0);
@@ -1075,7 +1075,7 @@ namespace Jalrovik.Driver.DesktopApp.Helpers.Controls
                             Canvas.SetTop(ellip3, 4.0);
                             Canvas.SetLeft(ellip3, PaperGrid.ActualWidth / 2.0 + 39.0);
                         }
-                        else if (feedingEdgeVM.FeedingEdgeBool && (feedingEdgeVM.FeedingEdge.enumType == BindAllDocumentsViewModel.FeedingEdgeValue.Bottom || (feedingEdgeVM.FeedingEdge.enumType == BindAllDocumentsViewModel.FeedingEdgeValue.SmallPaper && onBottom)))
+                        else if (feedingEdgeVM.FeedingEdgeBool && (feedingEdgeVM.FeedingEdge.enumType == BindAllDocumentsViewModel.FeedingEdgeValue.BindBottom || (feedingEdgeVM.FeedingEdge.enumType == BindAllDocumentsViewModel.FeedingEdgeValue.MixedFeeding && onBottom)))
                         {
                             Canvas.SetTop(ellip1, PaperGrid.ActualHeight - 10.0);
                             Canvas.SetLeft(ellip1, PaperGrid.ActualWidth / 2.0 - 43.0);
@@ -1084,7 +1084,7 @@ namespace Jalrovik.Driver.DesktopApp.Helpers.Controls
                             Canvas.SetTop(ellip3, PaperGrid.ActualHeight - 10.0);
                             Canvas.SetLeft(ellip3, PaperGrid.ActualWidth / 2.0 + 39.0);
                         }
-                        else if ((!feedingEdgeVM.FeedingEdgeBool && IsSingleOrientationFeedPaper()) || (feedingEdgeVM.FeedingEdgeBool && (feedingEdgeVM.FeedingEdge.enumType == BindAllDocumentsViewModel.FeedingEdgeValue.Left || (feedingEdgeVM.FeedingEdge.enumType == BindAllDocumentsViewModel.FeedingEdgeValue.SmallPaper && onLeft))))
+                        else if ((!feedingEdgeVM.FeedingEdgeBool && IsSingleOrientationFeedPaper()) || (feedingEdgeVM.FeedingEdgeBool && (feedingEdgeVM.FeedingEdge.enumType == BindAllDocumentsViewModel.FeedingEdgeValue.BindLeft || (feedingEdgeVM.FeedingEdge.enumType == BindAllDocumentsViewModel.FeedingEdgeValue.MixedFeeding && onLeft))))
                         {
                             Canvas.SetTop(ellip1, PaperGrid.ActualHeight / 2.0 - 37.0);
                             Canvas.SetLeft(ellip1, 4.0);
@@ -1093,7 +1093,7 @@ namespace Jalrovik.Driver.DesktopApp.Helpers.Controls
                             Canvas.SetTop(ellip3, PaperGrid.ActualHeight / 2.0 + 33.0);
                             Canvas.SetLeft(ellip3, 4.0);
                         }
-                        else if (feedingEdgeVM.FeedingEdgeBool && (feedingEdgeVM.FeedingEdge.enumType == BindAllDocumentsViewModel.FeedingEdgeValue.Right || (feedingEdgeVM.FeedingEdge.enumType == BindAllDocumentsViewModel.FeedingEdgeValue.SmallPaper && onRight)))
+                        else if (feedingEdgeVM.FeedingEdgeBool && (feedingEdgeVM.FeedingEdge.enumType == BindAllDocumentsViewModel.FeedingEdgeValue.BindRight || (feedingEdgeVM.FeedingEdge.enumType == BindAllDocumentsViewModel.FeedingEdgeValue.MixedFeeding && onRight)))
                         {
                             Canvas.SetTop(ellip1, PaperGrid.ActualHeight / 2.0 - 37.0);
                             Canvas.SetLeft(ellip1, PaperGrid.ActualWidth - 10.0);
@@ -1103,12 +1103,12 @@ namespace Jalrovik.Driver.DesktopApp.Helpers.Controls
                             Canvas.SetLeft(ellip3, PaperGrid.ActualWidth - 10.0);
                         }
                     }
-                    else if (punchVM.Punch.enumType.Equals(PunchViewModel.PunchValue.FourHoles))
+                    else if (punchVM.Punch.enumType.Equals(PunchViewModel.PunchValue.FourHole))
                     {
                         ellip4.StrokeThickness = ellip3.StrokeThickness = ellip2.StrokeThickness = ellip1.StrokeThickness = 1.0;
                         ellip4.Stroke = ellip3.Stroke = ellip2.Stroke = ellip1.Stroke = Brushes.Black;
                         ellip4.Fill = ellip3.Fill = ellip2.Fill = ellip1.Fill = Brushes.White;
-                        if ((!feedingEdgeVM.FeedingEdgeBool && !IsSingleOrientationFeedPaper()) || (feedingEdgeVM.FeedingEdgeBool && (feedingEdgeVM.FeedingEdge.enumType == BindAllDocumentsViewModel.FeedingEdgeValue.Top || (feedingEdgeVM.FeedingEdge.enumType == BindAllDocumentsViewModel.FeedingEdgeValue.SmallPaper && onTop))))
+                        if ((!feedingEdgeVM.FeedingEdgeBool && !IsSingleOrientationFeedPaper()) || (feedingEdgeVM.FeedingEdgeBool && (feedingEdgeVM.FeedingEdge.enumType == BindAllDocumentsViewModel.FeedingEdgeValue.BindTop || (feedingEdgeVM.FeedingEdge.enumType == BindAllDocumentsViewModel.FeedingEdgeValue.MixedFeeding && onTop))))
                         {
                             Canvas.SetTop(ellip1, 4.0);
                             Canvas.SetLeft(ellip1, PaperGrid.ActualWidth / 2.0 - 49.0);
@@ -1119,7 +1119,7 @@ namespace Jalrovik.Driver.DesktopApp.Helpers.Controls
                             Canvas.SetTop(ellip4, 4.0);
                             Canvas.SetLeft(ellip4, PaperGrid.ActualWidth / 2.0 + 45.0);
                         }
-                        else if (feedingEdgeVM.FeedingEdgeBool && (feedingEdgeVM.FeedingEdge.enumType == BindAllDocumentsViewModel.FeedingEdgeValue.Bottom || (feedingEdgeVM.FeedingEdge.enumType == BindAllDocumentsViewModel.FeedingEdgeValue.SmallPaper && onBottom)))
+                        else if (feedingEdgeVM.FeedingEdgeBool && (feedingEdgeVM.FeedingEdge.enumType == BindAllDocumentsViewModel.FeedingEdgeValue.BindBottom || (feedingEdgeVM.FeedingEdge.enumType == BindAllDocumentsViewModel.FeedingEdgeValue.MixedFeeding && onBottom)))
                         {
                             Canvas.SetTop(ellip1, PaperGrid.ActualHeight - 10.0);
                             Canvas.SetLeft(ellip1, PaperGrid.ActualWidth / 2.0 - 49.0);
@@ -1130,7 +1130,7 @@ namespace Jalrovik.Driver.DesktopApp.Helpers.Controls
                             Canvas.SetTop(ellip4, PaperGrid.ActualHeight - 10.0);
                             Canvas.SetLeft(ellip4, PaperGrid.ActualWidth / 2.0 + 45.0);
                         }
-                        else if ((!feedingEdgeVM.FeedingEdgeBool && IsSingleOrientationFeedPaper()) || (feedingEdgeVM.FeedingEdgeBool && (feedingEdgeVM.FeedingEdge.enumType == BindAllDocumentsViewModel.FeedingEdgeValue.Left || (feedingEdgeVM.FeedingEdge.enumType == BindAllDocumentsViewModel.FeedingEdgeValue.SmallPaper && onLeft))))
+                        else if ((!feedingEdgeVM.FeedingEdgeBool && IsSingleOrientationFeedPaper()) || (feedingEdgeVM.FeedingEdgeBool && (feedingEdgeVM.FeedingEdge.enumType == BindAllDocumentsViewModel.FeedingEdgeValue.BindLeft || (feedingEdgeVM.FeedingEdge.enumType == BindAllDocumentsViewModel.FeedingEdgeValue.MixedFeeding && onLeft))))
                         {
                             Canvas.SetTop(ellip1, PaperGrid.ActualHeight / 2.0 - 40.0);
                             Canvas.SetLeft(ellip1, 4.0);
@@ -1141,7 +1141,7 @@ namespace Jalrovik.Driver.DesktopApp.Helpers.Controls
                             Canvas.SetTop(ellip4, PaperGrid.ActualHeight / 2.0 + 36.0);
                             Canvas.SetLeft(ellip4, 4.0);
                         }
-                        else if (feedingEdgeVM.FeedingEdgeBool && (feedingEdgeVM.FeedingEdge.enumType == BindAllDocumentsViewModel.FeedingEdgeValue.Right || (feedingEdgeVM.FeedingEdge.enumType == BindAllDocumentsViewModel.FeedingEdgeValue.SmallPaper && onRight)))
+                        else if (feedingEdgeVM.FeedingEdgeBool && (feedingEdgeVM.FeedingEdge.enumType == BindAllDocumentsViewModel.FeedingEdgeValue.BindRight || (feedingEdgeVM.FeedingEdge.enumType == BindAllDocumentsViewModel.FeedingEdgeValue.MixedFeeding && onRight)))
                         {
                             Canvas.SetTop(ellip1, PaperGrid.ActualHeight / 2.0 - 40.0);
                             Canvas.SetLeft(ellip1, PaperGrid.ActualWidth - 10.0);
@@ -1168,14 +1168,14 @@ namespace Jalrovik.Driver.DesktopApp.Helpers.Controls
             TextBlock pageNumber3 = new TextBlock();
             TextBlock pageNumber4 = new TextBlock();
             
-            if (feedingEdgeVM.BindingEdgeBooklet == BindAllDocumentsViewModel.BookletBindingEdgeValue.Left)
+            if (feedingEdgeVM.BindingEdgeBooklet == BindAllDocumentsViewModel.BookletBindingEdgeValue.BindLeft)
             {
                 pageNumber1.Text = "1";
                 pageNumber2.Text = "2";
                 pageNumber3.Text = "3";
                 pageNumber4.Text = "4";
             }
-            else if (feedingEdgeVM.BindingEdgeBooklet == BindAllDocumentsViewModel.BookletBindingEdgeValue.Right)
+            else if (feedingEdgeVM.BindingEdgeBooklet == BindAllDocumentsViewModel.BookletBindingEdgeValue.BindRight)
             {
                 pageNumber1.Text = "4";
                 pageNumber2.Text = "3";
@@ -1266,7 +1266,7 @@ namespace Jalrovik.Driver.DesktopApp.Helpers.Controls
                         {
                             onTop = true;
                         }
-                        else if (stapleVM.Staple.enumType.Equals(StapleViewModel.StapleValue.uri) || stapleVM.Staple.enumType.Equals(StapleViewModel.StapleValue.twot))
+                        else if (stapleVM.Staple.enumType.Equals(StapleViewModel.StapleValue.StapleTopRight) || stapleVM.Staple.enumType.Equals(StapleViewModel.StapleValue.StapleDualTop))
                         {
                             onLeft = true;
                         }
@@ -1277,9 +1277,9 @@ namespace Jalrovik.Driver.DesktopApp.Helpers.Controls
                     }
                     else if (feedingEdgeVM.FeedingEdgeBool)
                     {
-                        if (feedingEdgeVM.FeedingEdge.enumType.Equals(BindAllDocumentsViewModel.FeedingEdgeValue.SmallPaper))
+                        if (feedingEdgeVM.FeedingEdge.enumType.Equals(BindAllDocumentsViewModel.FeedingEdgeValue.MixedFeeding))
                         {
-                            if (feedingEdgeVM.BindingEdgeSmallPaperPortrait == BindAllDocumentsViewModel.BindingEdgeValue.Right || feedingEdgeVM.BindingEdgeSmallPaperPortrait == BindAllDocumentsViewModel.BindingEdgeValue.Top && (stapleVM.Staple.enumType.Equals(StapleViewModel.StapleValue.uri) || stapleVM.Staple.enumType.Equals(StapleViewModel.StapleValue.twot)))
+                            if (feedingEdgeVM.BindingEdgeSmallPaperPortrait == BindAllDocumentsViewModel.BindingEdgeValue.BindRight || feedingEdgeVM.BindingEdgeSmallPaperPortrait == BindAllDocumentsViewModel.BindingEdgeValue.BindTop && (stapleVM.Staple.enumType.Equals(StapleViewModel.StapleValue.StapleTopRight) || stapleVM.Staple.enumType.Equals(StapleViewModel.StapleValue.StapleDualTop)))
                             {
                                 onLeft = true;
                             }
@@ -1288,7 +1288,7 @@ namespace Jalrovik.Driver.DesktopApp.Helpers.Controls
                                 onTop = true;
                             }
                         }
-                        else if (feedingEdgeVM.FeedingEdge.enumType.Equals(BindAllDocumentsViewModel.FeedingEdgeValue.Right) || feedingEdgeVM.FeedingEdge.enumType.Equals(BindAllDocumentsViewModel.FeedingEdgeValue.Top) && (stapleVM.Staple.enumType.Equals(StapleViewModel.StapleValue.uri) || stapleVM.Staple.enumType.Equals(StapleViewModel.StapleValue.twot)))
+                        else if (feedingEdgeVM.FeedingEdge.enumType.Equals(BindAllDocumentsViewModel.FeedingEdgeValue.BindRight) || feedingEdgeVM.FeedingEdge.enumType.Equals(BindAllDocumentsViewModel.FeedingEdgeValue.BindTop) && (stapleVM.Staple.enumType.Equals(StapleViewModel.StapleValue.StapleTopRight) || stapleVM.Staple.enumType.Equals(StapleViewModel.StapleValue.StapleDualTop)))
                         {
                             onLeft = true;
                         }
@@ -1306,7 +1306,7 @@ namespace Jalrovik.Driver.DesktopApp.Helpers.Controls
                         {
                             onLeft = true;
                         }
-                        else if (stapleVM.Staple.enumType.Equals(StapleViewModel.StapleValue.lli) || stapleVM.Staple.enumType.Equals(StapleViewModel.StapleValue.twol))
+                        else if (stapleVM.Staple.enumType.Equals(StapleViewModel.StapleValue.StapleBottomLeft) || stapleVM.Staple.enumType.Equals(StapleViewModel.StapleValue.StapleDualLeft))
                         {
                             onTop = true;
                         }
@@ -1317,11 +1317,11 @@ namespace Jalrovik.Driver.DesktopApp.Helpers.Controls
                     }
                     else if (feedingEdgeVM.FeedingEdgeBool)
                     {
-                        if (feedingEdgeVM.FeedingEdge.enumType.Equals(BindAllDocumentsViewModel.FeedingEdgeValue.SmallPaper))
+                        if (feedingEdgeVM.FeedingEdge.enumType.Equals(BindAllDocumentsViewModel.FeedingEdgeValue.MixedFeeding))
                         {
-                            if (feedingEdgeVM.BindingEdgeSmallPaperLandscape == BindAllDocumentsViewModel.BindingEdgeValue.Bottom || (feedingEdgeVM.BindingEdgeSmallPaperLandscape == BindAllDocumentsViewModel.BindingEdgeValue.Left &&
-                                                                                                                                              (stapleVM.Staple.enumType.Equals(StapleViewModel.StapleValue.lli) || stapleVM.Staple.enumType.Equals(StapleViewModel.StapleValue.twol))) ||
-                                                                                                                                              (feedingEdgeVM.BindingEdgeSmallPaperLandscape == BindAllDocumentsViewModel.BindingEdgeValue.Right && stapleVM.Staple.enumType.Equals(StapleViewModel.StapleValue.lri)))
+                            if (feedingEdgeVM.BindingEdgeSmallPaperLandscape == BindAllDocumentsViewModel.BindingEdgeValue.BindBottom || (feedingEdgeVM.BindingEdgeSmallPaperLandscape == BindAllDocumentsViewModel.BindingEdgeValue.BindLeft &&
+                                                                                                                                              (stapleVM.Staple.enumType.Equals(StapleViewModel.StapleValue.StapleBottomLeft) || stapleVM.Staple.enumType.Equals(StapleViewModel.StapleValue.StapleDualLeft))) ||
+                                                                                                                                              (feedingEdgeVM.BindingEdgeSmallPaperLandscape == BindAllDocumentsViewModel.BindingEdgeValue.BindRight && stapleVM.Staple.enumType.Equals(StapleViewModel.StapleValue.StapleBottomRight)))
                             {
                                 onTop = true;
                             }
@@ -1330,9 +1330,9 @@ namespace Jalrovik.Driver.DesktopApp.Helpers.Controls
                                 onLeft = true;
                             }
                         }
-                        else if (feedingEdgeVM.FeedingEdge.enumType.Equals(BindAllDocumentsViewModel.FeedingEdgeValue.Bottom) ||
-                                 feedingEdgeVM.FeedingEdge.enumType.Equals(BindAllDocumentsViewModel.FeedingEdgeValue.Left) && (stapleVM.Staple.enumType.Equals(StapleViewModel.StapleValue.lli) || stapleVM.Staple.enumType.Equals(StapleViewModel.StapleValue.twol)) ||
-                                 feedingEdgeVM.FeedingEdge.enumType.Equals(BindAllDocumentsViewModel.FeedingEdgeValue.Right) && stapleVM.Staple.enumType.Equals(StapleViewModel.StapleValue.lri))
+                        else if (feedingEdgeVM.FeedingEdge.enumType.Equals(BindAllDocumentsViewModel.FeedingEdgeValue.BindBottom) ||
+                                 feedingEdgeVM.FeedingEdge.enumType.Equals(BindAllDocumentsViewModel.FeedingEdgeValue.BindLeft) && (stapleVM.Staple.enumType.Equals(StapleViewModel.StapleValue.StapleBottomLeft) || stapleVM.Staple.enumType.Equals(StapleViewModel.StapleValue.StapleDualLeft)) ||
+                                 feedingEdgeVM.FeedingEdge.enumType.Equals(BindAllDocumentsViewModel.FeedingEdgeValue.BindRight) && stapleVM.Staple.enumType.Equals(StapleViewModel.StapleValue.StapleBottomRight))
                         {
                             onTop = true;
                         }
@@ -1353,7 +1353,7 @@ namespace Jalrovik.Driver.DesktopApp.Helpers.Controls
                         {
                             onLeft = true;
                         }
-                        else if (stapleVM.Staple.enumType.Equals(StapleViewModel.StapleValue.lli))
+                        else if (stapleVM.Staple.enumType.Equals(StapleViewModel.StapleValue.StapleBottomLeft))
                         {
                             onTop = true;
                         }
@@ -1364,12 +1364,12 @@ namespace Jalrovik.Driver.DesktopApp.Helpers.Controls
                     }
                     else if (feedingEdgeVM.FeedingEdgeBool)
                     {
-                        if (feedingEdgeVM.FeedingEdge.enumType.Equals(BindAllDocumentsViewModel.FeedingEdgeValue.SmallPaper))
+                        if (feedingEdgeVM.FeedingEdge.enumType.Equals(BindAllDocumentsViewModel.FeedingEdgeValue.MixedFeeding))
                         {
-                            if (feedingEdgeVM.BindingEdgeSmallPaperPortrait == BindAllDocumentsViewModel.BindingEdgeValue.Bottom || (feedingEdgeVM.BindingEdgeSmallPaperPortrait == BindAllDocumentsViewModel.BindingEdgeValue.Left &&
-                                                                                                                          stapleVM.Staple.enumType.Equals(StapleViewModel.StapleValue.lli)) ||
-                                                                                                                         (feedingEdgeVM.BindingEdgeSmallPaperPortrait == BindAllDocumentsViewModel.BindingEdgeValue.Right &&
-                                                                                                                         (stapleVM.Staple.enumType.Equals(StapleViewModel.StapleValue.lri) || stapleVM.Staple.enumType.Equals(StapleViewModel.StapleValue.twor))))
+                            if (feedingEdgeVM.BindingEdgeSmallPaperPortrait == BindAllDocumentsViewModel.BindingEdgeValue.BindBottom || (feedingEdgeVM.BindingEdgeSmallPaperPortrait == BindAllDocumentsViewModel.BindingEdgeValue.BindLeft &&
+                                                                                                                          stapleVM.Staple.enumType.Equals(StapleViewModel.StapleValue.StapleBottomLeft)) ||
+                                                                                                                         (feedingEdgeVM.BindingEdgeSmallPaperPortrait == BindAllDocumentsViewModel.BindingEdgeValue.BindRight &&
+                                                                                                                         (stapleVM.Staple.enumType.Equals(StapleViewModel.StapleValue.StapleBottomRight) || stapleVM.Staple.enumType.Equals(StapleViewModel.StapleValue.StapleDualRight))))
                             {
                                 onTop = true;
                             }
@@ -1378,9 +1378,9 @@ namespace Jalrovik.Driver.DesktopApp.Helpers.Controls
                                 onLeft = true;
                             }
                         }
-                        else if (feedingEdgeVM.FeedingEdge.enumType.Equals(BindAllDocumentsViewModel.FeedingEdgeValue.Bottom) ||
-                                 feedingEdgeVM.FeedingEdge.enumType.Equals(BindAllDocumentsViewModel.FeedingEdgeValue.Left) && stapleVM.Staple.enumType.Equals(StapleViewModel.StapleValue.lli) ||
-                                 feedingEdgeVM.FeedingEdge.enumType.Equals(BindAllDocumentsViewModel.FeedingEdgeValue.Right) && (stapleVM.Staple.enumType.Equals(StapleViewModel.StapleValue.lri) || stapleVM.Staple.enumType.Equals(StapleViewModel.StapleValue.twor)))
+                        else if (feedingEdgeVM.FeedingEdge.enumType.Equals(BindAllDocumentsViewModel.FeedingEdgeValue.BindBottom) ||
+                                 feedingEdgeVM.FeedingEdge.enumType.Equals(BindAllDocumentsViewModel.FeedingEdgeValue.BindLeft) && stapleVM.Staple.enumType.Equals(StapleViewModel.StapleValue.StapleBottomLeft) ||
+                                 feedingEdgeVM.FeedingEdge.enumType.Equals(BindAllDocumentsViewModel.FeedingEdgeValue.BindRight) && (stapleVM.Staple.enumType.Equals(StapleViewModel.StapleValue.StapleBottomRight) || stapleVM.Staple.enumType.Equals(StapleViewModel.StapleValue.StapleDualRight)))
                         {
                             onTop = true;
                         }
@@ -1398,7 +1398,7 @@ namespace Jalrovik.Driver.DesktopApp.Helpers.Controls
                         {
                             onTop = true;
                         }
-                        else if (stapleVM.Staple.enumType.Equals(StapleViewModel.StapleValue.uri) || stapleVM.Staple.enumType.Equals(StapleViewModel.StapleValue.twot))
+                        else if (stapleVM.Staple.enumType.Equals(StapleViewModel.StapleValue.StapleTopRight) || stapleVM.Staple.enumType.Equals(StapleViewModel.StapleValue.StapleDualTop))
                         {
                             onLeft = true;
                         }
@@ -1409,12 +1409,12 @@ namespace Jalrovik.Driver.DesktopApp.Helpers.Controls
                     }
                     else if (feedingEdgeVM.FeedingEdgeBool)
                     {
-                        if (feedingEdgeVM.FeedingEdge.enumType.Equals(BindAllDocumentsViewModel.FeedingEdgeValue.SmallPaper))
+                        if (feedingEdgeVM.FeedingEdge.enumType.Equals(BindAllDocumentsViewModel.FeedingEdgeValue.MixedFeeding))
                         {
-                            if (feedingEdgeVM.BindingEdgeSmallPaperLandscape == BindAllDocumentsViewModel.BindingEdgeValue.Right || (feedingEdgeVM.BindingEdgeSmallPaperLandscape == BindAllDocumentsViewModel.BindingEdgeValue.Top &&
-                                                                                                                          (stapleVM.Staple.enumType.Equals(StapleViewModel.StapleValue.uri) || stapleVM.Staple.enumType.Equals(StapleViewModel.StapleValue.twot))) ||
-                                                                                                                          (feedingEdgeVM.BindingEdgeSmallPaperLandscape == BindAllDocumentsViewModel.BindingEdgeValue.Bottom &&
-                                                                                                                          stapleVM.Staple.enumType.Equals(StapleViewModel.StapleValue.lri)))
+                            if (feedingEdgeVM.BindingEdgeSmallPaperLandscape == BindAllDocumentsViewModel.BindingEdgeValue.BindRight || (feedingEdgeVM.BindingEdgeSmallPaperLandscape == BindAllDocumentsViewModel.BindingEdgeValue.BindTop &&
+                                                                                                                          (stapleVM.Staple.enumType.Equals(StapleViewModel.StapleValue.StapleTopRight) || stapleVM.Staple.enumType.Equals(StapleViewModel.StapleValue.StapleDualTop))) ||
+                                                                                                                          (feedingEdgeVM.BindingEdgeSmallPaperLandscape == BindAllDocumentsViewModel.BindingEdgeValue.BindBottom &&
+                                                                                                                          stapleVM.Staple.enumType.Equals(StapleViewModel.StapleValue.StapleBottomRight)))
                             {
                                 onLeft = true;
                             }
@@ -1423,9 +1423,9 @@ namespace Jalrovik.Driver.DesktopApp.Helpers.Controls
                                 onTop = true;
                             }
                         }
-                        else if (feedingEdgeVM.FeedingEdge.enumType.Equals(BindAllDocumentsViewModel.FeedingEdgeValue.Right) ||
-                                 feedingEdgeVM.FeedingEdge.enumType.Equals(BindAllDocumentsViewModel.FeedingEdgeValue.Top) && (stapleVM.Staple.enumType.Equals(StapleViewModel.StapleValue.uri) || stapleVM.Staple.enumType.Equals(StapleViewModel.StapleValue.twot)) ||
-                                 feedingEdgeVM.FeedingEdge.enumType.Equals(BindAllDocumentsViewModel.FeedingEdgeValue.Bottom) && stapleVM.Staple.enumType.Equals(StapleViewModel.StapleValue.lri))
+                        else if (feedingEdgeVM.FeedingEdge.enumType.Equals(BindAllDocumentsViewModel.FeedingEdgeValue.BindRight) ||
+                                 feedingEdgeVM.FeedingEdge.enumType.Equals(BindAllDocumentsViewModel.FeedingEdgeValue.BindTop) && (stapleVM.Staple.enumType.Equals(StapleViewModel.StapleValue.StapleTopRight) || stapleVM.Staple.enumType.Equals(StapleViewModel.StapleValue.StapleDualTop)) ||
+                                 feedingEdgeVM.FeedingEdge.enumType.Equals(BindAllDocumentsViewModel.FeedingEdgeValue.BindBottom) && stapleVM.Staple.enumType.Equals(StapleViewModel.StapleValue.StapleBottomRight))
                         {
                             onLeft = true;
                         }

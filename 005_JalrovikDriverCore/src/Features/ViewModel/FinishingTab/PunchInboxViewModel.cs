@@ -1,5 +1,4 @@
 using Jalrovik.Driver.Core;
-using Jalrovik.Driver.Core.Features.ModelDataClass;
 
 using Jalrovik.Driver.Core.Helpers;
 using Jalrovik.Driver.Core.Modules;
