@@ -274,7 +274,7 @@ namespace Jalrovik.Driver.Core.Features.ViewModel.FinishingTab
         {
             get
             {
-                return Properties.Resources.PunchNoColon + ":";
+                return Properties.Resources.PunchLabel;
             }
         }
 

@@ -284,7 +284,7 @@ namespace Jalrovik.Driver.Core.Features.ViewModel.FinishingTab
         {
             get
             {
-                return Properties.Resources.StapleNoColon + ":";
+                return Properties.Resources.StapleLabel;
             }
         }
 

@@ -354,7 +354,7 @@ namespace Jalrovik.Driver.Core.Features.ViewModel.LayoutTab
         {
             get
             {
-                return Properties.Resources.NUpNoColon + ":";
+                return Properties.Resources.NUpLabel;
             }
         }
 
