@@ -40,7 +40,7 @@ namespace Jalrovik.Driver.Core.Features.ViewModel.LayoutTab
         protected FListElement<ScalingOptionValue> _ScalingOption = null;
         protected List<FListElement<ScalingOptionValue>> _ScalingOptionList = null;
 
-        // kx:PageScalingScale, percent
+        // kx:PageScalingValue, percent of the custom scalings
         protected int _Scale = 100;
         protected int _ScaleMin = 0;
         protected int _ScaleMax = 0;
@@ -51,7 +51,7 @@ namespace Jalrovik.Driver.Core.Features.ViewModel.LayoutTab
         #endregion
 
         protected string[,] vmPTPCFeatureName = { { "PageScaling", UriString.kxPrivate } };
-        protected string[,] vmPTPCScaleName = { { "PageScalingScale", UriString.kxPrivate } };
+        protected string[,] vmPTPCScaleName = { { "PageScalingValue", UriString.kxPrivate } };
 
         public ScalingViewModel()
         {
@@ -79,7 +79,7 @@ namespace Jalrovik.Driver.Core.Features.ViewModel.LayoutTab
             string uri = (ScalingOption.enumType == ScalingOptionValue.None) ? UriString.psk : UriString.kxPrivate;
             ErrStatus status = SetPTPCFeatureOption(uri, ScalingOption.enumType.ToString(), featureFromCap, featureFromTicket);
 
-            if (paramScaleFromCap != null && ScalingOption.enumType == ScalingOptionValue.CustomSquare)
+            if (paramScaleFromCap != null && (ScalingOption.enumType == ScalingOptionValue.Custom || ScalingOption.enumType == ScalingOptionValue.CustomSquare))
             {
                 SetPTPCParameterInt(vmPTPCScaleNameUsed, vmPTPCScaleUriUsed, paramScaleFromTicket, _Scale);
             }
