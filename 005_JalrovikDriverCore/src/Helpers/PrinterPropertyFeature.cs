@@ -12,6 +12,7 @@ namespace Jalrovik.Driver.Core.Helpers
         EmailAddress,
         LockBWMode,
         LockPassword,
+        LockJobTab,
         ChinaRedInstalled
     }
 }
