@@ -126,7 +126,8 @@ namespace Jalrovik.Driver.Core.Features.ViewModel.AdminTab
         #region ViewModelState Save/Restore
         public override ErrStatus SaveState(VMCPropertyStorage propertyStorage)
         {
-            return HandleSaveStateFeatureType(_JobAccounting, _JobAccountingList, JobAccountingProperty, propertyStorage);
+            HandleSaveStateFeatureType(_JobAccounting, _JobAccountingList, JobAccountingProperty, propertyStorage);
+            return ErrStatus.STATUS_OK;
         }
 
         public override ErrStatus RestoreState(VMCPropertyStorage propertyStorage, RestoreStateTypeEnum type)

@@ -216,14 +216,16 @@ namespace Jalrovik.Driver.Core.Features.ViewModel.AdminTab
         {
             HandleSaveStateFeatureType(_UserLogin, _UserLoginList, UserLoginProperty, propertyStorage);
             HandleSaveProperty(_UserName, UserNameProperty, propertyStorage);
-            return HandleSaveProperty(_Password, PasswordProperty, propertyStorage);
+            HandleSaveProperty(_Password, PasswordProperty, propertyStorage);
+            return ErrStatus.STATUS_OK;
         }
 
         public override ErrStatus RestoreState(VMCPropertyStorage propertyStorage, RestoreStateTypeEnum type)
         {
             HandleRestoreStateFeatureType(ref _UserLogin, _UserLoginList, UserLoginProperty, FVMValue.UserLogin, type, propertyStorage, UserLoginBoolProperty);
             HandleRestoreProperty(ref _UserName, UserNameProperty, propertyStorage);
-            return HandleRestoreProperty(ref _Password, PasswordProperty, propertyStorage);
+            HandleRestoreProperty(ref _Password, PasswordProperty, propertyStorage);
+            return ErrStatus.STATUS_OK;
         }
         #endregion
     }

@@ -500,7 +500,8 @@ namespace Jalrovik.Driver.Core.Features.ViewModel.AdvancedTab
             HandleSaveProperty(_Watermark.Copy(), WatermarkProperty, propertyStorage);
             HandleSaveProperty(_PageSelection, PageSelectionProperty, propertyStorage);
             HandleSaveProperty(_PageRange, PageRangeProperty, propertyStorage);
-            return HandleSaveProperty(_PrintOnCover, PrintOnCoverProperty, propertyStorage);
+            HandleSaveProperty(_PrintOnCover, PrintOnCoverProperty, propertyStorage);
+            return ErrStatus.STATUS_OK;
         }
 
         public override ErrStatus RestoreState(VMCPropertyStorage propertyStorage, RestoreStateTypeEnum type)
@@ -513,7 +514,8 @@ namespace Jalrovik.Driver.Core.Features.ViewModel.AdvancedTab
             }
             HandleRestoreProperty(ref _PageSelection, PageSelectionProperty, propertyStorage);
             HandleRestoreProperty(ref _PageRange, PageRangeProperty, propertyStorage);
-            return HandleRestoreProperty(ref _PrintOnCover, PrintOnCoverProperty, propertyStorage);
+            HandleRestoreProperty(ref _PrintOnCover, PrintOnCoverProperty, propertyStorage);
+            return ErrStatus.STATUS_OK;
         }
         #endregion
     }

@@ -168,13 +168,15 @@ namespace Jalrovik.Driver.Core.Features.ViewModel.ImagingTab
 		public override ErrStatus SaveState(VMCPropertyStorage propertyStorage)
 		{
 			HandleSaveStateFeatureType(_PrintQuality, _PrintQualityList, PrintQualityProperty, propertyStorage);
-			return HandleSaveStateFeatureType(_PageResolution, _PageResolutionList, PageResolutionProperty, propertyStorage);
+			HandleSaveStateFeatureType(_PageResolution, _PageResolutionList, PageResolutionProperty, propertyStorage);
+			return ErrStatus.STATUS_OK;
 		}
 
 		public override ErrStatus RestoreState(VMCPropertyStorage propertyStorage, RestoreStateTypeEnum type)
 		{
 			HandleRestoreStateFeatureType(ref _PrintQuality, _PrintQualityList, PrintQualityProperty, FVMValue.PrintQuality, type, propertyStorage);
-			return HandleRestoreStateFeatureType(ref _PageResolution, _PageResolutionList, PageResolutionProperty, FVMValue.PageResolution, type, propertyStorage);
+			HandleRestoreStateFeatureType(ref _PageResolution, _PageResolutionList, PageResolutionProperty, FVMValue.PageResolution, type, propertyStorage);
+			return ErrStatus.STATUS_OK;
 		}
 		#endregion
 	}

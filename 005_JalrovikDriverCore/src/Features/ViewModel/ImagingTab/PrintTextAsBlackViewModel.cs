@@ -127,12 +127,14 @@ namespace Jalrovik.Driver.Core.Features.ViewModel.ImagingTab
 		#region ViewModelState Save/Restore
 		public override ErrStatus SaveState(VMCPropertyStorage propertyStorage)
 		{
-			return HandleSaveStateFeatureType(_PrintTextAsBlack, _PrintTextAsBlackList, PrintTextAsBlackProperty, propertyStorage);
+			HandleSaveStateFeatureType(_PrintTextAsBlack, _PrintTextAsBlackList, PrintTextAsBlackProperty, propertyStorage);
+			return ErrStatus.STATUS_OK;
 		}
 
 		public override ErrStatus RestoreState(VMCPropertyStorage propertyStorage, RestoreStateTypeEnum type)
 		{
-			return HandleRestoreStateFeatureType(ref _PrintTextAsBlack, _PrintTextAsBlackList, PrintTextAsBlackProperty, FVMValue.PrintTextAsBlackBool, type, propertyStorage, PrintTextAsBlackBoolProperty);
+			HandleRestoreStateFeatureType(ref _PrintTextAsBlack, _PrintTextAsBlackList, PrintTextAsBlackProperty, FVMValue.PrintTextAsBlackBool, type, propertyStorage, PrintTextAsBlackBoolProperty);
+			return ErrStatus.STATUS_OK;
 		}
 		#endregion
 	}

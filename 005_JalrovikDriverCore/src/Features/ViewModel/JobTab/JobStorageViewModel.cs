@@ -177,13 +177,15 @@ namespace Jalrovik.Driver.Core.Features.ViewModel.JobTab
         public override ErrStatus SaveState(VMCPropertyStorage propertyStorage)
         {
             HandleSaveStateFeatureType(_JobStorage, _JobStorageList, JobStorageProperty, propertyStorage);
-            return HandleSaveProperty(_AccessCode, AccessCodeProperty, propertyStorage);
+            HandleSaveProperty(_AccessCode, AccessCodeProperty, propertyStorage);
+            return ErrStatus.STATUS_OK;
         }
 
         public override ErrStatus RestoreState(VMCPropertyStorage propertyStorage, RestoreStateTypeEnum type)
         {
             HandleRestoreStateFeatureType(ref _JobStorage, _JobStorageList, JobStorageProperty, FVMValue.JobStorage, type, propertyStorage);
-            return HandleRestoreProperty(ref _AccessCode, AccessCodeProperty, propertyStorage);
+            HandleRestoreProperty(ref _AccessCode, AccessCodeProperty, propertyStorage);
+            return ErrStatus.STATUS_OK;
         }
         #endregion
     }

@@ -178,13 +178,15 @@ namespace Jalrovik.Driver.Core.Features.ViewModel.PublishingTab
         public override ErrStatus SaveState(VMCPropertyStorage propertyStorage)
         {
             HandleSaveStateFeatureType(_ChapterPageInsert, _ChapterPageInsertList, ChapterPageInsertProperty, propertyStorage);
-            return HandleSaveProperty(_ChapterPageInsertPages, ChapterPageInsertPagesProperty, propertyStorage);
+            HandleSaveProperty(_ChapterPageInsertPages, ChapterPageInsertPagesProperty, propertyStorage);
+            return ErrStatus.STATUS_OK;
         }
 
         public override ErrStatus RestoreState(VMCPropertyStorage propertyStorage, RestoreStateTypeEnum type)
         {
             HandleRestoreStateFeatureType(ref _ChapterPageInsert, _ChapterPageInsertList, ChapterPageInsertProperty, FVMValue.ChapterPageInsert, type, propertyStorage, ChapterPageInsertBoolProperty);
-            return HandleRestoreProperty(ref _ChapterPageInsertPages, ChapterPageInsertPagesProperty, propertyStorage);
+            HandleRestoreProperty(ref _ChapterPageInsertPages, ChapterPageInsertPagesProperty, propertyStorage);
+            return ErrStatus.STATUS_OK;
         }
         #endregion
     }

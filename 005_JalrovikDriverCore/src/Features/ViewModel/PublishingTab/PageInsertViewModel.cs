@@ -211,14 +211,16 @@ namespace Jalrovik.Driver.Core.Features.ViewModel.PublishingTab
         {
             HandleSaveStateFeatureType(_PageInsert, _PageInsertList, PageInsertProperty, propertyStorage);
             HandleSaveProperty(_PageInsertPages, PageInsertPagesProperty, propertyStorage);
-            return HandleSaveProperty(_PageInsertMedia, PageInsertMediaProperty, propertyStorage);
+            HandleSaveProperty(_PageInsertMedia, PageInsertMediaProperty, propertyStorage);
+            return ErrStatus.STATUS_OK;
         }
 
         public override ErrStatus RestoreState(VMCPropertyStorage propertyStorage, RestoreStateTypeEnum type)
         {
             HandleRestoreStateFeatureType(ref _PageInsert, _PageInsertList, PageInsertProperty, FVMValue.PageInsert, type, propertyStorage, PageInsertBoolProperty);
             HandleRestoreProperty(ref _PageInsertPages, PageInsertPagesProperty, propertyStorage);
-            return HandleRestoreProperty(ref _PageInsertMedia, PageInsertMediaProperty, propertyStorage);
+            HandleRestoreProperty(ref _PageInsertMedia, PageInsertMediaProperty, propertyStorage);
+            return ErrStatus.STATUS_OK;
         }
         #endregion
     }

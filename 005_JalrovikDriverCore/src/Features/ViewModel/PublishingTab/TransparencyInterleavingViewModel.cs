@@ -165,13 +165,15 @@ namespace Jalrovik.Driver.Core.Features.ViewModel.PublishingTab
         public override ErrStatus SaveState(VMCPropertyStorage propertyStorage)
         {
             HandleSaveStateFeatureType(_TransInterleave, _TransInterleaveList, TransInterleaveProperty, propertyStorage);
-            return HandleSaveProperty(_TransInterleaveMedia, TransInterleaveMediaProperty, propertyStorage);
+            HandleSaveProperty(_TransInterleaveMedia, TransInterleaveMediaProperty, propertyStorage);
+            return ErrStatus.STATUS_OK;
         }
 
         public override ErrStatus RestoreState(VMCPropertyStorage propertyStorage, RestoreStateTypeEnum type)
         {
             HandleRestoreStateFeatureType(ref _TransInterleave, _TransInterleaveList, TransInterleaveProperty, FVMValue.TransInterleave, type, propertyStorage, TransInterleaveBoolProperty);
-            return HandleRestoreProperty(ref _TransInterleaveMedia, TransInterleaveMediaProperty, propertyStorage);
+            HandleRestoreProperty(ref _TransInterleaveMedia, TransInterleaveMediaProperty, propertyStorage);
+            return ErrStatus.STATUS_OK;
         }
         #endregion
     }
