@@ -133,12 +133,12 @@ namespace Jalrovik.Driver.Core.Features.ViewModel.AdminTab
         public override ErrStatus RestoreState(VMCPropertyStorage propertyStorage, RestoreStateTypeEnum type)
         {
             bool previous = JobAccountingBool;
-            ErrStatus status = HandleRestoreStateFeatureType(ref _JobAccounting, _JobAccountingList, JobAccountingProperty, FVMValue.JobAccounting, type, propertyStorage, JobAccountingBoolProperty);
+            HandleRestoreStateFeatureType(ref _JobAccounting, _JobAccountingList, JobAccountingProperty, FVMValue.JobAccounting, type, propertyStorage, JobAccountingBoolProperty);
             if (previous != JobAccountingBool)
             {
                 FeatureChangeNotificationSend(FeatureVMFeatureType, FVMValue.JobAccountingBool, JobAccountingBool, previous);
             }
-            return status;
+            return ErrStatus.STATUS_OK;
         }
         #endregion
     }
