@@ -1,0 +1,197 @@
+using System.IO;
+using System.Linq;
+using Jalrovik.Driver.Core;
+using Jalrovik.Driver.Core.Features;
+using Jalrovik.Driver.Core.Features.ViewModel.BasicTab;
+using Jalrovik.Driver.Core.Features.ViewModel.Common;
+using Jalrovik.Driver.Core.Features.ViewModel.JobTab;
+using Jalrovik.Driver.Core.Helpers;
+using Jalrovik.Driver.Core.InterfaceLibrary;
+using Jalrovik.Driver.Core.InterfaceLibrary.Tools;
+using Jalrovik.Driver.Core.Modules.AppInitializer;
+using Jalrovik.Driver.Core.Modules.KXPrintSchema;
+using Jalrovik.Driver.Core.Modules.Profiles;
+using Jalrovik.Driver.Core.Types;
+using Jalrovik.Driver.Core.UPDLibrary;
+using Jalrovik.Driver.DesktopApp.KXXmlDom;
+using Xunit;
+
+namespace Jalrovik.Tests
+{
+    // The start-up sequence (DriverAppInitializeAlgo) over a stand-alone session of 004, and the jobs of the container.
+    public class StartupTests
+    {
+        const string Colour = "Jalrovik CP-3520ci KX";
+        const string Mono = "Jalrovik MP-4030i KX";
+
+        //  What 003's DriverAppInitializer does, without its windows: the session is a stand-alone 004 one.
+        class Initializer : IDriverAppInitializer
+        {
+            public UPDPrinterExtensionEventArgs Args;
+            readonly string sourceApplication;
+
+            public Initializer(string model, MemoryStream stored, UPDPrinterPropertyBag queueBag, string sourceApplication)
+            {
+                stored.Seek(0, SeekOrigin.Begin);
+                Args = new UPDPrinterExtensionEventArgs(model, stored, queueBag, false);
+                this.sourceApplication = sourceApplication;
+            }
+
+            public void InitializeLogger() { }
+            public void ShowSplashScreen() { }
+            public IKXDomFactory CreateNewKXDomFactory() { return new KXDomFactory(); }
+            public void AssignPrintTicket() { PrintTicket = Args.Ticket; }
+            public void AssignPrintQueue() { PrintQueue = Args.Queue; }
+            public void SetupPropertyBags()
+            {
+                UserPropertyBag = Args.UserProperties;
+                QueuePropertyBag = Args.Queue.GetProperties();
+                DriverPropertyBag = Args.DriverProperties;
+            }
+            public void LoadIsAdminFunc() { }
+            public void LoadHelperContainerSeltezoMessageBox() { }
+            public void LoadHelperContainerImageFile() { }
+            public void LoadHelperContainerLoadStatus() { HelperContainer.LoadStatus = new LoadStatusImplGeneric(); }
+            public void LoadHelperContainerPMClient() { }
+            public void LoadHelperContainerProfileImportMessageBox() { }
+            public void LoadHelperContainerWatermark() { }
+            public void LoadHelperContainerUACHelper() { }
+            public void LoadHelperContainerProgressMessage() { }
+            public void LoadHelperContainerUIThreadExecutionContext() { }
+            public void LoadGlobalSettingsSourceApplication() { GlobalSettings.SourceApplication = sourceApplication ?? Args.SourceApplication; }
+            public void LoadGlobalSettingsApplicationInfo() { }
+            public void InitializeUIHelp() { }
+            public bool IsNetManagerAvailable() { return false; }
+            public bool IsPCLXL() { return false; }
+            //  the printing defaults of the queue: the model's defaults
+            public Stream GetPrintingDefaultsPrintTicketXMLStream() { return Args.ConvertUpdPTStream(new MemoryStream()); }
+            public bool AnalyzeVMInitializeResult(ErrStatus ret) { return ret == ErrStatus.OK; }
+
+            public IPrintSchemaTicket PrintTicket { get; set; }
+            public HelperContainer HelperContainer { get; set; }
+            public KXPTPCHelper KXPTPCHelper { get; set; }
+            public IPrinterPropertyBag UserPropertyBag { get; set; }
+            public IPrinterPropertyBag QueuePropertyBag { get; set; }
+            public IPrinterPropertyBag DriverPropertyBag { get; set; }
+            public IPrinterQueue PrintQueue { get; set; }
+            public ViewModelContainer ViewModelContainer { get; set; }
+            public IKyAes KyAes { get; set; }
+        }
+
+        static Initializer Start(string model, MemoryStream stored, UPDPrinterPropertyBag queueBag = null, string sourceApplication = null)
+        {
+            Initializer init = new Initializer(model, stored, queueBag ?? new UPDPrinterPropertyBag(), sourceApplication);
+            new DriverAppInitializeAlgo(init).Run();
+            Assert.True(init.ViewModelContainer.IsInitializationFinished);
+            return init;
+        }
+
+        //  OK: the settings into the ticket, the ticket committed to the stored data.
+        static void Ok(Initializer init)
+        {
+            Assert.Equal(ErrStatus.STATUS_OK, init.ViewModelContainer.WriteToPrintTicket());
+            Assert.Equal(ErrStatus.STATUS_OK, init.KXPTPCHelper.Save());
+            init.Args.Ticket.CommitAsync(init.Args.Ticket).Start();
+        }
+
+        static T Get<T>(Initializer init, FeatureType type) where T : FeatureViewModel
+        {
+            return (T)init.ViewModelContainer.GetFeatureViewModel(type);
+        }
+
+        [Theory]
+        [InlineData(Colour, true)]
+        [InlineData(Mono, false)]
+        public void StartUpLoadsTheModelsFeaturesAndWritesATicketThatReadsBack(string model, bool colour)
+        {
+            MemoryStream stored = new MemoryStream();
+            Initializer init = Start(model, stored);
+            ViewModelContainer vmc = init.ViewModelContainer;
+            Assert.True(vmc.featureVMListByFeatureType.Count > 40);
+            Assert.All(new[] { FeatureType.Copies, FeatureType.Collate, FeatureType.Duplex, FeatureType.PageSize, FeatureType.Profile },
+                x => Assert.True(vmc.GetFeatureViewModel(x).IsAvailable));
+            Assert.Equal(colour, vmc.GetFeatureViewModel(FeatureType.ColorAdjustment).IsAvailable);
+            Assert.Contains(vmc.TabVM.TabList, x => x.TabName == "Basic");
+
+            Get<CopiesViewModel>(init, FeatureType.Copies).Copies = 3;
+            Ok(init);
+
+            Initializer read = Start(model, stored);
+            Assert.Equal(3, Get<CopiesViewModel>(read, FeatureType.Copies).Copies);
+        }
+
+        [Fact]
+        public void SubDialogCancelBringsTheSettingsBack()
+        {
+            Initializer init = Start(Colour, new MemoryStream());
+            CopiesViewModel copies = Get<CopiesViewModel>(init, FeatureType.Copies);
+            init.ViewModelContainer.SaveState();
+            copies.Copies = 7;
+            Assert.Equal(ErrStatus.STATUS_OK, init.ViewModelContainer.RestoreState());
+            Assert.Equal(1, copies.Copies);
+        }
+
+        [Fact]
+        public void TabResetGoesBackToThePrintingDefaults()
+        {
+            Initializer init = Start(Colour, new MemoryStream(), null, "winword.exe");
+            init.ViewModelContainer.TabVM.SelectedTabInTabEnumType = TabEnum.Basic;
+            Assert.False(init.ViewModelContainer.TabVM.IsResetEnabled);
+
+            CopiesViewModel copies = Get<CopiesViewModel>(init, FeatureType.Copies);
+            copies.Copies = 5;
+            init.ViewModelContainer.TabVM.InitializeCommandState();
+            Assert.True(init.ViewModelContainer.TabVM.ResetTabCommand.CanExecute(null));
+            init.ViewModelContainer.TabVM.ResetTabCommand.Execute(null);
+            Assert.Equal(1, copies.Copies);
+        }
+
+        [Fact]
+        public void ProfileIsSavedAndApplied()
+        {
+            Initializer init = Start(Colour, new MemoryStream());
+            ProfileViewModel profiles = Get<ProfileViewModel>(init, FeatureType.Profile);
+            CopiesViewModel copies = Get<CopiesViewModel>(init, FeatureType.Copies);
+            copies.Copies = 4;
+            Profile profile = profiles.ProfileManagerInstance.CreateTempProfile();
+            profile.Name = "Four";
+            Assert.Equal(ErrStatus.STATUS_OK, profiles.ProfileManagerInstance.AddNewProfile(profile));
+
+            copies.Copies = 1;
+            profiles.SetSelectedItemList(profiles.ProfileList.Single(x => x.Name == "Four"));
+            profiles.ApplyProfileCommand.Execute(null);
+            Assert.Equal(4, copies.Copies);
+        }
+
+        [Fact]
+        public void LockedColourUnlocksOnlyWithThePassword()
+        {
+            UPDPrinterPropertyBag queueBag = new UPDPrinterPropertyBag();
+            queueBag.SetBool("LockBWMode", true);
+            queueBag.SetBool("LockPassword", true);
+            queueBag.SetString("LockPasswordValue", "4711");
+            Initializer init = Start(Colour, new MemoryStream(), queueBag, "winword.exe");
+            ColorViewModel color = Get<ColorViewModel>(init, FeatureType.Color);
+            Assert.Equal(ColorViewModel.ColorValue.Monochrome, color.Color.enumType);
+            Assert.True(init.ViewModelContainer.LockUnlock.IsLocked);
+
+            Assert.False(init.ViewModelContainer.LockUnlock.Unlock("1234"));
+            Assert.True(init.ViewModelContainer.LockUnlock.IsLocked);
+            Assert.True(init.ViewModelContainer.LockUnlock.Unlock("4711"));
+            Assert.False(color.IsLockBWMode);
+        }
+
+        [Fact]
+        public void JobTabWithEmptyCustomNameIsNotLeft()
+        {
+            Initializer init = Start(Colour, new MemoryStream());
+            JobNameViewModel jobName = Get<JobNameViewModel>(init, FeatureType.JobName);
+            init.ViewModelContainer.TabVM.SelectedTabInTabEnumType = TabEnum.Job;
+            jobName.CustomName = "";
+            jobName.JobName = jobName.JobNameList.Find(x => x.enumType == JobNameViewModel.JobNameValue.CustomJobName);
+
+            init.ViewModelContainer.TabVM.SelectedTabInTabEnumType = TabEnum.Basic;
+            Assert.Equal(TabEnum.Job, init.ViewModelContainer.TabVM.SelectedTabInTabEnumType);
+        }
+    }
+}
