@@ -1,0 +1,23 @@
+namespace Jalrovik.Driver.Core.Helpers
+{
+    /// <summary>
+    /// What kind of driver the settings are for.
+    /// </summary>
+    public class DriverInfo
+    {
+        /// <summary>
+        /// The universal (UPD) driver, which Windows ships in the box; its model data says "IsUPD".
+        /// </summary>
+        public bool IsInboxDriver { get; private set; }
+
+        public DriverInfo(HelperContainer helperContainer)
+        {
+            bool isUPD = false;
+            if (helperContainer != null && helperContainer.DriverPropertyBag != null &&
+                helperContainer.DriverPropertyBag.GetBool("IsUPD", out isUPD) == ErrStatus.STATUS_OK)
+            {
+                IsInboxDriver = isUPD;
+            }
+        }
+    }
+}
