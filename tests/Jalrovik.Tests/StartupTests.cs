@@ -4,7 +4,6 @@ using Jalrovik.Driver.Core;
 using Jalrovik.Driver.Core.Features;
 using Jalrovik.Driver.Core.Features.ViewModel.BasicTab;
 using Jalrovik.Driver.Core.Features.ViewModel.Common;
-using Jalrovik.Driver.Core.Features.ViewModel.JobTab;
 using Jalrovik.Driver.Core.Helpers;
 using Jalrovik.Driver.Core.InterfaceLibrary;
 using Jalrovik.Driver.Core.InterfaceLibrary.Tools;
@@ -110,7 +109,7 @@ namespace Jalrovik.Tests
             Assert.True(vmc.featureVMListByFeatureType.Count > 40);
             Assert.All(new[] { FeatureType.Copies, FeatureType.Collate, FeatureType.Duplex, FeatureType.PageSize, FeatureType.Profile },
                 x => Assert.True(vmc.GetFeatureViewModel(x).IsAvailable));
-            Assert.Equal(colour, vmc.GetFeatureViewModel(FeatureType.ColorAdjustment).IsAvailable);
+            Assert.Equal(colour, Get<ColorViewModel>(init, FeatureType.Color).ColorList.Exists(x => x.enumType == ColorViewModel.ColorValue.Color));
             Assert.Contains(vmc.TabVM.TabList, x => x.TabName == "Basic");
 
             Get<CopiesViewModel>(init, FeatureType.Copies).Copies = 3;
@@ -182,16 +181,16 @@ namespace Jalrovik.Tests
         }
 
         [Fact]
-        public void JobTabWithEmptyCustomNameIsNotLeft()
+        public void BasicTabWithCarbonCopiesButNoCopiesIsNotLeft()
         {
             Initializer init = Start(Colour, new MemoryStream());
-            JobNameViewModel jobName = Get<JobNameViewModel>(init, FeatureType.JobName);
-            init.ViewModelContainer.TabVM.SelectedTabInTabEnumType = TabEnum.Job;
-            jobName.CustomName = "";
-            jobName.JobName = jobName.JobNameList.Find(x => x.enumType == JobNameViewModel.JobNameValue.CustomJobName);
-
+            CarbonCopyViewModel carbonCopy = Get<CarbonCopyViewModel>(init, FeatureType.CarbonCopy);
             init.ViewModelContainer.TabVM.SelectedTabInTabEnumType = TabEnum.Basic;
-            Assert.Equal(TabEnum.Job, init.ViewModelContainer.TabVM.SelectedTabInTabEnumType);
+            carbonCopy.CarbonCopyBool = true;
+            carbonCopy.CarbonCopySettingList.ForEach(x => x.CarbonCopyCount = 0);
+
+            init.ViewModelContainer.TabVM.SelectedTabInTabEnumType = TabEnum.Job;
+            Assert.Equal(TabEnum.Basic, init.ViewModelContainer.TabVM.SelectedTabInTabEnumType);
         }
     }
 }

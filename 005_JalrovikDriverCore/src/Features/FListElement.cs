@@ -23,6 +23,7 @@ namespace Jalrovik.Driver.Core.Features
         {
             enumType = value;
             constraint = constraintType;
+            displayName = Helpers.ResourceHelper.GetStringFromResource(value.ToString());
         }
 
         public override bool Equals(object obj)
