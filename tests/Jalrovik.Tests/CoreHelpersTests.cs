@@ -1,7 +1,12 @@
+using System.IO;
 using System.Linq;
+using System.Text;
 using Jalrovik.Driver.Core.Data;
+using Jalrovik.Driver.Core.Features.ViewModel.BasicTab;
 using Jalrovik.Driver.Core.Helpers;
 using Jalrovik.Driver.Core.Modules.ColorCorrection;
+using Jalrovik.Driver.Core.Modules.ModelSpecificOptions;
+using Jalrovik.Driver.Core.UPDLibrary;
 using Xunit;
 
 namespace Jalrovik.Tests
@@ -114,6 +119,43 @@ namespace Jalrovik.Tests
             ColorCorrectionEntry.ApplyRGBLSetting_Old(pixels, 2, 3, red);
             Assert.Equal(new byte[] { 40, 120, 128, 128 }, new[] { pixels[0], pixels[1], pixels[3], pixels[4] });
             Assert.True(pixels[2] > 200 && pixels[5] > 128);
+        }
+
+        #endregion
+
+        #region Model-specific options
+
+        // The options of the colour model's stand-alone session; deviceOptions names the installed options of the queue.
+        private static MSOContainer Options(string deviceOptions)
+        {
+            var queueBag = new UPDPrinterPropertyBag();
+            if (deviceOptions != null)
+            {
+                queueBag.SetString("DeviceOptions", deviceOptions);
+            }
+            var ticket = new MemoryStream(Encoding.UTF8.GetBytes("<psf:PrintTicket xmlns:psf=\"http://schemas.microsoft.com/windows/2003/08/printing/printschemaframework\" version=\"1\"/>"));
+            var session = new UPDPrinterExtensionEventArgs("Jalrovik CP-3520ci KX", ticket, queueBag, false);
+            return new MSOContainer(new PropertyBagHelper(session.DriverProperties), new PropertyBagHelper(session.Queue.GetProperties()));
+        }
+
+        [Fact]
+        public void ModelSpecificOptionsFollowTheInstalledDevices()
+        {
+            var options = Options(null);
+
+            Assert.True(options.PrintSetUp.Single(x => x.DeviceName == "RAMDisk").IsInstalled);
+            Assert.False(options.PrintSetUp.Single(x => x.DeviceName == "Cassette2").IsInstalled);
+            Assert.False(options.MediaSources.Single(x => x.Value == SourceViewModel.SourceValue.Cassette2).IsAvailable);
+            Assert.True(Options("Cassette2").MediaSources.Single(x => x.Value == SourceViewModel.SourceValue.Cassette2).IsAvailable);
+
+            var manual = options.MediaSources.Single(x => x.Value == SourceViewModel.SourceValue.Manual);
+            Assert.Equal(new[] { MediaTypeViewModel.MediaTypeValue.Plain, MediaTypeViewModel.MediaTypeValue.Transparency }, manual.MediaTypes.Select(x => x.Value));
+            Assert.True(options.IsSupportCustomPaperSize);
+            Assert.Equal(70m, options.MinimumPaperSize.Width.MM);
+            Assert.Equal(210m, options.MediaSizes.Single(x => x.Value == PageSizeViewModel.PageSizeValue.ISOA4).PaperSize.Width.MM);
+            Assert.True(options.OutputBins[1].IsSupportStaple);
+            Assert.Equal(50, options.OutputBins[1].StapleCountMaxA);
+            Assert.Equal(new[] { PdlId.PD_PDL_ID_XPS, PdlId.PD_PDL_ID_XL }, options.SupportedPdls);
         }
 
         #endregion
