@@ -159,5 +159,48 @@ namespace Jalrovik.Tests
         }
 
         #endregion
+
+        #region Login string
+
+        [Fact]
+        public void LoginStringIsChecked()
+        {
+            GlobalSettings.IsExtendedUserLogin = true;
+            GlobalSettings.UserNameAcceptsNonUPNOnly = false;
+
+            var result = LoginStringCheckUtility.CheckLoginString(" user@example.com ", 64);
+
+            Assert.Equal(LoginStringCheckUtility.LoginStringCheckResult.Valid, result);
+            Assert.Equal(string.Empty, LoginStringCheckUtility.GetMessageString(result, 64));
+        }
+
+        [Theory]
+        [InlineData("", 64, true, false, LoginStringCheckUtility.LoginStringCheckResult.ExceedMaxLengthUPN)]
+        [InlineData("abcdefghij", 8, true, false, LoginStringCheckUtility.LoginStringCheckResult.ExceedMaxLengthNonUPN)]
+        [InlineData("abcdefghij", 64, false, false, LoginStringCheckUtility.LoginStringCheckResult.Valid)]
+        [InlineData("abcdefghijklmnopq", 64, false, false, LoginStringCheckUtility.LoginStringCheckResult.ExceedMaxLengthLegacy)]
+        [InlineData("abcdefghijklmnopq", 64, true, false, LoginStringCheckUtility.LoginStringCheckResult.Valid)]
+        [InlineData("@example.com", 64, true, false, LoginStringCheckUtility.LoginStringCheckResult.UPNInvalidCharacterExists)]
+        [InlineData("user@", 64, true, false, LoginStringCheckUtility.LoginStringCheckResult.UPNInvalidCharacterExists)]
+        [InlineData("user@a@example.com", 64, true, false, LoginStringCheckUtility.LoginStringCheckResult.UPNInvalidCharacterExists)]
+        [InlineData("user@example.", 64, true, false, LoginStringCheckUtility.LoginStringCheckResult.UPNInvalidCharacterExists)]
+        [InlineData("user@example.com", 64, true, true, LoginStringCheckUtility.LoginStringCheckResult.NonUPNInvalidCharacterExists)]
+        public void LoginStringRules(string login, int maxLength, bool extended, bool nonUpnOnly, LoginStringCheckUtility.LoginStringCheckResult expected)
+        {
+            GlobalSettings.IsExtendedUserLogin = extended;
+            GlobalSettings.UserNameAcceptsNonUPNOnly = nonUpnOnly;
+
+            Assert.Equal(expected, LoginStringCheckUtility.CheckLoginString(login, maxLength));
+        }
+
+        [Fact]
+        public void LoginMessagesNameTheLimit()
+        {
+            Assert.Contains("32", LoginStringCheckUtility.GetMessageString(LoginStringCheckUtility.LoginStringCheckResult.ExceedMaxLengthUPN, 32));
+            Assert.Contains("64", LoginStringCheckUtility.GetMessageString(LoginStringCheckUtility.LoginStringCheckResult.ExceedMaxLengthNonUPN, 32));
+            Assert.NotEmpty(LoginStringCheckUtility.GetMessageString(LoginStringCheckUtility.LoginStringCheckResult.UPNInvalidCharacterExists, 32));
+        }
+
+        #endregion
     }
 }
