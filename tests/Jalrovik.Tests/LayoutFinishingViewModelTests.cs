@@ -1,0 +1,227 @@
+using System;
+using System.IO;
+using Jalrovik.Driver.Core;
+using Jalrovik.Driver.Core.Features;
+using Jalrovik.Driver.Core.Features.ViewModel.FinishingTab;
+using Jalrovik.Driver.Core.Features.ViewModel.LayoutTab;
+using Jalrovik.Driver.Core.Helpers;
+using Jalrovik.Driver.Core.Modules;
+using Jalrovik.Driver.Core.Modules.KXPrintSchema;
+using Jalrovik.Driver.Core.Modules.ModelSpecificOptions;
+using Jalrovik.Driver.Core.UPDLibrary;
+using Jalrovik.Driver.DesktopApp.KXXmlDom;
+using Xunit;
+
+namespace Jalrovik.Tests
+{
+    public class LayoutFinishingViewModelTests
+    {
+        private const string Colour = "Jalrovik CP-3520ci KX";
+        private const string Mono = "Jalrovik MP-4030i KX";
+
+        // One stand-alone session of 004 for a model and its stored ticket, with the helpers the view models take.
+        private sealed class Session
+        {
+            private readonly UPDPrinterExtensionEventArgs args;
+            private readonly HelperContainer hc = new HelperContainer();
+            private readonly ConstraintManager cm = new ConstraintManager();
+            private readonly ViewModelContainer vmc = new ViewModelContainer();
+
+            public Session(string model, MemoryStream stored, string deviceOptions = "")
+            {
+                var queueBag = new UPDPrinterPropertyBag();
+                queueBag.SetString("DeviceOptions", deviceOptions);
+                stored.Seek(0, SeekOrigin.Begin);
+                args = new UPDPrinterExtensionEventArgs(model, stored, queueBag, false);
+                hc.kxPTPCHelper = new KXPTPCHelper(args.Ticket, new KXDomFactory(), null);
+                hc.DriverPropertyBag = new PropertyBagHelper(args.DriverProperties);
+                hc.QueuePropertyBag = new PropertyBagHelperWithWriteAccess(args.Queue.GetProperties());
+                hc.MsoContainer = new MSOContainer(hc.DriverPropertyBag, hc.QueuePropertyBag);
+            }
+
+            public T Create<T>(FeatureType type) where T : FeatureViewModel
+            {
+                return (T)Activator.CreateInstance(typeof(T), type, cm, vmc, hc);
+            }
+
+            public T Open<T>(FeatureType type) where T : FeatureViewModel
+            {
+                var vm = Create<T>(type);
+                Assert.Equal(ErrStatus.STATUS_OK, vm.Initialize());
+                return vm;
+            }
+
+            // Writes the view models into the ticket and commits it to the stored ticket, as OK does.
+            public void Commit(params FeatureViewModel[] vms)
+            {
+                foreach (var vm in vms)
+                {
+                    Assert.Equal(ErrStatus.STATUS_OK, vm.WriteToPrintTicket());
+                }
+                hc.kxPTPCHelper.Save();
+                int status = -1;
+                var commit = args.Ticket.CommitAsync(args.Ticket);
+                commit.Completed += (s, e) => status = e.StatusHResult;
+                commit.Start();
+                Assert.Equal(0, status);
+            }
+        }
+
+        [Theory]
+        [InlineData(Colour)]
+        [InlineData(Mono)]
+        public void NUpIsStoredAndReadBack(string model)
+        {
+            var stored = new MemoryStream();
+            var session = new Session(model, stored);
+            var nup = session.Open<NUpViewModel>(FeatureType.NUp);
+            nup.NUp = nup.NUpList.Find(x => x.enumType == NUpViewModel.NUpValue.Four);
+            nup.NUpDirection = nup.NUpDirectionList.Find(x => x.enumType == NUpViewModel.PresentationDirectionValue.RightBottom);
+            nup.NUpBorderStyleBool = true;
+            session.Commit(nup);
+
+            var read = new Session(model, stored).Open<NUpViewModel>(FeatureType.NUp);
+            Assert.Equal(NUpViewModel.NUpValue.Four, read.NUp.enumType);
+            Assert.Equal(NUpViewModel.PresentationDirectionValue.RightBottom, read.NUpDirection.enumType);
+            Assert.True(read.NUpBorderStyleBool);
+        }
+
+        [Fact]
+        public void PosterIsStoredAndReadBack()
+        {
+            var stored = new MemoryStream();
+            var session = new Session(Colour, stored);
+            var poster = session.Open<PosterViewModel>(FeatureType.Poster);
+            poster.Poster = poster.PosterList.Find(x => x.enumType == PosterViewModel.PosterValue.Poster3x3);
+            poster.PrintFormat = new FListElement<PosterViewModel.PrintFormatValue>(PosterViewModel.PrintFormatValue.ProofSheet);
+            poster.CropMarks = new FListElement<PosterViewModel.CropMarksValue>(PosterViewModel.CropMarksValue.On);
+            poster.OverlapEdges = new FListElement<PosterViewModel.OverlapEdgesValue>(PosterViewModel.OverlapEdgesValue.On);
+            session.Commit(poster);
+
+            var read = new Session(Colour, stored).Open<PosterViewModel>(FeatureType.Poster);
+            Assert.Equal(PosterViewModel.PosterValue.Poster3x3, read.Poster.enumType);
+            Assert.Equal(PosterViewModel.PrintFormatValue.ProofSheet, read.PrintFormat.enumType);
+            Assert.Equal(PosterViewModel.CropMarksValue.On, read.CropMarks.enumType);
+            Assert.Equal(PosterViewModel.AssemblyMarksValue.Off, read.AssemblyMarks.enumType);
+            Assert.Equal(PosterViewModel.OverlapEdgesValue.On, read.OverlapEdges.enumType);
+        }
+
+        [Fact]
+        public void ScalingIsStoredAndReadBack()
+        {
+            var stored = new MemoryStream();
+            var session = new Session(Mono, stored);
+            var scaling = session.Open<ScalingViewModel>(FeatureType.Scaling);
+            scaling.ScalingOption = scaling.ScalingOptionList.Find(x => x.enumType == ScalingViewModel.ScalingOptionValue.Custom);
+            scaling.Scale = 150;
+            session.Commit(scaling);
+
+            var read = new Session(Mono, stored).Open<ScalingViewModel>(FeatureType.Scaling);
+            Assert.Equal(ScalingViewModel.ScalingOptionValue.Custom, read.ScalingOption.enumType);
+            Assert.Equal(150, read.Scale);
+        }
+
+        [Fact]
+        public void BookletIsStoredAndReadBack()
+        {
+            var stored = new MemoryStream();
+            var session = new Session(Colour, stored);
+            var bind = session.Open<BindAllDocumentsViewModel>(FeatureType.BindAllDocuments);
+            bind.BindingEdgeBooklet = BindAllDocumentsViewModel.BookletBindingEdgeValue.BindRight;
+            bind.GutterX = new LengthNumber() { Microns = 10000 };
+            session.Commit(bind);
+
+            var read = new Session(Colour, stored).Open<BindAllDocumentsViewModel>(FeatureType.BindAllDocuments);
+            Assert.Equal(BindAllDocumentsViewModel.BindAllDocumentsValue.Booklet, read.BindAllDocuments.enumType);
+            Assert.Equal(BindAllDocumentsViewModel.BookletBindingEdgeValue.BindRight, read.BindingEdgeBooklet);
+            Assert.Equal(10000, read.GutterX.Microns);
+        }
+
+        [Fact]
+        public void StapleIsStoredAndReadBack()
+        {
+            var stored = new MemoryStream();
+            var session = new Session(Colour, stored, "Finisher");
+            var staple = session.Open<StapleViewModel>(FeatureType.Staple);
+            staple.Staple = staple.StapleFilteredList.Find(x => x.enumType == StapleViewModel.StapleValue.StapleTopRight);
+            staple.StapleCount = 5;
+            session.Commit(staple);
+
+            var read = new Session(Colour, stored, "Finisher").Open<StapleViewModel>(FeatureType.Staple);
+            Assert.Equal(StapleViewModel.StapleValue.StapleTopRight, read.Staple.enumType);
+            Assert.Equal(5, read.StapleCount);
+        }
+
+        [Fact]
+        public void PunchIsStoredAndReadBack()
+        {
+            var stored = new MemoryStream();
+            var session = new Session(Mono, stored, "Finisher,Punch23Unit");
+            var punch = session.Open<PunchViewModel>(FeatureType.Punch);
+            punch.Punch = punch.PunchList.Find(x => x.enumType == PunchViewModel.PunchValue.ThreeHole);
+            session.Commit(punch);
+
+            var read = new Session(Mono, stored, "Finisher,Punch23Unit").Open<PunchViewModel>(FeatureType.Punch);
+            Assert.Equal(PunchViewModel.PunchValue.ThreeHole, read.Punch.enumType);
+        }
+
+        [Fact]
+        public void SeparationIsStoredAndReadBack()
+        {
+            var stored = new MemoryStream();
+            var session = new Session(Colour, stored, "Finisher");
+            var separation = session.Open<SeparationViewModel>(FeatureType.Separation);
+            separation.Separation = separation.SeparationList.Find(x => x.enumType == SeparationViewModel.SeparationValue.Offset);
+            session.Commit(separation);
+
+            var read = new Session(Colour, stored, "Finisher").Open<SeparationViewModel>(FeatureType.Separation);
+            Assert.Equal(SeparationViewModel.SeparationValue.Offset, read.Separation.enumType);
+        }
+
+        [Fact]
+        public void StapleAndPunchOnlyWhereTheModelAndItsInstalledOptionsAllow()
+        {
+            var colour = new Session(Colour, new MemoryStream());
+            var staple = colour.Open<StapleViewModel>(FeatureType.Staple);
+            staple.StapleBool = true;
+            Assert.False(staple.FVMIsStapleEnabled);                              // finisher not installed
+            Assert.False(staple.StapleBool);
+            Assert.NotEqual(ErrStatus.STATUS_OK, colour.Create<PunchViewModel>(FeatureType.Punch).Initialize()); // the model has no punch
+
+            var mono = new Session(Mono, new MemoryStream(), "Finisher,Punch23Unit");
+            var punch = mono.Open<PunchViewModel>(FeatureType.Punch);
+            Assert.True(punch.FVMIs3HolePunchEnabled);
+            Assert.False(punch.FVMIs4HolePunchEnabled);                           // 4-hole unit not installed
+            Assert.False(new Session(Mono, new MemoryStream(), "Finisher").Open<PunchViewModel>(FeatureType.Punch).FVMIsPunchEnabled);
+        }
+
+        [Fact]
+        public void PosterAndNUpExcludeEachOther()
+        {
+            var session = new Session(Colour, new MemoryStream());
+            var nup = session.Create<NUpViewModel>(FeatureType.NUp);
+            var poster = session.Open<PosterViewModel>(FeatureType.Poster);
+            nup.Initialize();
+
+            poster.PosterBool = true;
+            nup.NUpBool = true;
+            Assert.False(poster.PosterBool);
+
+            poster.PosterBool = true;
+            Assert.False(nup.NUpBool);
+        }
+
+        [Fact]
+        public void BookletBindingEdgeFollowsTheBindingMode()
+        {
+            var bind = new Session(Mono, new MemoryStream()).Open<BindAllDocumentsViewModel>(FeatureType.BindAllDocuments);
+            Assert.Equal(BindAllDocumentsViewModel.BookletBindingEdgeValue.Off, bind.BindingEdgeBooklet);
+
+            bind.BindAllDocuments = bind.BindAllDocumentsList.Find(x => x.enumType == BindAllDocumentsViewModel.BindAllDocumentsValue.Booklet);
+            Assert.Equal(BindAllDocumentsViewModel.BookletBindingEdgeValue.BindLeft, bind.BindingEdgeBooklet);
+
+            bind.BindingEdgeBooklet = BindAllDocumentsViewModel.BookletBindingEdgeValue.Off;
+            Assert.Equal(BindAllDocumentsViewModel.BindAllDocumentsValue.None, bind.BindAllDocuments.enumType);
+        }
+    }
+}
