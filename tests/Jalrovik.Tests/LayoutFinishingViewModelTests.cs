@@ -51,13 +51,10 @@ namespace Jalrovik.Tests
                 return vm;
             }
 
-            // Writes the view models into the ticket and commits it to the stored ticket, as OK does.
-            public void Commit(params FeatureViewModel[] vms)
+            // Writes the view model into the ticket and commits it to the stored ticket, as OK does.
+            public void Commit(FeatureViewModel vm)
             {
-                foreach (var vm in vms)
-                {
-                    Assert.Equal(ErrStatus.STATUS_OK, vm.WriteToPrintTicket());
-                }
+                Assert.Equal(ErrStatus.STATUS_OK, vm.WriteToPrintTicket());
                 hc.kxPTPCHelper.Save();
                 int status = -1;
                 var commit = args.Ticket.CommitAsync(args.Ticket);
@@ -67,20 +64,28 @@ namespace Jalrovik.Tests
             }
         }
 
+        // Sets a view model of a new session, commits it and opens it again from the stored ticket.
+        private static T StoreAndReadBack<T>(string model, string deviceOptions, FeatureType type, Action<T> set) where T : FeatureViewModel
+        {
+            var stored = new MemoryStream();
+            var session = new Session(model, stored, deviceOptions);
+            var vm = session.Open<T>(type);
+            set(vm);
+            session.Commit(vm);
+            return new Session(model, stored, deviceOptions).Open<T>(type);
+        }
+
         [Theory]
         [InlineData(Colour)]
         [InlineData(Mono)]
         public void NUpIsStoredAndReadBack(string model)
         {
-            var stored = new MemoryStream();
-            var session = new Session(model, stored);
-            var nup = session.Open<NUpViewModel>(FeatureType.NUp);
-            nup.NUp = nup.NUpList.Find(x => x.enumType == NUpViewModel.NUpValue.Four);
-            nup.NUpDirection = nup.NUpDirectionList.Find(x => x.enumType == NUpViewModel.PresentationDirectionValue.RightBottom);
-            nup.NUpBorderStyleBool = true;
-            session.Commit(nup);
-
-            var read = new Session(model, stored).Open<NUpViewModel>(FeatureType.NUp);
+            var read = StoreAndReadBack<NUpViewModel>(model, "", FeatureType.NUp, nup =>
+            {
+                nup.NUp = nup.NUpList.Find(x => x.enumType == NUpViewModel.NUpValue.Four);
+                nup.NUpDirection = nup.NUpDirectionList.Find(x => x.enumType == NUpViewModel.PresentationDirectionValue.RightBottom);
+                nup.NUpBorderStyleBool = true;
+            });
             Assert.Equal(NUpViewModel.NUpValue.Four, read.NUp.enumType);
             Assert.Equal(NUpViewModel.PresentationDirectionValue.RightBottom, read.NUpDirection.enumType);
             Assert.True(read.NUpBorderStyleBool);
@@ -89,16 +94,13 @@ namespace Jalrovik.Tests
         [Fact]
         public void PosterIsStoredAndReadBack()
         {
-            var stored = new MemoryStream();
-            var session = new Session(Colour, stored);
-            var poster = session.Open<PosterViewModel>(FeatureType.Poster);
-            poster.Poster = poster.PosterList.Find(x => x.enumType == PosterViewModel.PosterValue.Poster3x3);
-            poster.PrintFormat = new FListElement<PosterViewModel.PrintFormatValue>(PosterViewModel.PrintFormatValue.ProofSheet);
-            poster.CropMarks = new FListElement<PosterViewModel.CropMarksValue>(PosterViewModel.CropMarksValue.On);
-            poster.OverlapEdges = new FListElement<PosterViewModel.OverlapEdgesValue>(PosterViewModel.OverlapEdgesValue.On);
-            session.Commit(poster);
-
-            var read = new Session(Colour, stored).Open<PosterViewModel>(FeatureType.Poster);
+            var read = StoreAndReadBack<PosterViewModel>(Colour, "", FeatureType.Poster, poster =>
+            {
+                poster.Poster = poster.PosterList.Find(x => x.enumType == PosterViewModel.PosterValue.Poster3x3);
+                poster.PrintFormat = new FListElement<PosterViewModel.PrintFormatValue>(PosterViewModel.PrintFormatValue.ProofSheet);
+                poster.CropMarks = new FListElement<PosterViewModel.CropMarksValue>(PosterViewModel.CropMarksValue.On);
+                poster.OverlapEdges = new FListElement<PosterViewModel.OverlapEdgesValue>(PosterViewModel.OverlapEdgesValue.On);
+            });
             Assert.Equal(PosterViewModel.PosterValue.Poster3x3, read.Poster.enumType);
             Assert.Equal(PosterViewModel.PrintFormatValue.ProofSheet, read.PrintFormat.enumType);
             Assert.Equal(PosterViewModel.CropMarksValue.On, read.CropMarks.enumType);
@@ -109,14 +111,11 @@ namespace Jalrovik.Tests
         [Fact]
         public void ScalingIsStoredAndReadBack()
         {
-            var stored = new MemoryStream();
-            var session = new Session(Mono, stored);
-            var scaling = session.Open<ScalingViewModel>(FeatureType.Scaling);
-            scaling.ScalingOption = scaling.ScalingOptionList.Find(x => x.enumType == ScalingViewModel.ScalingOptionValue.Custom);
-            scaling.Scale = 150;
-            session.Commit(scaling);
-
-            var read = new Session(Mono, stored).Open<ScalingViewModel>(FeatureType.Scaling);
+            var read = StoreAndReadBack<ScalingViewModel>(Mono, "", FeatureType.Scaling, scaling =>
+            {
+                scaling.ScalingOption = scaling.ScalingOptionList.Find(x => x.enumType == ScalingViewModel.ScalingOptionValue.Custom);
+                scaling.Scale = 150;
+            });
             Assert.Equal(ScalingViewModel.ScalingOptionValue.Custom, read.ScalingOption.enumType);
             Assert.Equal(150, read.Scale);
         }
@@ -124,58 +123,34 @@ namespace Jalrovik.Tests
         [Fact]
         public void BookletIsStoredAndReadBack()
         {
-            var stored = new MemoryStream();
-            var session = new Session(Colour, stored);
-            var bind = session.Open<BindAllDocumentsViewModel>(FeatureType.BindAllDocuments);
-            bind.BindingEdgeBooklet = BindAllDocumentsViewModel.BookletBindingEdgeValue.BindRight;
-            bind.GutterX = new LengthNumber() { Microns = 10000 };
-            session.Commit(bind);
-
-            var read = new Session(Colour, stored).Open<BindAllDocumentsViewModel>(FeatureType.BindAllDocuments);
+            var read = StoreAndReadBack<BindAllDocumentsViewModel>(Colour, "", FeatureType.BindAllDocuments, bind =>
+            {
+                bind.BindingEdgeBooklet = BindAllDocumentsViewModel.BookletBindingEdgeValue.BindRight;
+                bind.GutterX = new LengthNumber() { Microns = 10000 };
+            });
             Assert.Equal(BindAllDocumentsViewModel.BindAllDocumentsValue.Booklet, read.BindAllDocuments.enumType);
             Assert.Equal(BindAllDocumentsViewModel.BookletBindingEdgeValue.BindRight, read.BindingEdgeBooklet);
             Assert.Equal(10000, read.GutterX.Microns);
         }
 
         [Fact]
-        public void StapleIsStoredAndReadBack()
+        public void FinishingIsStoredAndReadBack()
         {
-            var stored = new MemoryStream();
-            var session = new Session(Colour, stored, "Finisher");
-            var staple = session.Open<StapleViewModel>(FeatureType.Staple);
-            staple.Staple = staple.StapleFilteredList.Find(x => x.enumType == StapleViewModel.StapleValue.StapleTopRight);
-            staple.StapleCount = 5;
-            session.Commit(staple);
+            var staple = StoreAndReadBack<StapleViewModel>(Colour, "Finisher", FeatureType.Staple, vm =>
+            {
+                vm.Staple = vm.StapleFilteredList.Find(x => x.enumType == StapleViewModel.StapleValue.StapleTopRight);
+                vm.StapleCount = 5;
+            });
+            Assert.Equal(StapleViewModel.StapleValue.StapleTopRight, staple.Staple.enumType);
+            Assert.Equal(5, staple.StapleCount);
 
-            var read = new Session(Colour, stored, "Finisher").Open<StapleViewModel>(FeatureType.Staple);
-            Assert.Equal(StapleViewModel.StapleValue.StapleTopRight, read.Staple.enumType);
-            Assert.Equal(5, read.StapleCount);
-        }
+            var punch = StoreAndReadBack<PunchViewModel>(Mono, "Finisher,Punch23Unit", FeatureType.Punch,
+                vm => vm.Punch = vm.PunchList.Find(x => x.enumType == PunchViewModel.PunchValue.ThreeHole));
+            Assert.Equal(PunchViewModel.PunchValue.ThreeHole, punch.Punch.enumType);
 
-        [Fact]
-        public void PunchIsStoredAndReadBack()
-        {
-            var stored = new MemoryStream();
-            var session = new Session(Mono, stored, "Finisher,Punch23Unit");
-            var punch = session.Open<PunchViewModel>(FeatureType.Punch);
-            punch.Punch = punch.PunchList.Find(x => x.enumType == PunchViewModel.PunchValue.ThreeHole);
-            session.Commit(punch);
-
-            var read = new Session(Mono, stored, "Finisher,Punch23Unit").Open<PunchViewModel>(FeatureType.Punch);
-            Assert.Equal(PunchViewModel.PunchValue.ThreeHole, read.Punch.enumType);
-        }
-
-        [Fact]
-        public void SeparationIsStoredAndReadBack()
-        {
-            var stored = new MemoryStream();
-            var session = new Session(Colour, stored, "Finisher");
-            var separation = session.Open<SeparationViewModel>(FeatureType.Separation);
-            separation.Separation = separation.SeparationList.Find(x => x.enumType == SeparationViewModel.SeparationValue.Offset);
-            session.Commit(separation);
-
-            var read = new Session(Colour, stored, "Finisher").Open<SeparationViewModel>(FeatureType.Separation);
-            Assert.Equal(SeparationViewModel.SeparationValue.Offset, read.Separation.enumType);
+            var separation = StoreAndReadBack<SeparationViewModel>(Colour, "Finisher", FeatureType.Separation,
+                vm => vm.Separation = vm.SeparationList.Find(x => x.enumType == SeparationViewModel.SeparationValue.Offset));
+            Assert.Equal(SeparationViewModel.SeparationValue.Offset, separation.Separation.enumType);
         }
 
         [Fact]
@@ -188,8 +163,7 @@ namespace Jalrovik.Tests
             Assert.False(staple.StapleBool);
             Assert.NotEqual(ErrStatus.STATUS_OK, colour.Create<PunchViewModel>(FeatureType.Punch).Initialize()); // the model has no punch
 
-            var mono = new Session(Mono, new MemoryStream(), "Finisher,Punch23Unit");
-            var punch = mono.Open<PunchViewModel>(FeatureType.Punch);
+            var punch = new Session(Mono, new MemoryStream(), "Finisher,Punch23Unit").Open<PunchViewModel>(FeatureType.Punch);
             Assert.True(punch.FVMIs3HolePunchEnabled);
             Assert.False(punch.FVMIs4HolePunchEnabled);                           // 4-hole unit not installed
             Assert.False(new Session(Mono, new MemoryStream(), "Finisher").Open<PunchViewModel>(FeatureType.Punch).FVMIsPunchEnabled);
