@@ -13,6 +13,7 @@ namespace Jalrovik.Driver.Core.Helpers
         LockBWMode,
         LockPassword,
         LockJobTab,
+        LockDuplex,
         ChinaRedInstalled
     }
 }
