@@ -23,11 +23,20 @@ namespace Jalrovik.Tests
         private const string Colour = "Jalrovik CP-3520ci KX";
         private const string Mono = "Jalrovik MP-4030i KX";
 
+        private sealed class Container : ViewModelContainer
+        {
+            public Container()
+            {
+                featureVMListByFeatureType = new System.Collections.Generic.Dictionary<FeatureType, FeatureViewModel>();
+                featureVMListByString = new System.Collections.Generic.Dictionary<string, FeatureViewModel>();
+            }
+        }
+
         private sealed class Session
         {
             private readonly UPDPrinterExtensionEventArgs args;
             private readonly HelperContainer hc = new HelperContainer();
-            private readonly ViewModelContainer vmc = new ViewModelContainer();
+            private readonly ViewModelContainer vmc = new Container();
 
             public Session(string model, MemoryStream stored, string deviceOptions = "")
             {
