@@ -12,6 +12,8 @@ namespace Jalrovik.Driver.Core.Helpers
         EmailAddress,
         LockBWMode,
         LockPassword,
+        LockJobTab,
+        LockDuplex,
         ChinaRedInstalled
     }
 }
