@@ -112,11 +112,10 @@ namespace Jalrovik.Driver.Core.Modules.Profiles
             DetailsWithDescriptionForView = withDescription;
         }
 
-        //  A profile read from a file must have a name, an owner and saved settings.
+        //  A profile read from a file must be a user's profile with a name and saved settings (its driver is checked on import).
         public static bool IsValid(Profile profile)
         {
-            return profile != null && !string.IsNullOrWhiteSpace(profile.Name) && profile.ID != null
-                && profile.Data != null && profile.Type == ProfileType.Custom;
+            return profile != null && !string.IsNullOrWhiteSpace(profile.Name) && profile.Data != null && profile.Type == ProfileType.Custom;
         }
 
         protected void NotifyPropertyChange(string propertyName)
