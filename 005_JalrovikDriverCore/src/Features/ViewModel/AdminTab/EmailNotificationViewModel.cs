@@ -352,7 +352,7 @@ namespace Jalrovik.Driver.Core.Features.ViewModel.AdminTab
                     string oldValue = _EmailNotificationAddress;
                     IsModified = true;
 
-                    if (_featureLogic.IsValidEmailAddress(_EmailNotificationAddress) == 2)
+                    if (_featureLogic.IsValidEmailAddress(value) == 2)
                     {
                         value = oldValue;
                     }
