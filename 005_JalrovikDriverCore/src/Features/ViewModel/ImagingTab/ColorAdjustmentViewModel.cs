@@ -29,10 +29,10 @@ namespace Jalrovik.Driver.Core.Features.ViewModel.ImagingTab
         public enum ColorAdjustmentOptionValue
         {
             ColorAdjOptionNone = 0,
-            ColorAdjOptionMonochromeEdit,
             ColorAdjOptionColorCustom1,
             ColorAdjOptionColorCustom2,
-            ColorAdjOptionColorCustom3
+            ColorAdjOptionColorCustom3,
+            ColorAdjOptionMonochromeEdit
         }
 
         /// <summary>
