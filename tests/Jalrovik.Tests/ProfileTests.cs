@@ -1,5 +1,10 @@
+using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using Jalrovik.Driver.Core;
+using Jalrovik.Driver.Core.Features;
+using Jalrovik.Driver.Core.Features.ViewModel.BasicTab;
+using Jalrovik.Driver.Core.Features.ViewModel.Common;
 using Jalrovik.Driver.Core.Helpers;
 using Jalrovik.Driver.Core.Helpers.Storage;
 using Jalrovik.Driver.Core.Modules.Profiles;
@@ -37,6 +42,35 @@ namespace Jalrovik.Tests
             profiles.Add(duplex);
             profiles.Add(duplex);
             Assert.Equal(ErrStatus.STATUS_LIST_FULL, profiles.Save());
+        }
+    
+        //  A profile saved in one session is exported, imported into another session and applied there;
+        //  a file that does not read is refused.
+        [Fact]
+        public void ProfileIsExportedImportedAndACorruptedFileRefused()
+        {
+            StartupTests.Initializer init = StartupTests.Start("Jalrovik CP-3520ci KX", new MemoryStream());
+            ProfileManager manager = StartupTests.Get<ProfileViewModel>(init, FeatureType.Profile).ProfileManagerInstance;
+            StartupTests.Get<CopiesViewModel>(init, FeatureType.Copies).Copies = 6;
+            Profile six = manager.CreateTempProfile();
+            six.Name = "Six";
+            Assert.Equal(ErrStatus.STATUS_OK, manager.AddNewProfile(six));
+            MemoryStream file = new MemoryStream();
+            Assert.Equal(ErrStatus.STATUS_OK, manager.ExportProfile(manager.AllProfileList, file));
+
+            StartupTests.Initializer other = StartupTests.Start("Jalrovik CP-3520ci KX", new MemoryStream());
+            manager = StartupTests.Get<ProfileViewModel>(other, FeatureType.Profile).ProfileManagerInstance;
+            file.Seek(0, SeekOrigin.Begin);
+            Assert.Equal(ErrStatus.STATUS_OK, manager.GetProfilesFromFile(file, out IEnumerable<Profile> imported));
+            Profile profile = imported.Single();
+            Assert.Equal("Six", profile.Name);
+            Assert.Equal(ErrStatus.STATUS_OK, manager.CheckImportProfile(profile));
+            Assert.Equal(ErrStatus.STATUS_OK, manager.AddImportedProfile(profile));
+            Assert.Equal(ErrStatus.STATUS_OK, manager.ApplyProfile(profile));
+            Assert.Equal(6, StartupTests.Get<CopiesViewModel>(other, FeatureType.Copies).Copies);
+
+            MemoryStream corrupted = new MemoryStream(file.ToArray(), 0, (int)file.Length / 2);
+            Assert.Equal(ErrStatus.STATUS_NG, manager.GetProfilesFromFile(corrupted, out imported));
         }
     }
 }

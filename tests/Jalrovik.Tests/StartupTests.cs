@@ -24,7 +24,7 @@ namespace Jalrovik.Tests
         const string Mono = "Jalrovik MP-4030i KX";
 
         //  What 003's DriverAppInitializer does, without its windows: the session is a stand-alone 004 one.
-        class Initializer : IDriverAppInitializer
+        internal class Initializer : IDriverAppInitializer
         {
             public UPDPrinterExtensionEventArgs Args;
             readonly string sourceApplication;
@@ -77,7 +77,7 @@ namespace Jalrovik.Tests
             public IKyAes KyAes { get; set; }
         }
 
-        static Initializer Start(string model, MemoryStream stored, UPDPrinterPropertyBag queueBag = null, string sourceApplication = null)
+        internal static Initializer Start(string model, MemoryStream stored, UPDPrinterPropertyBag queueBag = null, string sourceApplication = null)
         {
             Initializer init = new Initializer(model, stored, queueBag ?? new UPDPrinterPropertyBag(), sourceApplication);
             new DriverAppInitializeAlgo(init).Run();
@@ -86,14 +86,14 @@ namespace Jalrovik.Tests
         }
 
         //  OK: the settings into the ticket, the ticket committed to the stored data.
-        static void Ok(Initializer init)
+        internal static void Ok(Initializer init)
         {
             Assert.Equal(ErrStatus.STATUS_OK, init.ViewModelContainer.WriteToPrintTicket());
             Assert.Equal(ErrStatus.STATUS_OK, init.KXPTPCHelper.Save());
             init.Args.Ticket.CommitAsync(init.Args.Ticket).Start();
         }
 
-        static T Get<T>(Initializer init, FeatureType type) where T : FeatureViewModel
+        internal static T Get<T>(Initializer init, FeatureType type) where T : FeatureViewModel
         {
             return (T)init.ViewModelContainer.GetFeatureViewModel(type);
         }
