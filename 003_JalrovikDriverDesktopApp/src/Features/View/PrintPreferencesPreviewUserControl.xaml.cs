@@ -6,7 +6,6 @@ using System.ComponentModel;
 using Microsoft.ApplicationInsights.DataContracts;
 using Jalrovik.Driver.DesktopApp.Helpers.Controls;
 using Jalrovik.Driver.Core;
-using Jalrovik.Driver.Core.Models;
 using Jalrovik.Driver.Core.Modules;
 
 namespace Jalrovik.Driver.DesktopApp.Features.View

@@ -5,7 +5,6 @@ using System.Windows.Input;
 
 using Jalrovik.Driver.Core.Helpers;
 using Jalrovik.Driver.DesktopApp.Features.View.Common;
-using Jalrovik.Driver.DesktopApp.Features.View.WebBrowser;
 using Jalrovik.Driver.DesktopApp.Helpers;
 using Jalrovik.Driver.DesktopApp.Helpers.Help;
 

@@ -6,7 +6,6 @@ using System.Windows.Input;
 
 using Jalrovik.Driver.Core.Helpers;
 using Jalrovik.Driver.Core;
-using Jalrovik.Driver.Core.Features.Content.BasicTab;
 
 using Jalrovik.Driver.DesktopApp.Features.View.Common;
 using Jalrovik.Driver.DesktopApp.Helpers;

@@ -8,7 +8,6 @@ using System.Printing;
 
 using Jalrovik.Driver.Core;
 using Jalrovik.Driver.Core.Helpers;
-using Jalrovik.Driver.Core.Features.Content.BasicTab;
 using Jalrovik.Driver.DesktopApp.Features.View.Common;
 using Jalrovik.Driver.Core.Features.ViewModel.BasicTab;
 using Jalrovik.Driver.DesktopApp.Helpers;

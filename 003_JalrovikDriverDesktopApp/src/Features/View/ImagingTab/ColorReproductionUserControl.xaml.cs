@@ -6,7 +6,6 @@ using Jalrovik.Driver.Core;
 using Jalrovik.Driver.Core.Features;
 using Jalrovik.Driver.Core.Features.ViewModel.ImagingTab;
 using Jalrovik.Driver.DesktopApp.Helpers.Help;
-using Telemetry.TelemetryDispatcher;
 
 namespace Jalrovik.Driver.DesktopApp.Features.View.ImagingTab
 {

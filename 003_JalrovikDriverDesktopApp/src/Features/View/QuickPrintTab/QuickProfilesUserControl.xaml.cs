@@ -1,6 +1,5 @@
 using Jalrovik.Driver.Core;
 using Jalrovik.Driver.Core.Features.ViewModel.Common;
-using Jalrovik.Driver.DesktopApp.Helpers.GA;
 using Jalrovik.Driver.DesktopApp.Helpers.Help;
 using System.Windows;
 using System.Windows.Controls;

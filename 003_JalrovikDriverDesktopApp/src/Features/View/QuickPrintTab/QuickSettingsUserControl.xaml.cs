@@ -1,7 +1,6 @@
 using Jalrovik.Driver.Core;
 using Jalrovik.Driver.Core.Features.ViewModel.Common;
 using Jalrovik.Driver.DesktopApp.Features.View.Common;
-using Jalrovik.Driver.DesktopApp.Helpers.GA;
 using Jalrovik.Driver.DesktopApp.Helpers.Help;
 using System;
 using System.Linq;
