@@ -11,6 +11,7 @@ namespace Jalrovik.Driver.Core.Helpers
         NotifyPrintCompleted,
         EmailAddress,
         LockBWMode,
+        LockDuplex,
         LockPassword,
         ChinaRedInstalled
     }
