@@ -11,8 +11,9 @@ namespace Jalrovik.Driver.Core.Helpers
         NotifyPrintCompleted,
         EmailAddress,
         LockBWMode,
-        LockDuplex,
         LockPassword,
+        LockJobTab,
+        LockDuplex,
         ChinaRedInstalled
     }
 }
