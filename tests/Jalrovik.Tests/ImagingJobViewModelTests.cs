@@ -23,11 +23,20 @@ namespace Jalrovik.Tests
         private const string Colour = "Jalrovik CP-3520ci KX";
         private const string Mono = "Jalrovik MP-4030i KX";
 
+        private sealed class Container : ViewModelContainer
+        {
+            public Container()
+            {
+                featureVMListByFeatureType = new System.Collections.Generic.Dictionary<FeatureType, FeatureViewModel>();
+                featureVMListByString = new System.Collections.Generic.Dictionary<string, FeatureViewModel>();
+            }
+        }
+
         private sealed class Session
         {
             private readonly UPDPrinterExtensionEventArgs args;
             private readonly HelperContainer hc = new HelperContainer();
-            private readonly ViewModelContainer vmc = new ViewModelContainer();
+            private readonly ViewModelContainer vmc = new Container();
 
             public Session(string model, MemoryStream stored, string deviceOptions = "")
             {
@@ -69,13 +78,16 @@ namespace Jalrovik.Tests
             var stored = new MemoryStream();
             var session = new Session(Colour, stored);
             var vm = session.Open<PrintQualityViewModel>(FeatureType.PrintQuality);
+            // draft prints at the model's draft resolution (600 dpi); custom at the one chosen
+            vm.PrintQuality = vm.PrintQualityList.Find(x => x.enumType == PrintQualityViewModel.PrintQualityValue.Draft);
+            Assert.Equal(PrintQualityViewModel.PageResolutionValue.Resolution600, vm.PageResolution.enumType);
             vm.PrintQuality = vm.PrintQualityList.Find(x => x.enumType == PrintQualityViewModel.PrintQualityValue.Custom);
-            vm.PageResolution = vm.PageResolutionList.Find(x => x.enumType == PrintQualityViewModel.PageResolutionValue.Resolution300);
+            vm.PageResolution = vm.PageResolutionList.Find(x => x.enumType == PrintQualityViewModel.PageResolutionValue.Resolution1200Fast);
             session.Commit(vm);
 
             var read = Reopen<PrintQualityViewModel>(Colour, stored, FeatureType.PrintQuality);
             Assert.Equal(PrintQualityViewModel.PrintQualityValue.Custom, read.PrintQuality.enumType);
-            Assert.Equal(PrintQualityViewModel.PageResolutionValue.Resolution300, read.PageResolution.enumType);
+            Assert.Equal(PrintQualityViewModel.PageResolutionValue.Resolution1200Fast, read.PageResolution.enumType);
         }
 
         [Fact]
@@ -195,10 +207,10 @@ namespace Jalrovik.Tests
         {
             var vm = new Session(Mono, new MemoryStream()).Open<UserLoginViewModel>(FeatureType.UserLogin);
             vm.UserLoginBool = true;
-            vm.UserName = "alice@@example.com";
+            vm.UserName = "al@@ex.com";
             Assert.False(vm.IsTabChangeOK(out string message, out string title));
             Assert.Equal("UserLoginInvalidUPN", message);
-            vm.UserName = "alice@example.com";
+            vm.UserName = "al@ex.com";
             Assert.True(vm.IsTabChangeOK(out message, out title));
         }
 
