@@ -17,14 +17,15 @@ namespace Jalrovik.Tests
         public void ProfilesAreKeptInUserStorage()
         {
             KXSystem.UserPropertyBag = new PropertyBagHelperWithWriteAccess(new UPDPrinterPropertyBag());
-            CustomList<Profile> profiles = new CustomList<Profile>(new KXDataStorage(), Slots);
+            KXDataStorage storage = new KXDataStorage();
+            CustomList<Profile> profiles = new CustomList<Profile>(storage, Slots);
             Profile duplex = new Profile() { ID = "CP3520ci", Name = "Duplex", Data = new byte[] { 1, 2 } };
             duplex.ProfileDetails.AddBasicSettings(ProfileItemType.ResourceMatch, ProfileItemDetailValue.Copies, ProfileDetailType.Int, 2);
             profiles.Add(duplex);
             profiles.Add(new Profile() { ID = "CP3520ci", Name = "Draft", Data = new byte[] { 3 } });
             Assert.Equal(ErrStatus.STATUS_OK, profiles.Save());
 
-            CustomList<Profile> restored = new CustomList<Profile>(new KXDataStorage(), Slots);
+            CustomList<Profile> restored = new CustomList<Profile>(storage, Slots);
             restored.Restore();
             Assert.Equal(new[] { "Duplex", "Draft" }, restored.Select(x => x.Name));
             Assert.Equal(new byte[] { 1, 2 }, restored[0].Data);
