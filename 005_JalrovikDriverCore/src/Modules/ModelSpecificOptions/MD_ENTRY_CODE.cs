@@ -6,7 +6,7 @@ namespace Jalrovik.Driver.Core.Modules.ModelSpecificOptions
     /// Model data record: for one choice of installed device options, the bits of the available media sources and output bins.
     /// </summary>
     [DataContract]
-    public class MD_ENTRY_CODE
+    public struct MD_ENTRY_CODE
     {
         [DataMember]
         public uint Choice;
