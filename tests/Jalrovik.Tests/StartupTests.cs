@@ -24,15 +24,17 @@ namespace Jalrovik.Tests
         const string Mono = "Jalrovik MP-4030i KX";
 
         //  What 003's DriverAppInitializer does, without its windows: the session is a stand-alone 004 one.
-        class Initializer : IDriverAppInitializer
+        internal class Initializer : IDriverAppInitializer
         {
             public UPDPrinterExtensionEventArgs Args;
             readonly string sourceApplication;
+            readonly bool pcl;
 
-            public Initializer(string model, MemoryStream stored, UPDPrinterPropertyBag queueBag, string sourceApplication)
+            public Initializer(string model, MemoryStream stored, UPDPrinterPropertyBag queueBag, string sourceApplication, bool pcl)
             {
                 stored.Seek(0, SeekOrigin.Begin);
-                Args = new UPDPrinterExtensionEventArgs(model, stored, queueBag, false);
+                Args = new UPDPrinterExtensionEventArgs(model, stored, queueBag, pcl);
+                this.pcl = pcl;
                 this.sourceApplication = sourceApplication;
             }
 
@@ -61,7 +63,7 @@ namespace Jalrovik.Tests
             public void LoadGlobalSettingsApplicationInfo() { }
             public void InitializeUIHelp() { }
             public bool IsNetManagerAvailable() { return false; }
-            public bool IsPCLXL() { return false; }
+            public bool IsPCLXL() { return pcl; }
             //  the printing defaults of the queue: the model's defaults
             public Stream GetPrintingDefaultsPrintTicketXMLStream() { return Args.ConvertUpdPTStream(new MemoryStream()); }
             public bool AnalyzeVMInitializeResult(ErrStatus ret) { return ret == ErrStatus.OK; }
@@ -77,23 +79,23 @@ namespace Jalrovik.Tests
             public IKyAes KyAes { get; set; }
         }
 
-        static Initializer Start(string model, MemoryStream stored, UPDPrinterPropertyBag queueBag = null, string sourceApplication = null)
+        internal static Initializer Start(string model, MemoryStream stored, UPDPrinterPropertyBag queueBag = null, string sourceApplication = null, bool pcl = false)
         {
-            Initializer init = new Initializer(model, stored, queueBag ?? new UPDPrinterPropertyBag(), sourceApplication);
+            Initializer init = new Initializer(model, stored, queueBag ?? new UPDPrinterPropertyBag(), sourceApplication, pcl);
             new DriverAppInitializeAlgo(init).Run();
             Assert.True(init.ViewModelContainer.IsInitializationFinished);
             return init;
         }
 
         //  OK: the settings into the ticket, the ticket committed to the stored data.
-        static void Ok(Initializer init)
+        internal static void Ok(Initializer init)
         {
             Assert.Equal(ErrStatus.STATUS_OK, init.ViewModelContainer.WriteToPrintTicket());
             Assert.Equal(ErrStatus.STATUS_OK, init.KXPTPCHelper.Save());
             init.Args.Ticket.CommitAsync(init.Args.Ticket).Start();
         }
 
-        static T Get<T>(Initializer init, FeatureType type) where T : FeatureViewModel
+        internal static T Get<T>(Initializer init, FeatureType type) where T : FeatureViewModel
         {
             return (T)init.ViewModelContainer.GetFeatureViewModel(type);
         }
