@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using Jalrovik.Driver.Core.Helpers;
 using Jalrovik.Driver.Core.Modules;
 using Jalrovik.Driver.Core.Modules.KXPrintSchema;
+using Jalrovik.Driver.Core.Properties.Strings;
 
 namespace Jalrovik.Driver.Core.Features.ViewModel.AdminTab
 {
@@ -73,6 +74,16 @@ namespace Jalrovik.Driver.Core.Features.ViewModel.AdminTab
                 ref _JobAccounting, out _JobAccountingList) != ErrStatus.STATUS_OK)
             {
                 return ErrStatus.STATUS_NOT_AVAILABLE;
+            }
+
+            // accounts are shown by their number
+            foreach (FListElement<JobAccountingValue> element in _JobAccountingList)
+            {
+                string name;
+                if (JobResource.JobResourceStrings.TryGetValue(element.enumType.ToString(), out name))
+                {
+                    element.displayName = name;
+                }
             }
             return ErrStatus.STATUS_OK;
         }
