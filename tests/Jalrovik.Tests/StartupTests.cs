@@ -28,11 +28,13 @@ namespace Jalrovik.Tests
         {
             public UPDPrinterExtensionEventArgs Args;
             readonly string sourceApplication;
+            readonly bool pcl;
 
-            public Initializer(string model, MemoryStream stored, UPDPrinterPropertyBag queueBag, string sourceApplication)
+            public Initializer(string model, MemoryStream stored, UPDPrinterPropertyBag queueBag, string sourceApplication, bool pcl)
             {
                 stored.Seek(0, SeekOrigin.Begin);
-                Args = new UPDPrinterExtensionEventArgs(model, stored, queueBag, false);
+                Args = new UPDPrinterExtensionEventArgs(model, stored, queueBag, pcl);
+                this.pcl = pcl;
                 this.sourceApplication = sourceApplication;
             }
 
@@ -61,7 +63,7 @@ namespace Jalrovik.Tests
             public void LoadGlobalSettingsApplicationInfo() { }
             public void InitializeUIHelp() { }
             public bool IsNetManagerAvailable() { return false; }
-            public bool IsPCLXL() { return false; }
+            public bool IsPCLXL() { return pcl; }
             //  the printing defaults of the queue: the model's defaults
             public Stream GetPrintingDefaultsPrintTicketXMLStream() { return Args.ConvertUpdPTStream(new MemoryStream()); }
             public bool AnalyzeVMInitializeResult(ErrStatus ret) { return ret == ErrStatus.OK; }
@@ -77,9 +79,9 @@ namespace Jalrovik.Tests
             public IKyAes KyAes { get; set; }
         }
 
-        internal static Initializer Start(string model, MemoryStream stored, UPDPrinterPropertyBag queueBag = null, string sourceApplication = null)
+        internal static Initializer Start(string model, MemoryStream stored, UPDPrinterPropertyBag queueBag = null, string sourceApplication = null, bool pcl = false)
         {
-            Initializer init = new Initializer(model, stored, queueBag ?? new UPDPrinterPropertyBag(), sourceApplication);
+            Initializer init = new Initializer(model, stored, queueBag ?? new UPDPrinterPropertyBag(), sourceApplication, pcl);
             new DriverAppInitializeAlgo(init).Run();
             Assert.True(init.ViewModelContainer.IsInitializationFinished);
             return init;
