@@ -141,7 +141,7 @@ namespace Jalrovik.Tests
             adjustment.HSLSaturation = 10;
             adjustment.SaveColorAdjustmentColorOptionsCommand.Execute(null);
 
-            StartupTests.Initializer later = new StartupTests.Initializer(Model, new MemoryStream(), new UPDPrinterPropertyBag(), null);
+            StartupTests.Initializer later = new StartupTests.Initializer(Model, new MemoryStream(), new UPDPrinterPropertyBag(), null, false);
             later.Args.UserProperties.SetString("ColorAdjustCustom2", init.Args.UserProperties.GetString("ColorAdjustCustom2"));
             new DriverAppInitializeAlgo(later).Run();
             adjustment = StartupTests.Get<ColorAdjustmentViewModel>(later, FeatureType.ColorAdjustment);
