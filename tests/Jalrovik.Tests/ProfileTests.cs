@@ -46,9 +46,9 @@ namespace Jalrovik.Tests
         }
     
         //  A profile saved in one session is exported, imported into another session and applied there;
-        //  a file that does not read is refused.
+        //  a file that does not read, or a profile of another model, is refused.
         [Fact]
-        public void ProfileIsExportedImportedAndACorruptedFileRefused()
+        public void ProfileIsExportedImportedAndACorruptedOrForeignOneRefused()
         {
             StartupTests.Initializer init = StartupTests.Start("Jalrovik CP-3520ci KX", new MemoryStream());
             ProfileManager manager = StartupTests.Get<ProfileViewModel>(init, FeatureType.Profile).ProfileManagerInstance;
@@ -72,6 +72,16 @@ namespace Jalrovik.Tests
 
             MemoryStream corrupted = new MemoryStream(file.ToArray(), 0, (int)file.Length / 2);
             Assert.Equal(ErrStatus.STATUS_NG, manager.GetProfilesFromFile(corrupted, out imported));
+
+            ProfileManager mono = StartupTests.Get<ProfileViewModel>(StartupTests.Start("Jalrovik MP-4030i KX", new MemoryStream()), FeatureType.Profile).ProfileManagerInstance;
+            Profile foreign = mono.CreateTempProfile();
+            foreign.Name = "Mono";
+            mono.AddNewProfile(foreign);
+            file = new MemoryStream();
+            mono.ExportProfile(mono.AllProfileList, file);
+            file.Seek(0, SeekOrigin.Begin);
+            manager.GetProfilesFromFile(file, out imported);
+            Assert.Equal(ErrStatus.STATUS_NG, manager.CheckImportProfile(imported.Single()));
         }
     }
 }
