@@ -2,8 +2,10 @@ using System.IO;
 using System.Linq;
 using Jalrovik.Driver.Core;
 using Jalrovik.Driver.Core.Features;
+using Jalrovik.Driver.Core.Features.ViewModel;
 using Jalrovik.Driver.Core.Features.ViewModel.BasicTab;
 using Jalrovik.Driver.Core.Features.ViewModel.Common;
+using Jalrovik.Driver.Core.Features.ViewModel.JobTab;
 using Jalrovik.Driver.Core.Helpers;
 using Jalrovik.Driver.Core.InterfaceLibrary;
 using Jalrovik.Driver.Core.InterfaceLibrary.Tools;
@@ -183,16 +185,19 @@ namespace Jalrovik.Tests
         }
 
         [Fact]
-        public void BasicTabWithCarbonCopiesButNoCopiesIsNotLeft()
+        public void JobTabWithAnEmptyCustomNameIsNotLeft()
         {
             Initializer init = Start(Colour, new MemoryStream());
-            CarbonCopyViewModel carbonCopy = Get<CarbonCopyViewModel>(init, FeatureType.CarbonCopy);
-            init.ViewModelContainer.TabVM.SelectedTabInTabEnumType = TabEnum.Basic;
-            carbonCopy.CarbonCopyBool = true;
-            carbonCopy.CarbonCopySettingList.ForEach(x => x.CarbonCopyCount = 0);
+            JobNameViewModel jobName = Get<JobNameViewModel>(init, FeatureType.JobName);
+            TabViewModel tabs = init.ViewModelContainer.TabVM;
+            tabs.SelectedTabInTabEnumType = TabEnum.Job;
+            jobName.JobName = jobName.JobNameList.Find(x => x.enumType == JobNameViewModel.JobNameValue.CustomJobName);
 
-            init.ViewModelContainer.TabVM.SelectedTabInTabEnumType = TabEnum.Job;
-            Assert.Equal(TabEnum.Basic, init.ViewModelContainer.TabVM.SelectedTabInTabEnumType);
+            tabs.SelectedTabInTabEnumType = TabEnum.Basic;
+            Assert.Equal(TabEnum.Job, tabs.SelectedTabInTabEnumType);
+            jobName.CustomName = "Report";
+            tabs.SelectedTabInTabEnumType = TabEnum.Basic;
+            Assert.Equal(TabEnum.Basic, tabs.SelectedTabInTabEnumType);
         }
     }
 }
