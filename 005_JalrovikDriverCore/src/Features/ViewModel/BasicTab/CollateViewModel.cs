@@ -92,6 +92,7 @@ namespace Jalrovik.Driver.Core.Features.ViewModel.BasicTab
 			}
 			// Reverse page order is optional
 			GetPTPCFeatureProperties(null, null, vmPTPCReverseFeatureName, ref vmPTPCNameUsedReverse, ref vmPTPCUriUsedReverse, ref featureFromCapReverse, ref featureFromTicketReverse, ref _Reverse, out _ReverseList);
+			AddToSummaryTree(Properties.Resources.CollateNoColon, CollateReverseProperty, () => _Collate.displayName, Properties.Resources.Basic, Properties.Resources.QuickPrint);
 			return ErrStatus.STATUS_OK;
 		}
 

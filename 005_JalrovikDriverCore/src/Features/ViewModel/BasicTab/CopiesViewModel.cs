@@ -43,7 +43,12 @@ namespace Jalrovik.Driver.Core.Features.ViewModel.BasicTab
 
 		protected override ErrStatus InitializeDataFromPrintTicketPrintCapabilities()
 		{
-			return GetPTPCParameterInitInt(null, vmPTPCParamInitName, ref vmPTPCNameUsed, ref vmPTPCUriUsed, ref paramFromCap, ref paramFromTicket, ref _Copies, ref _CopiesMin, ref _CopiesMax);
+			if (GetPTPCParameterInitInt(null, vmPTPCParamInitName, ref vmPTPCNameUsed, ref vmPTPCUriUsed, ref paramFromCap, ref paramFromTicket, ref _Copies, ref _CopiesMin, ref _CopiesMax) != ErrStatus.STATUS_OK)
+			{
+				return ErrStatus.STATUS_NOT_AVAILABLE;
+			}
+			AddToSummaryTree(Properties.Resources.CopiesNoColon, CopiesProperty, () => _Copies.ToString(), Properties.Resources.Basic);
+			return ErrStatus.STATUS_OK;
 		}
 
 		public override ErrStatus WriteToPrintTicket()

@@ -147,6 +147,7 @@ namespace Jalrovik.Driver.Core.Features.ViewModel.BasicTab
 			{
 				return ErrStatus.STATUS_NOT_AVAILABLE;
 			}
+			AddToSummaryTree(Properties.Resources.DestinationNoColon, DestinationProperty, () => _Destination.displayName, Properties.Resources.Basic);
 			return ErrStatus.STATUS_OK;
 		}
 

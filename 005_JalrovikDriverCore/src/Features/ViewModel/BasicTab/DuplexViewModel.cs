@@ -80,6 +80,7 @@ namespace Jalrovik.Driver.Core.Features.ViewModel.BasicTab
 				FVMIsEnabled = false;
 			}
 			#endregion
+			AddToSummaryTree(Properties.Resources.DuplexNoColon, DuplexProperty, () => _Duplex.displayName, Properties.Resources.Basic, Properties.Resources.QuickPrint);
 			return ErrStatus.STATUS_OK;
 		}
 

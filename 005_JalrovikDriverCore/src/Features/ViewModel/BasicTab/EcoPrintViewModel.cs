@@ -92,6 +92,7 @@ namespace Jalrovik.Driver.Core.Features.ViewModel.BasicTab
 				_EcoPrintLevelDefault = (EcoPrintLevelValue)levelDefault;
 				_EcoPrintLevel = _EcoPrintLevelList.Find(x => x.enumType == (EcoPrintLevelValue)level);
 			}
+			AddToSummaryTree(Properties.Resources.EcoPrint, EcoPrintProperty, () => _EcoPrint.displayName, Properties.Resources.Basic, Properties.Resources.QuickPrint, Properties.Resources.Imaging);
 			return ErrStatus.STATUS_OK;
 		}
 

@@ -76,6 +76,7 @@ namespace Jalrovik.Driver.Core.Features.ViewModel.BasicTab
 			{
 				return ErrStatus.STATUS_NOT_AVAILABLE;
 			}
+			AddToSummaryTree(Properties.Resources.MediaTypeNoColon, MediaTypeProperty, () => _MediaType.displayName, Properties.Resources.Basic);
 			return ErrStatus.STATUS_OK;
 		}
 

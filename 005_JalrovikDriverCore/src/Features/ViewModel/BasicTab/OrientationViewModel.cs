@@ -77,6 +77,7 @@ namespace Jalrovik.Driver.Core.Features.ViewModel.BasicTab
 			}
 			// Reverse (rotate 180) is optional
 			GetPTPCFeatureProperties(null, null, vmPTPCReverseFeatureName, ref vmPTPCNameUsedReverse, ref vmPTPCUriUsedReverse, ref featureFromCapReverse, ref featureFromTicketReverse, ref _ReverseOrientation, out _ReverseOrientationList);
+			AddToSummaryTree(Properties.Resources.OrientationNoColon, OrientationProperty, () => _Orientation.displayName, Properties.Resources.Basic, Properties.Resources.QuickPrint);
 			return ErrStatus.STATUS_OK;
 		}
 

@@ -96,6 +96,7 @@ namespace Jalrovik.Driver.Core.Features.ViewModel.BasicTab
 			{
 				return ErrStatus.STATUS_NOT_AVAILABLE;
 			}
+			AddToSummaryTree(Properties.Resources.SourceNoColon, SourceProperty, () => _Source.displayName, Properties.Resources.Basic);
 			return ErrStatus.STATUS_OK;
 		}
 

@@ -79,6 +79,7 @@ namespace Jalrovik.Driver.Core.Features.ViewModel.BasicTab
 			{
 				return ErrStatus.STATUS_NOT_AVAILABLE;
 			}
+			AddToSummaryTree(Properties.Resources.TwoColorMode, TwoColorModeProperty, () => _TwoColorMode.displayName, Properties.Resources.Imaging);
 			return ErrStatus.STATUS_OK;
 		}
 
