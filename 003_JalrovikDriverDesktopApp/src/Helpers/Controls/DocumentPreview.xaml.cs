@@ -384,7 +384,7 @@ namespace Jalrovik.Driver.DesktopApp.Helpers.Controls
                 {
                     nupVM = vmContainer.GetFeatureViewModel(FeatureType.NUp) as NUpViewModel;
                     orientationVM = vmContainer.GetFeatureViewModel(FeatureType.Orientation) as OrientationViewModel;
-                    feedingEdgeVM = vmContainer.GetFeatureViewModel(FeatureType.BindAllDocs) as BindAllDocumentsViewModel;
+                    feedingEdgeVM = vmContainer.GetFeatureViewModel(FeatureType.BindAllDocuments) as BindAllDocumentsViewModel;
 
                     List<List<int>> nupGrid = new List<List<int>>();
                     // first step : create grid entry and default page
@@ -2077,7 +2077,7 @@ namespace Jalrovik.Driver.DesktopApp.Helpers.Controls
                 double width = vmPrintSize.PrintSize.width;
                 double height = vmPrintSize.PrintSize.height;
 
-                if (pageSize == PrintSizeViewModel.PrintSizeValue.PRNSZ_PDL_NOT_SPECIFIED.ToString())
+                if (pageSize == PrintSizeViewModel.PrintSizeValue.AutoSelect.ToString())
                 {
                     if (vmPrintSize.PrintSizeList.FirstOrDefault(x => x.enumType == vmPageSize?.PageSize?.enumType) == null)
                     {
@@ -2112,7 +2112,7 @@ namespace Jalrovik.Driver.DesktopApp.Helpers.Controls
                 PageSizeViewModel.PageSizeValue pageSizeValue;
                 if (pageSizeIsCustom == true)
                 {
-                    pageSizeValue = PageSizeViewModel.PageSizeValue.CUSTOM;
+                    pageSizeValue = PageSizeViewModel.PageSizeValue.CustomMediaSize;
                 }
                 else
                 {
