@@ -37,7 +37,7 @@ namespace Jalrovik.Driver.DesktopApp.Features.View
         {
             bool result = false;
 
-            if ((DataCollectionViewModel.DataCollectionValue)value == DataCollectionViewModel.DataCollectionValue.OFF)
+            if ((DataCollectionViewModel.DataCollectionValue)value == DataCollectionViewModel.DataCollectionValue.Off)
             {
                 result = false;
             }
@@ -51,15 +51,15 @@ namespace Jalrovik.Driver.DesktopApp.Features.View
 
         public object ConvertBack(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
         {
-            DataCollectionViewModel.DataCollectionValue result = DataCollectionViewModel.DataCollectionValue.OFF;
+            DataCollectionViewModel.DataCollectionValue result = DataCollectionViewModel.DataCollectionValue.Off;
 
             if ((bool)value == true)
             {
-                result = DataCollectionViewModel.DataCollectionValue.ON;
+                result = DataCollectionViewModel.DataCollectionValue.On;
             }
             else
             {
-                result = DataCollectionViewModel.DataCollectionValue.OFF;
+                result = DataCollectionViewModel.DataCollectionValue.Off;
             }
 
             return result;

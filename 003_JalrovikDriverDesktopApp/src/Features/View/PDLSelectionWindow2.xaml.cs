@@ -96,14 +96,14 @@ namespace Jalrovik.Driver.DesktopApp.Features.View
         {
             this.Icon = Helpers.OEMHelper.GetWindowIcon();
             var vm = (ViewModelContainer)this.DataContext;
-            if (vm != null && vm.featureVMListByFeatureType.ContainsKey(FeatureType.SAVE_AND_PRINT))
+            if (vm != null && vm.featureVMListByFeatureType.ContainsKey(FeatureType.SaveAndPrint))
             {
-                var svm = vm.GetFeatureViewModel(FeatureType.SAVE_AND_PRINT) as SaveAndPrintViewModel;
+                var svm = vm.GetFeatureViewModel(FeatureType.SaveAndPrint) as SaveAndPrintViewModel;
                 if (svm != null)
                 {
                     if (svm.SaveAndPrintList != null)
                     {
-                        svm.SaveAndPrintList.ForEach(x => { if (x.enumType == SaveAndPrintValue.SAVETOFILE) { x.displayName = Jalrovik.Driver.Core.Properties.Resources.SaveToFile; } });
+                        svm.SaveAndPrintList.ForEach(x => { if (x.enumType == SaveAndPrintValue.Save) { x.displayName = Jalrovik.Driver.Core.Properties.Resources.SaveToFile; } });
                     }
                 }
             }
@@ -114,7 +114,7 @@ namespace Jalrovik.Driver.DesktopApp.Features.View
             BrowseDialog dlg = new BrowseDialog(BrowseDialog.DialogType.BrowseFolder);
             dlg.Description = Jalrovik.Driver.Core.Properties.Resources.BrowseDefaultXPSFolderDescription;
             var browseResult = dlg.ShowDialog();
-            var svm = ((ViewModelContainer)this.DataContext).GetFeatureViewModel(FeatureType.SAVE_AND_PRINT) as SaveAndPrintViewModel;
+            var svm = ((ViewModelContainer)this.DataContext).GetFeatureViewModel(FeatureType.SaveAndPrint) as SaveAndPrintViewModel;
 
             if (browseResult.HasValue && browseResult.HasValue && browseResult.Value && svm != null)
             {
@@ -131,7 +131,7 @@ namespace Jalrovik.Driver.DesktopApp.Features.View
             var pdlComboBox = sender as System.Windows.Controls.ComboBox;
             if (pdlComboBox != null)
             {
-                var outputDocVM = ((ViewModelContainer)this.DataContext).GetFeatureViewModel(FeatureType.OUTPUT_DOCUMENT_TYPE) as OutputDocumentTypeViewModel;
+                var outputDocVM = ((ViewModelContainer)this.DataContext).GetFeatureViewModel(FeatureType.OutputDocumentType) as OutputDocumentTypeViewModel;
                 var selectedOutputValue = pdlComboBox.SelectedItem as FListElement<OutputDocumentTypeViewModel.OutputDocumentTypeValue>;
                 if (outputDocVM != null && selectedOutputValue != null && outputDocVM.ModelSupportedOutputDocumentTypeList != null)
                 {
@@ -144,7 +144,7 @@ namespace Jalrovik.Driver.DesktopApp.Features.View
                         var saveOptions = PrintAndSaveComboBox.ItemsSource as System.Collections.Generic.List<FListElement<SaveAndPrintValue>>;
                         if (saveOptions != null)
                         {
-                            PrintAndSaveComboBox.SelectedItem = saveOptions.Find(x => x.enumType == SaveAndPrintValue.SAVETOFILE);
+                            PrintAndSaveComboBox.SelectedItem = saveOptions.Find(x => x.enumType == SaveAndPrintValue.Save);
                         }
                         PrintAndSaveComboBox.IsEnabled = false;
                     }

@@ -384,7 +384,7 @@ namespace Jalrovik.Driver.DesktopApp.Helpers.Controls
                 {
                     nupVM = vmContainer.GetFeatureViewModel(FeatureType.NUp) as NUpViewModel;
                     orientationVM = vmContainer.GetFeatureViewModel(FeatureType.Orientation) as OrientationViewModel;
-                    feedingEdgeVM = vmContainer.GetFeatureViewModel(FeatureType.BindAllDocs) as BindAllDocumentsViewModel;
+                    feedingEdgeVM = vmContainer.GetFeatureViewModel(FeatureType.BindAllDocuments) as BindAllDocumentsViewModel;
 
                     List<List<int>> nupGrid = new List<List<int>>();
                     // first step : create grid entry and default page

@@ -49,9 +49,9 @@ namespace Jalrovik.Driver.DesktopApp.Features.View.BasicTab
                 if (_PageSizeVM == null)
                 {
                     ViewModelContainer container = DataContext as ViewModelContainer;
-                    if (container != null && container.featureVMListByFeatureType.ContainsKey(FeatureType.BasicPageSizeContentList))
+                    if (container != null && container.featureVMListByFeatureType.ContainsKey(FeatureType.PageSize))
                     {
-                        _PageSizeVM = container.featureVMListByFeatureType[FeatureType.BasicPageSizeContentList] as PageSizeViewModel;
+                        _PageSizeVM = container.featureVMListByFeatureType[FeatureType.PageSize] as PageSizeViewModel;
                     }
                 }
                 return _PageSizeVM;

@@ -43,7 +43,7 @@ namespace Jalrovik.Driver.DesktopApp.Features.View.Common
             DataContext = dataContextObject;
 
             FeatureViewModel fvm;
-            if (((ViewModelContainer)dataContextObject).featureVMListByFeatureType.TryGetValue(FeatureType.Profiles, out fvm))
+            if (((ViewModelContainer)dataContextObject).featureVMListByFeatureType.TryGetValue(FeatureType.Profile, out fvm))
             {
                 this.profileVM = (ProfileViewModel)fvm;
                 MainPanel.DataContext = this.profileVM;

@@ -13,7 +13,7 @@ namespace Jalrovik.Driver.DesktopApp.Features.View.ImagingTab
             FrameworkElement elem = container as FrameworkElement;
 
             if (item is FListElement<ColorReproductionViewModel.ColorReproductionValue> element &&
-                element.enumType == ColorReproductionViewModel.ColorReproductionValue.CustomProfile)
+                element.enumType == ColorReproductionViewModel.ColorReproductionValue.CustomTable)
             {
                 return elem.FindResource("ColorReproductionEditTemplate") as DataTemplate;
             }

@@ -57,7 +57,7 @@ namespace Jalrovik.Driver.DesktopApp.Features.View.ImagingTab
             {
                 var selectedItem = ColorReproductionComboBox.SelectedItem as FListElement<ColorReproductionViewModel.ColorReproductionValue>;
                 if (selectedItem != null &&
-                    selectedItem.enumType == ColorReproductionViewModel.ColorReproductionValue.CustomProfile)
+                    selectedItem.enumType == ColorReproductionViewModel.ColorReproductionValue.CustomTable)
                 {
                     ShowColorCorrectionWindow();
                 }
@@ -68,7 +68,7 @@ namespace Jalrovik.Driver.DesktopApp.Features.View.ImagingTab
         {
             var selectedItem = ColorReproductionComboBox.SelectedItem as FListElement<ColorReproductionViewModel.ColorReproductionValue>;
             if (selectedItem != null &&
-                selectedItem.enumType == ColorReproductionViewModel.ColorReproductionValue.CustomProfile &&
+                selectedItem.enumType == ColorReproductionViewModel.ColorReproductionValue.CustomTable &&
                 ColorReproductionComboBox.IsFocused)
             {
                 ShowColorCorrectionWindow();
@@ -79,7 +79,7 @@ namespace Jalrovik.Driver.DesktopApp.Features.View.ImagingTab
         {
             if (e.Key == Key.Return)
             {
-                if ((ColorReproductionComboBox.SelectedItem as FListElement<ColorReproductionViewModel.ColorReproductionValue>)?.enumType == ColorReproductionViewModel.ColorReproductionValue.CustomProfile)
+                if ((ColorReproductionComboBox.SelectedItem as FListElement<ColorReproductionViewModel.ColorReproductionValue>)?.enumType == ColorReproductionViewModel.ColorReproductionValue.CustomTable)
                 { 
                     ShowColorCorrectionWindow();
                     e.Handled = true;
@@ -97,7 +97,7 @@ namespace Jalrovik.Driver.DesktopApp.Features.View.ImagingTab
             ColorReproductionComboBox.IsDropDownOpen = false;
 
             var target = ColorReproductionComboBox.Items.OfType<FListElement<ColorReproductionViewModel.ColorReproductionValue>>().ToList().
-                Find(x => x.enumType == ColorReproductionViewModel.ColorReproductionValue.CustomProfile);
+                Find(x => x.enumType == ColorReproductionViewModel.ColorReproductionValue.CustomTable);
 
             if (ColorReproductionComboBox.SelectedItem != target)
             {

@@ -28,7 +28,7 @@ namespace Jalrovik.Driver.DesktopApp.Features.View.QuickPrintTab
 
             _ProfileVM = null;
 
-            if (e.NewValue != null && e.NewValue is ViewModelContainer && ((ViewModelContainer)e.NewValue).featureVMListByFeatureType.TryGetValue(Driver.Core.Features.FeatureType.Profiles, out var viewModel))
+            if (e.NewValue != null && e.NewValue is ViewModelContainer && ((ViewModelContainer)e.NewValue).featureVMListByFeatureType.TryGetValue(Driver.Core.Features.FeatureType.Profile, out var viewModel))
             {
                 _ProfileVM = (ProfileViewModel)viewModel;
             }

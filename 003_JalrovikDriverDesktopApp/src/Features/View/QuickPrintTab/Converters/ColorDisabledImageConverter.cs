@@ -14,13 +14,13 @@ namespace Jalrovik.Driver.DesktopApp.Features.View.QuickPrintTab.Converters
             {
                 switch (enumValue.Value)
                 {
-                    case ColorViewModel.ColorValue.Kcmy:
+                    case ColorViewModel.ColorValue.Color:
                         return "/Resources/Images/Basic/toner-Full-color-cmyk-disabled.png";
-                    case ColorViewModel.ColorValue.Auto:
+                    case ColorViewModel.ColorValue.AutoColor:
                         return "/Resources/Images/Basic/toner-auto-disabled.png";
                     case ColorViewModel.ColorValue.TwoColor:
                         return "/Resources/Images/Basic/2-color-disabled.png";
-                    case ColorViewModel.ColorValue.Mono:
+                    case ColorViewModel.ColorValue.Monochrome:
                         return "/Resources/Images/Basic/toner-black-disabled.png";
                     default:
                         break;
