@@ -34,13 +34,13 @@ namespace Jalrovik.Driver.DesktopApp.Features.View
                 vmContainer = this.DataContext as ViewModelContainer;
                 if (vmContainer != null)
                 {
-                    if (vmContainer.TabVM.SelectedTabInTabEnumType.Equals(TabEnum.LayoutTab) &&
+                    if (vmContainer.TabVM.SelectedTabInTabEnumType.Equals(TabEnum.Layout) &&
                         this.selected != PreviewEnum.Layout)
                     {
                         this.DocumentPreview.IsSelected = true;
                         this.selected = PreviewEnum.Layout;
                     }
-                    else if (vmContainer.TabVM.SelectedTabInTabEnumType.Equals(TabEnum.ImagingTab) &&
+                    else if (vmContainer.TabVM.SelectedTabInTabEnumType.Equals(TabEnum.Imaging) &&
                        this.selected != PreviewEnum.Imaging)
                     {
                         this.ImagingPreview.IsSelected = true;
@@ -53,11 +53,56 @@ namespace Jalrovik.Driver.DesktopApp.Features.View
             this.DataContextChanged += PrintPreferencesPreviewUserControl_DataContextChanged;
         }
 
+        private void PrintPreferencesPreviewUserControl_DataContextChanged(object sender, System.Windows.DependencyPropertyChangedEventArgs e)
+        {
+            //Follow the features the preview shows, on the container now set.
+            vmContainer = e.NewValue as ViewModelContainer;
+            SubscribePropertyChanged(e.OldValue as ViewModelContainer, false);
+            SubscribePropertyChanged(e.NewValue as ViewModelContainer, true);
+        }
+
+        private void SubscribePropertyChanged(ViewModelContainer container, bool subscribe)
+        {
+            if (container == null || container.featureVMListByFeatureType == null)
+            {
+                return;
+            }
+            var handlers = new System.Collections.Generic.Dictionary<FeatureType, PropertyChangedEventHandler>()
+            {
+                { FeatureType.PrintSize, PrintSize_PropertyChanged },
+                { FeatureType.Orientation, Orientation_PropertyChanged },
+                { FeatureType.Collate, CollateReverse_PropertyChanged },
+                { FeatureType.Duplex, Duplex_PropertyChanged },
+                { FeatureType.NUp, NUp_PropertyChanged },
+                { FeatureType.Staple, Staple_PropertyChanged },
+                { FeatureType.Punch, Punch_PropertyChanged },
+                { FeatureType.Source, Source_PropertyChanged },
+                { FeatureType.Destination, Destination_PropertyChanged },
+                { FeatureType.Poster, Poster_PropertyChanged },
+                { FeatureType.BindAllDocuments, BindingEdge_PropertyChanged },
+                { FeatureType.ColorAdjustment, ColorAdjustment_PropertyChanged },
+                { FeatureType.JobStorage, JobStorage_PropertyChanged },
+            };
+            foreach (var handler in handlers)
+            {
+                FeatureViewModel fvm = container.GetFeatureViewModel(handler.Key);
+                if (fvm == null)
+                {
+                    continue;
+                }
+                fvm.PropertyChanged -= handler.Value;
+                if (subscribe)
+                {
+                    fvm.PropertyChanged += handler.Value;
+                }
+            }
+        }
+
         private void PrintSize_PropertyChanged(object sender, PropertyChangedEventArgs e)
         {
             if (e.PropertyName == ("PrintSize"))
             {
-                if (vmContainer.TabVM.SelectedTabInTabEnumType.Equals(TabEnum.OriginalsTab))
+                if (vmContainer.TabVM.SelectedTabInTabEnumType.Equals(TabEnum.Basic))
                 {
                     if (!this.DocumentPreview.IsSelected)
                     {
@@ -71,7 +116,7 @@ namespace Jalrovik.Driver.DesktopApp.Features.View
         {
             if (e.PropertyName == ("OrientationProp"))
             {
-                if (vmContainer.TabVM.SelectedTabInTabEnumType.Equals(TabEnum.OriginalsTab) || vmContainer.TabVM.SelectedTabInTabEnumType.Equals(TabEnum.BasicTab))
+                if (vmContainer.TabVM.SelectedTabInTabEnumType.Equals(TabEnum.Basic) || vmContainer.TabVM.SelectedTabInTabEnumType.Equals(TabEnum.Basic))
                 {
                     if (!this.DocumentPreview.IsSelected)
                     {
@@ -85,8 +130,8 @@ namespace Jalrovik.Driver.DesktopApp.Features.View
         {
             if (e.PropertyName == ("CollateReverse"))
             {
-                if (vmContainer.TabVM.SelectedTabInTabEnumType.Equals(TabEnum.OriginalsTab) ||
-                    vmContainer.TabVM.SelectedTabInTabEnumType.Equals(TabEnum.BasicTab))
+                if (vmContainer.TabVM.SelectedTabInTabEnumType.Equals(TabEnum.Basic) ||
+                    vmContainer.TabVM.SelectedTabInTabEnumType.Equals(TabEnum.Basic))
                 {
                     if (!this.DocumentPreview.IsSelected)
                     {
@@ -100,8 +145,8 @@ namespace Jalrovik.Driver.DesktopApp.Features.View
         {
             if (e.PropertyName == ("DuplexProp"))
             {
-                if (vmContainer.TabVM.SelectedTabInTabEnumType.Equals(TabEnum.OriginalsTab) ||
-                    vmContainer.TabVM.SelectedTabInTabEnumType.Equals(TabEnum.BasicTab))
+                if (vmContainer.TabVM.SelectedTabInTabEnumType.Equals(TabEnum.Basic) ||
+                    vmContainer.TabVM.SelectedTabInTabEnumType.Equals(TabEnum.Basic))
                 {
                     if (!this.DocumentPreview.IsSelected)
                     {
@@ -115,8 +160,8 @@ namespace Jalrovik.Driver.DesktopApp.Features.View
         {
             if (e.PropertyName == ("NUpBool") || e.PropertyName == ("NUpFiltered") || e.PropertyName == ("NUpDirection") || e.PropertyName == ("NUpBorderStyle"))
             {
-                if (vmContainer.TabVM.SelectedTabInTabEnumType.Equals(TabEnum.LayoutTab) ||
-                    vmContainer.TabVM.SelectedTabInTabEnumType.Equals(TabEnum.BasicTab))
+                if (vmContainer.TabVM.SelectedTabInTabEnumType.Equals(TabEnum.Layout) ||
+                    vmContainer.TabVM.SelectedTabInTabEnumType.Equals(TabEnum.Basic))
                 {
                     if (!this.DocumentPreview.IsSelected)
                     {
@@ -130,8 +175,8 @@ namespace Jalrovik.Driver.DesktopApp.Features.View
         {
             if (e.PropertyName == ("StapleBool") || e.PropertyName == ("StapleFiltered"))
             {
-                if (vmContainer.TabVM.SelectedTabInTabEnumType.Equals(TabEnum.FinishingTabTypeA0) ||
-                    vmContainer.TabVM.SelectedTabInTabEnumType.Equals(TabEnum.BasicTab))
+                if (vmContainer.TabVM.SelectedTabInTabEnumType.Equals(TabEnum.Finishing) ||
+                    vmContainer.TabVM.SelectedTabInTabEnumType.Equals(TabEnum.Basic))
                 {
                     if (!this.DocumentPreview.IsSelected)
                     {
@@ -145,8 +190,8 @@ namespace Jalrovik.Driver.DesktopApp.Features.View
         {
             if (e.PropertyName == ("PunchProp"))
             {
-                if (vmContainer.TabVM.SelectedTabInTabEnumType.Equals(TabEnum.FinishingTabTypeA0) ||
-                    vmContainer.TabVM.SelectedTabInTabEnumType.Equals(TabEnum.BasicTab))
+                if (vmContainer.TabVM.SelectedTabInTabEnumType.Equals(TabEnum.Finishing) ||
+                    vmContainer.TabVM.SelectedTabInTabEnumType.Equals(TabEnum.Basic))
                 {
                     if (!this.DocumentPreview.IsSelected)
                     {
@@ -160,7 +205,7 @@ namespace Jalrovik.Driver.DesktopApp.Features.View
         {
             if (e.PropertyName == ("Source"))
             {
-                if (vmContainer.TabVM.SelectedTabInTabEnumType.Equals(TabEnum.OriginalsTab))
+                if (vmContainer.TabVM.SelectedTabInTabEnumType.Equals(TabEnum.Basic))
                 {
                     if (!this.DevicePreview.IsSelected)
                     {
@@ -174,7 +219,7 @@ namespace Jalrovik.Driver.DesktopApp.Features.View
         {
             if (e.PropertyName == ("Destination"))
             {
-                if (vmContainer.TabVM.SelectedTabInTabEnumType.Equals(TabEnum.OriginalsTab))
+                if (vmContainer.TabVM.SelectedTabInTabEnumType.Equals(TabEnum.Basic))
                 {
                     if (!this.DevicePreview.IsSelected)
                     {
@@ -188,7 +233,7 @@ namespace Jalrovik.Driver.DesktopApp.Features.View
         {
             if (e.PropertyName == ("PosterBool") || e.PropertyName == ("PosterFiltered"))
             {
-                if (vmContainer.TabVM.SelectedTabInTabEnumType.Equals(TabEnum.LayoutTab))
+                if (vmContainer.TabVM.SelectedTabInTabEnumType.Equals(TabEnum.Layout))
                 {
                     if (!this.DocumentPreview.IsSelected)
                     {
@@ -202,7 +247,7 @@ namespace Jalrovik.Driver.DesktopApp.Features.View
         {
             if (e.PropertyName == ("BindingEdgeBooklet") || e.PropertyName == ("FeedingEdgeBool") || e.PropertyName == ("FeedingEdgeFiltered") || e.PropertyName == ("GutterX") || e.PropertyName == ("GutterY"))
             {
-                if (vmContainer.TabVM.SelectedTabInTabEnumType.Equals(TabEnum.LayoutTab))
+                if (vmContainer.TabVM.SelectedTabInTabEnumType.Equals(TabEnum.Layout))
                 {
                     if (!this.DocumentPreview.IsSelected)
                     {
@@ -216,7 +261,7 @@ namespace Jalrovik.Driver.DesktopApp.Features.View
         {
             if (e.PropertyName == ("ColorAdjustmentOption"))
             {
-                if (vmContainer.TabVM.SelectedTabInTabEnumType.Equals(TabEnum.ImagingTab))
+                if (vmContainer.TabVM.SelectedTabInTabEnumType.Equals(TabEnum.Imaging))
                 {
                     if (!this.ImagingPreview.IsSelected)
                     {
@@ -230,7 +275,7 @@ namespace Jalrovik.Driver.DesktopApp.Features.View
         {
             if (e.PropertyName == ("JobStorageBool"))
             {
-                if (vmContainer.TabVM.SelectedTabInTabEnumType.Equals(TabEnum.JobStorageTab))
+                if (vmContainer.TabVM.SelectedTabInTabEnumType.Equals(TabEnum.Job))
                 {
                     if (!this.DevicePreview.IsSelected)
                     {
