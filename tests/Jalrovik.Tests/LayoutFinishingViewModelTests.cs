@@ -154,6 +154,28 @@ namespace Jalrovik.Tests
         }
 
         [Fact]
+        public void FoldIsStoredAndReadBack()
+        {
+            var stored = new MemoryStream();
+            var queueBag = new UPDPrinterPropertyBag();
+            queueBag.SetString("DeviceOptions", "FoldingUnit");
+            var init = StartupTests.Start(Mono, stored, queueBag);
+            var fold = StartupTests.Get<FoldViewModel>(init, FeatureType.Fold);
+            Assert.True(fold.FVMIsEnabled);                                       // the folding unit is installed
+            fold.Fold = fold.FoldList.Find(x => x.enumType == FoldViewModel.FoldValue.TriFold);
+            fold.FoldFace = new FListElement<FoldViewModel.FoldFaceValue>(FoldViewModel.FoldFaceValue.FaceOutside);
+            fold.FoldOrder = new FListElement<FoldViewModel.FoldOrderValue>(FoldViewModel.FoldOrderValue.LeftUp);
+            fold.FoldSheetCount = new FListElement<FoldViewModel.FoldSheetCountValue>(FoldViewModel.FoldSheetCountValue.Three);
+            StartupTests.Ok(init);
+
+            var read = StartupTests.Get<FoldViewModel>(StartupTests.Start(Mono, stored, queueBag), FeatureType.Fold);
+            Assert.Equal(FoldViewModel.FoldValue.TriFold, read.Fold.enumType);
+            Assert.Equal(FoldViewModel.FoldFaceValue.FaceOutside, read.FoldFace.enumType);
+            Assert.Equal(FoldViewModel.FoldOrderValue.LeftUp, read.FoldOrder.enumType);
+            Assert.Equal(FoldViewModel.FoldSheetCountValue.Three, read.FoldSheetCount.enumType);
+        }
+
+        [Fact]
         public void StapleAndPunchOnlyWhereTheModelAndItsInstalledOptionsAllow()
         {
             var colour = new Session(Colour, new MemoryStream());
