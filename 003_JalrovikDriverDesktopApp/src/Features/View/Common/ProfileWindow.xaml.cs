@@ -218,7 +218,7 @@ namespace Jalrovik.Driver.DesktopApp.Features.View.Common
                 if (result == true)
                 {
                     String fileName = diagBox.SelectedFilePath;
-                    IEnumerable<Driver.Core.Modules.Profiles.Profile> defaultProfilesCount = e.ProfileList.Where(item => item.Type == Driver.Core.Modules.Profiles.ProfileType.Default);
+                    IEnumerable<Driver.Core.Modules.Profiles.Profile> defaultProfilesCount = e.ProfileList.Where(item => item.Type == Driver.Core.Modules.Profiles.ProfileType.Base);
 
                     MessageBoxResult alertBox = MessageBoxResult.Yes;
 
