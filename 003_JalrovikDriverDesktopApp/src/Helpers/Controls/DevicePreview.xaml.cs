@@ -136,7 +136,7 @@ namespace Jalrovik.Driver.DesktopApp.Helpers.Controls
 
                         bool bKmTypeA = vmContainer.helpCont.MsoContainer.IsKmTypeA;
                         StapleViewModel stapleViewModel = vmContainer.GetFeatureViewModel(FeatureType.Staple) as StapleViewModel;
-                        bool bStaple = stapleViewModel.StapleBool && stapleViewModel.Staple.Equals(StapleValue.One);
+                        bool bStaple = stapleViewModel.StapleBool && stapleViewModel.Staple.enumType.Equals(StapleValue.StapleTopLeft);
                         if (bFromSource == true)
                         {
                             MediaSourceValueId eSrcValue = MapViewModelValueToValueId(this.DeviceSource);
@@ -437,7 +437,7 @@ namespace Jalrovik.Driver.DesktopApp.Helpers.Controls
                         case MediaSourceValueId.TrayC:
                             dwDeviceInstalled = 0x20 | dwDeviceInstalled;
                             break;
-                        case MediaSourceValueId.Manual:
+                        case MediaSourceValueId.DMBIN_MANUAL:
                             if (1 == iVendor)
                             {
                                 dwDeviceInstalled = 0x800 | dwDeviceInstalled;
@@ -450,7 +450,7 @@ namespace Jalrovik.Driver.DesktopApp.Helpers.Controls
                         case MediaSourceValueId.Tray5:
                             dwDeviceInstalled = 0x1000 | dwDeviceInstalled;
                             break;
-                        case MediaSourceValueId.LargeCapacity:
+                        case MediaSourceValueId.DMBIN_LARGECAPACITY:
                         case MediaSourceValueId.RemovableTray6:
                         case MediaSourceValueId.RemovableTray7:
                             if (2 == iVendor && 13 == iGroup)
@@ -562,7 +562,7 @@ namespace Jalrovik.Driver.DesktopApp.Helpers.Controls
         {
             return sourceValue switch
             {
-                SourceValue.Auto => MediaSourceValueId.Auto,
+                SourceValue.Auto => MediaSourceValueId.DMBIN_AUTO,
                 SourceValue.ManualLong => MediaSourceValueId.ManualLong,
                 SourceValue.ManualLongClr => MediaSourceValueId.ManualLongColor,
                 SourceValue.ManualLongBlk => MediaSourceValueId.ManualLongBlack,
@@ -584,7 +584,7 @@ namespace Jalrovik.Driver.DesktopApp.Helpers.Controls
                 SourceValue.Tray5 => MediaSourceValueId.Tray5,
                 SourceValue.Tray6 => MediaSourceValueId.Tray6,
                 SourceValue.Tray7 => MediaSourceValueId.Tray7,
-                _ => MediaSourceValueId.Manual,
+                _ => MediaSourceValueId.DMBIN_MANUAL,
             };
         }
         #endregion

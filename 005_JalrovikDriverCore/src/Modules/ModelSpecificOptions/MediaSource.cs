@@ -389,7 +389,36 @@ namespace Jalrovik.Driver.Core.Modules.ModelSpecificOptions
             /// <summary>
             /// Inserter 2
             /// </summary>
-            DMBIN_USER_INSERTER2 = 280
+            DMBIN_USER_INSERTER2 = 280,
+
+            /// <summary>
+            /// Sources of the models that name their trays by letter (IsKmTypeA), as the device preview knows them.
+            /// </summary>
+            ManualLong,
+            ManualLongColor,
+            ManualLongBlack,
+            TrayA,
+            TrayA1,
+            TrayA2,
+            TrayB,
+            TrayC,
+            TrayC1,
+            TrayC3,
+            TrayC4,
+            Tray1,
+            Tray2,
+            Tray3,
+            Tray4,
+            Tray5,
+            Tray6,
+            Tray7,
+            RemovableTray1,
+            RemovableTray2,
+            RemovableTray3,
+            RemovableTray4,
+            RemovableTray5,
+            RemovableTray6,
+            RemovableTray7
         }
     }
 }

@@ -20,16 +20,16 @@ namespace Jalrovik.Driver.DesktopApp.Features.View.ImagingTab
             {
                 case (int)TrappingViewModel.TrappingLevelValue.Off:
                     return TrappingViewModel.TrappingLevelValue.Off;
-                case (int)TrappingViewModel.TrappingLevelValue.Auto:
-                    return TrappingViewModel.TrappingLevelValue.Auto;
-                case (int)TrappingViewModel.TrappingLevelValue.Weak:
-                    return TrappingViewModel.TrappingLevelValue.Weak;
+                case (int)TrappingViewModel.TrappingLevelValue.Light:
+                    return TrappingViewModel.TrappingLevelValue.Light;
                 case (int)TrappingViewModel.TrappingLevelValue.Medium:
                     return TrappingViewModel.TrappingLevelValue.Medium;
-                case (int)TrappingViewModel.TrappingLevelValue.Strong:
-                    return TrappingViewModel.TrappingLevelValue.Strong;
+                case (int)TrappingViewModel.TrappingLevelValue.Heavy:
+                    return TrappingViewModel.TrappingLevelValue.Heavy;
+                case (int)TrappingViewModel.TrappingLevelValue.VeryHeavy:
+                    return TrappingViewModel.TrappingLevelValue.VeryHeavy;
                 default:
-                    return TrappingViewModel.TrappingLevelValue.Weak;
+                    return TrappingViewModel.TrappingLevelValue.Medium;
             }
         }
 
@@ -44,13 +44,13 @@ namespace Jalrovik.Driver.DesktopApp.Features.View.ImagingTab
             {
                 case TrappingViewModel.TrappingLevelValue.Off:
                     return 0;
-                case TrappingViewModel.TrappingLevelValue.Auto:
+                case TrappingViewModel.TrappingLevelValue.Light:
                     return 1;
-                case TrappingViewModel.TrappingLevelValue.Weak:
-                    return 2;
                 case TrappingViewModel.TrappingLevelValue.Medium:
+                    return 2;
+                case TrappingViewModel.TrappingLevelValue.Heavy:
                     return 3;
-                case TrappingViewModel.TrappingLevelValue.Strong:
+                case TrappingViewModel.TrappingLevelValue.VeryHeavy:
                     return 4;
                 default:
                     return 2;

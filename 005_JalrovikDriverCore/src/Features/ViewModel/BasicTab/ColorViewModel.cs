@@ -390,6 +390,8 @@ namespace Jalrovik.Driver.Core.Features.ViewModel.BasicTab
 			AutoColor = 1,
 			Monochrome = 2,
 			TwoColor = 3,
+			PullScan = 4,
+			PushScan = 5,
 		};
 
 		#region IFeatureModel
