@@ -173,7 +173,7 @@ namespace Jalrovik.Driver.DesktopApp.Features.View
 
         private void Staple_PropertyChanged(object sender, PropertyChangedEventArgs e)
         {
-            if (e.PropertyName == ("StapleBool") || e.PropertyName == ("StapleFiltered"))
+            if (e.PropertyName == ("StapleBool") || e.PropertyName == ("StapleFilteredList"))
             {
                 if (vmContainer.TabVM.SelectedTabInTabEnumType.Equals(TabEnum.Finishing) ||
                     vmContainer.TabVM.SelectedTabInTabEnumType.Equals(TabEnum.Basic))
@@ -188,7 +188,7 @@ namespace Jalrovik.Driver.DesktopApp.Features.View
 
         private void Punch_PropertyChanged(object sender, PropertyChangedEventArgs e)
         {
-            if (e.PropertyName == ("PunchProp"))
+            if (e.PropertyName == ("PunchBool"))
             {
                 if (vmContainer.TabVM.SelectedTabInTabEnumType.Equals(TabEnum.Finishing) ||
                     vmContainer.TabVM.SelectedTabInTabEnumType.Equals(TabEnum.Basic))
