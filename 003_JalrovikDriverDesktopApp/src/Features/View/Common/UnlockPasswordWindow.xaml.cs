@@ -72,7 +72,11 @@ namespace Jalrovik.Driver.DesktopApp.Features.View.Common
 
         private void OKButton_Click(object sender, RoutedEventArgs e)
         {
-            DialogResult = true;
+            // unlock only with the administrator's password; a wrong one keeps the window open
+            if ((DataContext as Core.ViewModelContainer).LockUnlock.Unlock(UnlockPasswordString))
+            {
+                DialogResult = true;
+            }
         }
 
         private void CancelButton_Click(object sender, RoutedEventArgs e)
