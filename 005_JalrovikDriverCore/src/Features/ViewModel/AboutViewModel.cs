@@ -1,9 +1,7 @@
-using Jalrovik.Driver.Core.Helpers;
-
 namespace Jalrovik.Driver.Core.Features.ViewModel
 {
     /// <summary>
-    /// What the About page shows: the printer and the version of the settings program.
+    /// View model of the About page.
     /// </summary>
     public class AboutViewModel
     {
@@ -12,16 +10,6 @@ namespace Jalrovik.Driver.Core.Features.ViewModel
         public AboutViewModel(ViewModelContainer viewModelContainer)
         {
             this.viewModelContainer = viewModelContainer;
-        }
-
-        public string PrinterName
-        {
-            get { return GlobalSettings.PrinterName; }
-        }
-
-        public string Version
-        {
-            get { return typeof(AboutViewModel).Assembly.GetName().Version.ToString(); }
         }
     }
 }
