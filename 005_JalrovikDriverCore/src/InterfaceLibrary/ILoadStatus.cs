@@ -1,5 +1,3 @@
-using System.Threading.Tasks;
-
 namespace Jalrovik.Driver.Core.InterfaceLibrary
 {
     /// <summary>
@@ -7,10 +5,5 @@ namespace Jalrovik.Driver.Core.InterfaceLibrary
     /// </summary>
     public interface ILoadStatus
     {
-        void Start();
-
-        Task SetStatus(string status);
-
-        void FinishedLoading();
     }
 }

@@ -9,15 +9,9 @@ namespace Jalrovik.Driver.Core.Modules.Profiles
 
         ErrStatus RestoreDefault();
 
-        ErrStatus ChangeDefaultSetting(VMCPropertyStorage propertyStorage);
-
         ErrStatus GetDefaultSettingsInfo(ProfileDetailList profileDetailList);
 
         ErrStatus GetDiffFromDefault(VMCPropertyStorage propertyStorage, ProfileDetailList profileDetailList);
-
-        ErrStatus HandleImportProfile(VMCPropertyStorage propertyStorage);
-
-        ErrStatus HandleExportProfile(VMCPropertyStorage propertyStorage);
 
         ErrStatus ProfileRequest(ProfileRequestType request, params object[] obj);
     }
