@@ -1,19 +1,12 @@
-using System;
 using System.IO;
-using Jalrovik.Driver.Core;
 using Jalrovik.Driver.Core.Features;
 using Jalrovik.Driver.Core.Features.ViewModel.AdminTab;
 using Jalrovik.Driver.Core.Features.ViewModel.AdvancedTab;
 using Jalrovik.Driver.Core.Features.ViewModel.ImagingTab;
 using Jalrovik.Driver.Core.Features.ViewModel.JobTab;
 using Jalrovik.Driver.Core.Features.ViewModel.PublishingTab;
-using Jalrovik.Driver.Core.Helpers;
-using Jalrovik.Driver.Core.Modules;
-using Jalrovik.Driver.Core.Modules.KXPrintSchema;
-using Jalrovik.Driver.Core.Modules.ModelSpecificOptions;
-using Jalrovik.Driver.Core.UPDLibrary;
-using Jalrovik.Driver.DesktopApp.KXXmlDom;
 using Xunit;
+using static Jalrovik.Tests.LayoutFinishingViewModelTests;
 
 namespace Jalrovik.Tests
 {
@@ -22,50 +15,6 @@ namespace Jalrovik.Tests
     {
         private const string Colour = "Jalrovik CP-3520ci KX";
         private const string Mono = "Jalrovik MP-4030i KX";
-
-        private sealed class Container : ViewModelContainer
-        {
-            public Container()
-            {
-                featureVMListByFeatureType = new System.Collections.Generic.Dictionary<FeatureType, FeatureViewModel>();
-                featureVMListByString = new System.Collections.Generic.Dictionary<string, FeatureViewModel>();
-            }
-        }
-
-        private sealed class Session
-        {
-            private readonly UPDPrinterExtensionEventArgs args;
-            private readonly HelperContainer hc = new HelperContainer();
-            private readonly ViewModelContainer vmc = new Container();
-
-            public Session(string model, MemoryStream stored, string deviceOptions = "")
-            {
-                var queueBag = new UPDPrinterPropertyBag();
-                queueBag.SetString("DeviceOptions", deviceOptions);
-                stored.Seek(0, SeekOrigin.Begin);
-                args = new UPDPrinterExtensionEventArgs(model, stored, queueBag, false);
-                hc.kxPTPCHelper = new KXPTPCHelper(args.Ticket, new KXDomFactory(), null);
-                hc.DriverPropertyBag = new PropertyBagHelper(args.DriverProperties);
-                hc.QueuePropertyBag = new PropertyBagHelperWithWriteAccess(args.Queue.GetProperties());
-                hc.MsoContainer = new MSOContainer(hc.DriverPropertyBag, hc.QueuePropertyBag);
-                hc.TabChangeMgr = new TabChangeManager();
-            }
-
-            public T Open<T>(FeatureType type) where T : FeatureViewModel
-            {
-                var vm = (T)Activator.CreateInstance(typeof(T), type, new ConstraintManager(), vmc, hc);
-                Assert.Equal(ErrStatus.STATUS_OK, vm.Initialize());
-                return vm;
-            }
-
-            // Writes the view model into the ticket and commits it to the stored ticket, as OK does.
-            public void Commit(FeatureViewModel vm)
-            {
-                Assert.Equal(ErrStatus.STATUS_OK, vm.WriteToPrintTicket());
-                hc.kxPTPCHelper.Save();
-                args.Ticket.CommitAsync(args.Ticket).Start();
-            }
-        }
 
         private static T Reopen<T>(string model, MemoryStream stored, FeatureType type) where T : FeatureViewModel
         {

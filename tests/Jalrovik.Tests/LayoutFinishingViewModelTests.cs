@@ -20,12 +20,21 @@ namespace Jalrovik.Tests
         private const string Mono = "Jalrovik MP-4030i KX";
 
         // One stand-alone session of 004 for a model and its stored ticket, with the helpers the view models take.
-        private sealed class Session
+        internal sealed class Session
         {
+            private sealed class Container : ViewModelContainer
+            {
+                public Container()
+                {
+                    featureVMListByFeatureType = new System.Collections.Generic.Dictionary<FeatureType, FeatureViewModel>();
+                    featureVMListByString = new System.Collections.Generic.Dictionary<string, FeatureViewModel>();
+                }
+            }
+
             private readonly UPDPrinterExtensionEventArgs args;
             private readonly HelperContainer hc = new HelperContainer();
             private readonly ConstraintManager cm = new ConstraintManager();
-            private readonly ViewModelContainer vmc = new ViewModelContainer();
+            private readonly ViewModelContainer vmc = new Container();
 
             public Session(string model, MemoryStream stored, string deviceOptions = "")
             {
@@ -37,6 +46,7 @@ namespace Jalrovik.Tests
                 hc.DriverPropertyBag = new PropertyBagHelper(args.DriverProperties);
                 hc.QueuePropertyBag = new PropertyBagHelperWithWriteAccess(args.Queue.GetProperties());
                 hc.MsoContainer = new MSOContainer(hc.DriverPropertyBag, hc.QueuePropertyBag);
+                hc.TabChangeMgr = new TabChangeManager();
             }
 
             public T Create<T>(FeatureType type) where T : FeatureViewModel
