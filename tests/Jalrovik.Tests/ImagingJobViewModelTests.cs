@@ -98,16 +98,13 @@ namespace Jalrovik.Tests
             Assert.Equal("Cassette2", read.TransInterleaveMedia);
         }
 
-        // A range not in the format, with page 0 or with more pages than the settings hold is not taken.
-        [Theory]
-        [InlineData("3-")]
-        [InlineData("0,2")]
-        [InlineData("1-51")]
-        public void PageRangesOutsideTheRulesAreNotTaken(string range)
+        // A range outside the rules (CoreHelpersTests) is not taken.
+        [Fact]
+        public void PageRangeOutsideTheRulesIsNotTaken()
         {
             var vm = new Session(Colour, new MemoryStream()).Open<PageInsertViewModel>(FeatureType.PageInsert);
             vm.PageInsertPages = "5";
-            vm.PageInsertPages = range;
+            vm.PageInsertPages = "0,2";
             Assert.Equal("5", vm.PageInsertPages);
         }
 

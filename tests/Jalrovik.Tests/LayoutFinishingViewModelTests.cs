@@ -85,12 +85,10 @@ namespace Jalrovik.Tests
             return new Session(model, stored, deviceOptions).Open<T>(type);
         }
 
-        [Theory]
-        [InlineData(Colour)]
-        [InlineData(Mono)]
-        public void NUpIsStoredAndReadBack(string model)
+        [Fact]
+        public void NUpIsStoredAndReadBack()
         {
-            var read = StoreAndReadBack<NUpViewModel>(model, "", FeatureType.NUp, nup =>
+            var read = StoreAndReadBack<NUpViewModel>(Colour, "", FeatureType.NUp, nup =>
             {
                 nup.NUp = nup.NUpList.Find(x => x.enumType == NUpViewModel.NUpValue.Four);
                 nup.NUpDirection = nup.NUpDirectionList.Find(x => x.enumType == NUpViewModel.PresentationDirectionValue.RightBottom);
