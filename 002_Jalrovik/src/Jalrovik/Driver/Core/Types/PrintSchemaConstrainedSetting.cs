@@ -2,9 +2,5 @@ namespace Jalrovik.Driver.Core.Types
 {
     public enum PrintSchemaConstrainedSetting
     {
-        None,
-        PrintTicket,
-        Admin,
-        Device
     }
 }

@@ -2,7 +2,5 @@ namespace Jalrovik.Driver.Core.Types
 {
     public enum PrintSchemaSelectionType
     {
-        PickOne,
-        PickMany
     }
 }
