@@ -12,11 +12,9 @@ namespace Jalrovik.Driver.Core.Helpers
 
         public DriverInfo(HelperContainer helperContainer)
         {
-            bool isUPD = false;
-            if (helperContainer != null && helperContainer.DriverPropertyBag != null &&
-                helperContainer.DriverPropertyBag.GetBool("IsUPD", out isUPD) == ErrStatus.STATUS_OK)
+            if (helperContainer != null && helperContainer.MsoContainer != null)
             {
-                IsInboxDriver = isUPD;
+                IsInboxDriver = helperContainer.MsoContainer.IsUPD;
             }
         }
     }
