@@ -28,7 +28,6 @@ namespace Jalrovik.Driver.Core.Features.ViewModel.BasicTab
             GlobalSettings.UnitOfMeasure units, bool isCustom, Action addNewCustomPageSize, Action<bool> pageSizeChanged)
         {
             this.enumType = enumType;
-            this.Description = description;
             this._displayName = displayName;
             this._Width = width;
             this._Height = height;
@@ -36,7 +35,6 @@ namespace Jalrovik.Driver.Core.Features.ViewModel.BasicTab
             this._WidthMaxValue = widthMaxValue;
             this._HeightMinValue = heightMinValue;
             this._HeightMaxValue = heightMaxValue;
-            this.Units = units;
             this.bIsCustom = isCustom;
             this._AddNewCustomPageSize = addNewCustomPageSize;
             this._PageSizeChanged = pageSizeChanged;
@@ -48,10 +46,6 @@ namespace Jalrovik.Driver.Core.Features.ViewModel.BasicTab
 
         #region Properties
         public string enumType { get; protected set; }
-
-        public string Description { get; protected set; }
-
-        public GlobalSettings.UnitOfMeasure Units { get; protected set; }
 
         public bool bIsCustom { get; protected set; }
 
