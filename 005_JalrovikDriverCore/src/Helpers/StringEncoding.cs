@@ -32,6 +32,8 @@ namespace Jalrovik.Driver.Core.Helpers
             }
             catch (FormatException)
             {
+                // text that was never encoded (e.g. a default of the capabilities) is taken as it is
+                value = base64;
                 return ErrStatus.STATUS_NG;
             }
             return ErrStatus.STATUS_OK;

@@ -229,10 +229,7 @@ namespace Jalrovik.Driver.Core.Features.ViewModel.AdvancedTab
         protected static string DecodeText(string value)
         {
             string text;
-            if (StringEncoding.ConvertBase64ToStringBytes(value, out text) != ErrStatus.STATUS_OK)
-            {
-                return value;
-            }
+            StringEncoding.ConvertBase64ToStringBytes(value, out text);
             return text;
         }
 

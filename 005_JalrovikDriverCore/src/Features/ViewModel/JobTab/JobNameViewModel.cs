@@ -381,7 +381,7 @@ namespace Jalrovik.Driver.Core.Features.ViewModel.JobTab
                             ref _CustomNameMinLength,
                             ref _CustomNameMaxLength);
           
-            if (StringEncoding.ConvertBase64ToStringBytes(customNameVal, out _CustomName) != ErrStatus.STATUS_OK) _CustomName = customNameVal ?? "";
+            StringEncoding.ConvertBase64ToStringBytes(customNameVal, out _CustomName);
 
             if(_JobName.enumType == JobNameValue.ApplicationDefined && String.Equals(_CustomName, "_Undefined", StringComparison.OrdinalIgnoreCase)) {
                            CustomName = "";
