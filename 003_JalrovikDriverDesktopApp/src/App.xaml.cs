@@ -2,6 +2,8 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Windows;
+using System.Windows.Controls;
+using System.Xml;
 using Jalrovik.Driver.Core.Features;
 using Jalrovik.Driver.Core.Features.ViewModel;
 using Jalrovik.Driver.Core.Modules.AppInitializer;
@@ -20,8 +22,11 @@ namespace Jalrovik.Driver.DesktopApp
 
         private const string PCLOption = "/pcl";
         private const string TelemetrySettingsFile = "Telemetry.xml";
+        private const string QueuePropertiesFile = "QueueProperties.xml";
+        private const string UserPropertiesFolder = "Jalrovik";
 
         private string _TicketFile;
+        private string _UserPropertiesFile;
         private MemoryStream _TicketStream;
         private UPDPrinterExtensionEventArgs _EventArgs;
         private DriverAppInitializer _DriverApp;
@@ -61,7 +66,29 @@ namespace Jalrovik.Driver.DesktopApp
                 }
                 _TicketStream.Seek(0, SeekOrigin.Begin);
             }
-            _EventArgs = new UPDPrinterExtensionEventArgs(args[0], _TicketStream, new UPDPrinterPropertyBag(), isPCL);
+
+            // the queue properties the host would give: one per appSettings entry, true/false as a flag, else text
+            UPDPrinterPropertyBag queueProperties = new UPDPrinterPropertyBag();
+            foreach (XmlElement setting in ReadSettings(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, QueuePropertiesFile)))
+            {
+                bool flag;
+                if (bool.TryParse(setting.GetAttribute("value"), out flag))
+                {
+                    queueProperties.SetBool(setting.GetAttribute("key"), flag);
+                }
+                else
+                {
+                    queueProperties.SetString(setting.GetAttribute("key"), setting.GetAttribute("value"));
+                }
+            }
+            _EventArgs = new UPDPrinterExtensionEventArgs(args[0], _TicketStream, queueProperties, isPCL);
+
+            // the user properties of this model, kept between runs as the host keeps them per user
+            _UserPropertiesFile = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), UserPropertiesFolder, args[0] + ".xml");
+            foreach (XmlElement setting in ReadSettings(_UserPropertiesFile))
+            {
+                _EventArgs.UserProperties.SetString(setting.GetAttribute("key"), setting.GetAttribute("value"));
+            }
 
             GAT = new GATracker(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, TelemetrySettingsFile));
 
@@ -73,13 +100,27 @@ namespace Jalrovik.Driver.DesktopApp
             new DriverAppInitializeAlgo(_DriverApp).Run();
             mainWindow.DataContext = _DriverApp.ViewModelContainer;
 
+            // only the pages of the tabs the start-up sequence enabled
+            foreach (TabItem tab in mainWindow.MainTabControl.Items)
+            {
+                if (!_DriverApp.ViewModelContainer.TabVM.TabList.Any(x => x.TabName == tab.Tag.ToString()))
+                {
+                    tab.Visibility = Visibility.Collapsed;
+                }
+            }
+
             DataCollectionViewModel dataCollection = _DriverApp.ViewModelContainer.GetFeatureViewModel(FeatureType.JobSendTelemetry) as DataCollectionViewModel;
             GAT.SendTelemetry = dataCollection != null && dataCollection.DataCollectionBool;
+            if (dataCollection != null)
+            {
+                dataCollection.PropertyChanged += (source, change) => GAT.SendTelemetry = dataCollection.DataCollectionBool;
+            }
 
             if (mainWindow.ShowDialog() == true)
             {
                 WriteSettings();
             }
+            WriteUserProperties();
             Shutdown();
         }
 
@@ -96,6 +137,39 @@ namespace Jalrovik.Driver.DesktopApp
             {
                 File.WriteAllBytes(_TicketFile, _TicketStream.ToArray());
             }
+        }
+
+        /// <summary>
+        /// OK or Cancel: the user properties into the user's file, in the appSettings form of ReadSettings
+        /// </summary>
+        private void WriteUserProperties()
+        {
+            UPDPrinterPropertyBag userProperties = (UPDPrinterPropertyBag)_EventArgs.UserProperties;
+            XmlDocument doc = new XmlDocument();
+            XmlNode settings = doc.AppendChild(doc.CreateElement("configuration")).AppendChild(doc.CreateElement("appSettings"));
+            foreach (string name in userProperties.PropertyNames)
+            {
+                XmlElement setting = doc.CreateElement("add");
+                setting.SetAttribute("key", name);
+                setting.SetAttribute("value", userProperties.GetString(name));
+                settings.AppendChild(setting);
+            }
+            Directory.CreateDirectory(Path.GetDirectoryName(_UserPropertiesFile));
+            doc.Save(_UserPropertiesFile);
+        }
+
+        /// <summary>
+        /// The entries (add key value) of the appSettings of a settings file in the form of Telemetry.xml; none without the file
+        /// </summary>
+        private static XmlNodeList ReadSettings(string settingsFile)
+        {
+            XmlDocument doc = new XmlDocument();
+            doc.XmlResolver = null;
+            if (File.Exists(settingsFile))
+            {
+                doc.Load(settingsFile);
+            }
+            return doc.SelectNodes("//appSettings//add");
         }
 
         #endregion Methods

@@ -15,6 +15,8 @@ namespace Jalrovik.Driver.Core.UPDLibrary
 
         public virtual PrinterProperty this[string name] => new PrinterProperty(this, name);
 
+        public IEnumerable<string> PropertyNames => _Properties.Keys;
+
         public virtual bool GetBool(string propertyName)
         {
             if (_Properties?[propertyName]?.Item1 == typeof(bool))
