@@ -164,7 +164,6 @@ namespace Jalrovik.Driver.DesktopApp
         private static XmlNodeList ReadSettings(string settingsFile)
         {
             XmlDocument doc = new XmlDocument();
-            doc.XmlResolver = null;
             if (File.Exists(settingsFile))
             {
                 doc.Load(settingsFile);
