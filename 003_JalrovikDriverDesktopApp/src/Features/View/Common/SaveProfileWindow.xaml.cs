@@ -102,5 +102,10 @@ namespace Jalrovik.Driver.DesktopApp.Features.View.Common
         {
             this.Icon = Helpers.OEMHelper.GetWindowIcon();
         }
+
+        private void OKButton_Click(object sender, RoutedEventArgs e)
+        {
+            this.vm.CloseSaveEdit(true);
+        }
     }
 }
