@@ -44,6 +44,7 @@ namespace Jalrovik.Driver.DesktopApp.Features.View.QuickPrintTab
         private void _ProfileVM_OpenProfileEvent(object sender, Driver.Core.Features.ViewModel.Common.ProfileViewModel e)
         {
             SelectProfileListBox.SelectedIndex = -1;
+            new Common.ProfileWindow(DataContext).ShowDialog();
         }
 
         private void _ProfileVM_CloseProfileEvent(object sender, bool e)
