@@ -5,6 +5,7 @@ using Jalrovik.Driver.Core.Features;
 using Jalrovik.Driver.Core.Features.ViewModel;
 using Jalrovik.Driver.Core.Features.ViewModel.BasicTab;
 using Jalrovik.Driver.Core.Features.ViewModel.Common;
+using Jalrovik.Driver.Core.Features.ViewModel.ImagingTab;
 using Jalrovik.Driver.Core.Features.ViewModel.JobTab;
 using Jalrovik.Driver.Core.Helpers;
 using Jalrovik.Driver.Core.InterfaceLibrary;
@@ -132,6 +133,26 @@ namespace Jalrovik.Tests
             copies.Copies = 7;
             Assert.Equal(ErrStatus.STATUS_OK, init.ViewModelContainer.RestoreState());
             Assert.Equal(1, copies.Copies);
+        }
+
+        //  "None - Advanced" asks the view for the ICM / None choice with the state saved and the sub dialog counted; OK keeps the choice.
+        [Fact]
+        public void ColourReproductionNoneAdvancedAsksForTheIcmChoice()
+        {
+            Initializer init = Start(Colour, new MemoryStream());
+            ColorReproductionViewModel reproduction = Get<ColorReproductionViewModel>(init, FeatureType.ColorReproduction);
+            int opened = 0;
+            reproduction.ColorCorrectionOpenDialogEvent += (sender, container) =>
+            {
+                opened++;
+                Assert.Equal(1, container.SubDialogOpenState);
+                reproduction.ColorCorrection = reproduction.ColorCorrectionList.Single(x => x.enumType == ColorReproductionViewModel.ColorReproductionValue.ICM);
+                container.NotifySubDialogClose(true);
+                Assert.Equal(ErrStatus.STATUS_OK, container.CommitState());
+            };
+            reproduction.ColorReproduction = reproduction.ColorReproductionFilteredList.Single(x => x.enumType == ColorReproductionViewModel.ColorReproductionValue.None_Advanced);
+            Assert.Equal(1, opened);
+            Assert.Equal(ColorReproductionViewModel.ColorReproductionValue.ICM, reproduction.ColorRepNoneICM);
         }
 
         [Fact]

@@ -11,9 +11,48 @@ namespace Jalrovik.Driver.DesktopApp.Features.View.ImagingTab
 {
     public partial class ColorReproductionUserControl
     {
+        private ColorReproductionViewModel _ColorReproductionVM;
+
         public ColorReproductionUserControl()
         {
             InitializeComponent();
+        }
+
+        private void UserControl_DataContextChanged(object sender, System.Windows.DependencyPropertyChangedEventArgs e)
+        {
+            if (_ColorReproductionVM != null)
+            {
+                _ColorReproductionVM.ColorCorrectionOpenDialogEvent -= _ColorReproductionVM_ColorCorrectionOpenDialogEvent;
+            }
+
+            _ColorReproductionVM = null;
+
+            if (e.NewValue is ViewModelContainer && ((ViewModelContainer)e.NewValue).featureVMListByFeatureType.TryGetValue(FeatureType.ColorReproduction, out var viewModel))
+            {
+                _ColorReproductionVM = (ColorReproductionViewModel)viewModel;
+                _ColorReproductionVM.ColorCorrectionOpenDialogEvent += _ColorReproductionVM_ColorCorrectionOpenDialogEvent;
+            }
+        }
+
+        // "None - Advanced" chosen: the view model has saved the state and counted the sub dialog open;
+        // the window offers the ICM / None choice, OK keeps it and Cancel brings the saved state back.
+        private void _ColorReproductionVM_ColorCorrectionOpenDialogEvent(object sender, ViewModelContainer e)
+        {
+            ColorCorrectionWindow colorCorrectionWindow = new ColorCorrectionWindow();
+            colorCorrectionWindow.DataContext = e;
+
+            bool? result = colorCorrectionWindow.ShowDialog();
+            e.NotifySubDialogClose(result == true);
+            if (result == true)
+            {
+                e.CommitState();
+            }
+            else
+            {
+                e.RestoreState();
+            }
+
+            colorCorrectionWindow.DataContext = null;
         }
 
         private void UserControl_KeyDown(object sender, KeyEventArgs e)
