@@ -1,4 +1,5 @@
 using System.IO;
+using System.Linq;
 using Jalrovik.Driver.Core.Features;
 using Jalrovik.Driver.Core.Features.ViewModel.AdminTab;
 using Jalrovik.Driver.Core.Features.ViewModel.AdvancedTab;
@@ -206,6 +207,42 @@ namespace Jalrovik.Tests
             Assert.Equal(30, read.Watermark.Angle);
             Assert.Equal(PageSelectionValue.PageList, read.PageSelection);
             Assert.Equal("2-3", read.PageRange);
+        }
+
+        [Fact]
+        public void WatermarksOfTheSessionAreMadeDeletedAndTheChosenOneIsStored()
+        {
+            var stored = new MemoryStream();
+            var init = StartupTests.Start(Colour, stored);
+            var vm = StartupTests.Get<WatermarkViewModel>(init, FeatureType.Watermark);
+            Assert.Equal(WatermarkItemType.New, Assert.Single(vm.WatermarkList).ItemType);
+
+            vm.NewWatermarkCommand.Execute(null);
+            var draft = vm.Watermark;
+            draft.Name = "Draft";
+            draft.Text.Text = "DRAFT";
+            vm.NewWatermarkCommand.Execute(null);
+            vm.WatermarkTypeProp = WatermarkType.Image;
+            vm.Watermark.Name = "Logo";
+            vm.Watermark.Image.FilePath = "/home/user/logo.png";
+            // the window left with Cancel: the list and the choice as they were
+            init.ViewModelContainer.SaveState();
+            vm.DeleteWatermarkCommand.Execute(null);
+            init.ViewModelContainer.RestoreState();
+            Assert.Equal(3, vm.WatermarkList.Count);
+            Assert.Equal("Logo", vm.Watermark.Name);
+
+            vm.DeleteWatermarkCommand.Execute(null);
+            Assert.Equal(new[] { "New", "Draft" }, vm.WatermarkList.Select(x => x.Name));
+            vm.Watermark = vm.WatermarkList[1];
+            vm.WatermarkBool = true;
+            StartupTests.Ok(init);
+
+            var read = StartupTests.Get<WatermarkViewModel>(StartupTests.Start(Colour, stored), FeatureType.Watermark);
+            Assert.Same(read.WatermarkList[1], read.Watermark);
+            Assert.Equal(WatermarkType.Text, read.WatermarkTypeProp);
+            Assert.Equal("Draft", read.Watermark.Name);
+            Assert.Equal("DRAFT", read.Watermark.Text.Text);
         }
 
         [Fact]

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Threading.Tasks;
 using System.Windows.Input;
 using Jalrovik.Driver.Core.Features.ViewModel.AdvancedTab.EventArguments;
@@ -35,7 +36,11 @@ namespace Jalrovik.Driver.Core.Features.ViewModel.AdvancedTab
         protected const string WatermarkOptionProperty = "WatermarkOption";
         protected const string WatermarkBoolProperty = "WatermarkBool";
         protected const string WatermarkProperty = "Watermark";
+        protected const string WatermarkListProperty = "WatermarkList";
+        protected const string WatermarkIndexProperty = "WatermarkIndex";
+        protected const string WatermarkTypeProperty = "WatermarkTypeProp";
         protected const string TextColorTypeProperty = "TextColorType";
+        protected const string TextColorTypeListProperty = "TextColorTypeList";
         protected const string PageSelectionProperty = "PageSelection";
         protected const string PageRangeProperty = "PageRange";
         protected const string PrintOnCoverProperty = "PrintOnCover";
@@ -67,6 +72,8 @@ namespace Jalrovik.Driver.Core.Features.ViewModel.AdvancedTab
         protected List<FListElement<WatermarkValue>> _WatermarkOptionList = null;
         protected Watermark _Watermark = null;
         protected Watermark _PrevWatermark = null;
+        protected ObservableCollectionEx<Watermark> _WatermarkList = null;
+        protected List<FListElement<WatermarkType>> _WatermarkTypeList = null;
         protected FListElement<string> _TextColorType = null;
         protected List<FListElement<string>> _TextColorTypeList = null;
         protected List<string> _FontList = null;
@@ -106,6 +113,8 @@ namespace Jalrovik.Driver.Core.Features.ViewModel.AdvancedTab
             OKCommand = new Command(x => { OK(); }, y => true);
             CancelCommand = new Command(x => { Cancel(); }, y => true);
             BrowseCommand = new Command(x => { Browse(); }, y => true);
+            NewWatermarkCommand = new Command(x => { NewWatermark(); }, y => true);
+            DeleteWatermarkCommand = new Command(x => { DeleteWatermark(); }, y => true);
         }
         #endregion
 
@@ -139,7 +148,26 @@ namespace Jalrovik.Driver.Core.Features.ViewModel.AdvancedTab
             watermark.Image.Color = EnumUtil.ParseEnumDbg<ImageColorValue>(GetParameter(ImageColorName, UriString.kxPrivate));
             watermark.Image.ScaleOption = EnumUtil.ParseEnumDbg<ImageScaleOptionValue>(GetParameter(ScaleOptionName, UriString.kxPrivate));
             watermark.Image.Scale = GetParameterInt(ScaleName, UriString.kxPrivate);
-            _Watermark = watermark;
+
+            // the watermarks of this session: the New entry (the settings a new watermark starts from), and the ticket's one when it is printed
+            Watermark newWatermark = watermark.Copy();
+            newWatermark.ItemType = WatermarkItemType.New;
+            newWatermark.Name = Resources.New;
+            newWatermark.Text.Text = "";
+            newWatermark.Image.FilePath = "";
+            _WatermarkList = new ObservableCollectionEx<Watermark>();
+            _WatermarkList.Add(newWatermark);
+            _Watermark = newWatermark;
+            if (_WatermarkOption.enumType != WatermarkValue.None)
+            {
+                _WatermarkList.Add(watermark);
+                _Watermark = watermark;
+            }
+            _WatermarkTypeList = new List<FListElement<WatermarkType>>();
+            foreach (WatermarkType type in Enum.GetValues(typeof(WatermarkType)))
+            {
+                _WatermarkTypeList.Add(new FListElement<WatermarkType>(type));
+            }
 
             PSOption printOnCover = featureFromTicket.GetFeature(PrintOnCoverName, UriString.kxPrivate)?.GetSelectedOption();
             _PrintOnCover = EnumUtil.ParseEnumDbg<PrintOnCoverValue>(printOnCover?.LocalName ?? "");
@@ -277,6 +305,7 @@ namespace Jalrovik.Driver.Core.Features.ViewModel.AdvancedTab
             AddTextColor(custom, Resources.Custom);
 
             _TextColorType = _TextColorTypeList.Find(x => x.enumType == _Watermark.Text.Color);
+            NotifyPropertyChange(TextColorTypeListProperty);
             NotifyPropertyChange(TextColorTypeProperty);
             NotifyPropertyChange(WatermarkProperty);
         }
@@ -356,9 +385,47 @@ namespace Jalrovik.Driver.Core.Features.ViewModel.AdvancedTab
             }
         }
 
+        /// <summary>
+        /// A watermark joins the list, from the settings of the New entry, and is the one chosen
+        /// </summary>
+        protected void NewWatermark()
+        {
+            Watermark watermark = _WatermarkList.First(x => x.ItemType == WatermarkItemType.New).Copy();
+            watermark.ItemType = WatermarkItemType.Custom;
+            watermark.Name = "";
+            _WatermarkList.Add(watermark);
+            Watermark = watermark;
+        }
+
+        /// <summary>
+        /// The chosen watermark leaves the list (the New entry stays); the New entry is chosen
+        /// </summary>
+        protected void DeleteWatermark()
+        {
+            if (_Watermark.ItemType == WatermarkItemType.New)
+            {
+                return;
+            }
+            _WatermarkList.Remove(_Watermark);
+            Watermark = _WatermarkList.First(x => x.ItemType == WatermarkItemType.New);
+        }
+
+        // copies of the list's watermarks, in its order
+        protected static ObservableCollectionEx<Watermark> CopyWatermarkList(ObservableCollectionEx<Watermark> list)
+        {
+            ObservableCollectionEx<Watermark> copy = new ObservableCollectionEx<Watermark>();
+            foreach (Watermark watermark in list)
+            {
+                copy.Add(watermark.Copy());
+            }
+            return copy;
+        }
+
         public ICommand OKCommand { get; protected set; }
         public ICommand CancelCommand { get; protected set; }
         public ICommand BrowseCommand { get; protected set; }
+        public ICommand NewWatermarkCommand { get; protected set; }
+        public ICommand DeleteWatermarkCommand { get; protected set; }
         #endregion
 
         #region Public Properties
@@ -391,8 +458,47 @@ namespace Jalrovik.Driver.Core.Features.ViewModel.AdvancedTab
                 {
                     IsModified = true;
                     _Watermark = value;
+                    _TextColorType = _TextColorTypeList?.Find(x => x.enumType == _Watermark.Text.Color);
                     NotifyPropertyChange(WatermarkProperty);
+                    NotifyPropertyChange(WatermarkTypeProperty);
+                    NotifyPropertyChange(TextColorTypeProperty);
                 }
+            }
+        }
+
+        /// <summary>
+        /// The watermarks of this session; the first is the New entry
+        /// </summary>
+        public ObservableCollectionEx<Watermark> WatermarkList
+        {
+            get
+            {
+                return _WatermarkList;
+            }
+        }
+
+        /// <summary>
+        /// The chosen watermark prints its text or its image
+        /// </summary>
+        public WatermarkType WatermarkTypeProp
+        {
+            get
+            {
+                return _Watermark.Type;
+            }
+            set
+            {
+                IsModified = true;
+                _Watermark.Type = value;
+                NotifyPropertyChange(WatermarkTypeProperty);
+            }
+        }
+
+        public List<FListElement<WatermarkType>> WatermarkTypeList
+        {
+            get
+            {
+                return _WatermarkTypeList;
             }
         }
 
@@ -495,6 +601,8 @@ namespace Jalrovik.Driver.Core.Features.ViewModel.AdvancedTab
         {
             HandleSaveStateFeatureType(_WatermarkOption, _WatermarkOptionList, WatermarkOptionProperty, propertyStorage);
             HandleSaveProperty(_Watermark.Copy(), WatermarkProperty, propertyStorage);
+            HandleSaveProperty(CopyWatermarkList(_WatermarkList), WatermarkListProperty, propertyStorage);
+            HandleSaveProperty(_WatermarkList.IndexOf(_Watermark), WatermarkIndexProperty, propertyStorage);
             HandleSaveProperty(_PageSelection, PageSelectionProperty, propertyStorage);
             HandleSaveProperty(_PageRange, PageRangeProperty, propertyStorage);
             HandleSaveProperty(_PrintOnCover, PrintOnCoverProperty, propertyStorage);
@@ -505,7 +613,17 @@ namespace Jalrovik.Driver.Core.Features.ViewModel.AdvancedTab
         {
             HandleRestoreStateFeatureType(ref _WatermarkOption, _WatermarkOptionList, WatermarkOptionProperty, FVMValue.Watermark, type, propertyStorage, WatermarkBoolProperty);
             object watermark;
-            if (VMCPropertyStorage.RestoreProperty<Watermark>(WatermarkProperty, out watermark, propertyStorage) == ErrStatus.STATUS_OK && watermark is Watermark)
+            object watermarkList;
+            object watermarkIndex;
+            if (VMCPropertyStorage.RestoreProperty<ObservableCollectionEx<Watermark>>(WatermarkListProperty, out watermarkList, propertyStorage) == ErrStatus.STATUS_OK && watermarkList is ObservableCollectionEx<Watermark>
+                && VMCPropertyStorage.RestoreProperty<int>(WatermarkIndexProperty, out watermarkIndex, propertyStorage) == ErrStatus.STATUS_OK && (int)watermarkIndex >= 0)
+            {
+                // the list as it was, with the watermark chosen then
+                _WatermarkList = CopyWatermarkList((ObservableCollectionEx<Watermark>)watermarkList);
+                NotifyPropertyChange(WatermarkListProperty);
+                Watermark = _WatermarkList[(int)watermarkIndex];
+            }
+            else if (VMCPropertyStorage.RestoreProperty<Watermark>(WatermarkProperty, out watermark, propertyStorage) == ErrStatus.STATUS_OK && watermark is Watermark)
             {
                 Watermark = ((Watermark)watermark).Copy();
             }
