@@ -144,14 +144,6 @@ namespace Jalrovik.Tests
         [Fact]
         public void FinishingIsStoredAndReadBack()
         {
-            var staple = StoreAndReadBack<StapleViewModel>(Colour, "Finisher", FeatureType.Staple, vm =>
-            {
-                vm.Staple = vm.StapleFilteredList.Find(x => x.enumType == StapleViewModel.StapleValue.StapleTopRight);
-                vm.StapleCount = 5;
-            });
-            Assert.Equal(StapleViewModel.StapleValue.StapleTopRight, staple.Staple.enumType);
-            Assert.Equal(5, staple.StapleCount);
-
             var punch = StoreAndReadBack<PunchViewModel>(Mono, "Finisher,Punch23Unit", FeatureType.Punch,
                 vm => vm.Punch = vm.PunchList.Find(x => x.enumType == PunchViewModel.PunchValue.ThreeHole));
             Assert.Equal(PunchViewModel.PunchValue.ThreeHole, punch.Punch.enumType);
@@ -159,6 +151,40 @@ namespace Jalrovik.Tests
             var separation = StoreAndReadBack<SeparationViewModel>(Colour, "Finisher", FeatureType.Separation,
                 vm => vm.Separation = vm.SeparationList.Find(x => x.enumType == SeparationViewModel.SeparationValue.Offset));
             Assert.Equal(SeparationViewModel.SeparationValue.Offset, separation.Separation.enumType);
+        }
+
+        [Fact]
+        public void StapleWithItsCountIsStoredAndReadBack()
+        {
+            var stored = new MemoryStream();
+            var queueBag = new UPDPrinterPropertyBag();
+            queueBag.SetString("DeviceOptions", "Finisher");
+            var init = StartupTests.Start(Colour, stored, queueBag);
+            var staple = StartupTests.Get<StapleInboxViewModel>(init, FeatureType.Staple);
+            staple.Staple = staple.StapleFilteredList.Find(x => x.enumType == StapleViewModel.StapleValue.StapleTopRight);
+            staple.StapleCount = 5;
+            StartupTests.Ok(init);
+
+            var read = StartupTests.Get<StapleInboxViewModel>(StartupTests.Start(Colour, stored, queueBag), FeatureType.Staple);
+            Assert.Equal(StapleViewModel.StapleValue.StapleTopRight, read.Staple.enumType);
+            Assert.Equal(5, read.StapleCount);
+        }
+
+        [Fact]
+        public void PunchIsOfferedWithThePunchUnitAndReadBack()
+        {
+            var stored = new MemoryStream();
+            var queueBag = new UPDPrinterPropertyBag();
+            queueBag.SetString("DeviceOptions", "Finisher,Punch2Unit");
+            var init = StartupTests.Start(Mono, stored, queueBag);
+            var punch = StartupTests.Get<PunchInboxViewModel>(init, FeatureType.Punch);
+            Assert.True(punch.IsAvailable);
+            Assert.True(punch.FVMIs2HolePunchEnabled);
+            punch.Punch = punch.PunchList.Find(x => x.enumType == PunchViewModel.PunchValue.TwoHole);
+            StartupTests.Ok(init);
+
+            var read = StartupTests.Get<PunchInboxViewModel>(StartupTests.Start(Mono, stored, queueBag), FeatureType.Punch);
+            Assert.Equal(PunchViewModel.PunchValue.TwoHole, read.Punch.enumType);
         }
 
         [Fact]

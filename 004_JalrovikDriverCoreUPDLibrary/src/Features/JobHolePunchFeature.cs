@@ -106,9 +106,9 @@ namespace Jalrovik.Driver.Core.UPDLibrary.Features
                     holePunchFeature.Options.Add(new KxPCOption(TopEdge, feedingEdgeConstraint, GetNS));
                 }
 
-                //Hole Count sub-feature
+                //Hole Count feature
                 KxPCFeature holeCountFeature = new KxPCFeature(HoleCountFeature, GetNS);
-                holePunchFeature.SubFeatures.Add(holeCountFeature);   
+                printCap.Features.Add(holeCountFeature);
                 holeCountFeature.Options.Add(new KxPCOption("None", KxPTPCConstraint.None, GetNS));
                 holeCountFeature.Options.Add(new KxPCOption(TwoHole, holeCountValueTwoHole, GetNS));
                 holeCountFeature.Options.Add(new KxPCOption(ThreeHole, holeCountValueThreeHole, GetNS));

@@ -59,8 +59,8 @@ namespace Jalrovik.Driver.Core.UPDLibrary.Features
         private const string SaddleStitch = "SaddleStitch";
 		private const string Angle = "Angle";
 		private const string SheetCapacity = "SheetCapacity";
-		private const string Count = "Count";
 		private const string JobStapleCount = "JobStapleCount";
+		private const string Every = "Every_";
 
 		private static KxPTPCNamespace GetNS(string s)
 		{
@@ -81,7 +81,6 @@ namespace Jalrovik.Driver.Core.UPDLibrary.Features
 				case "None":
 					return KxPTPCNamespace.Public;
 
-				case Count:
 				case JobStapleCount:
                 case StapleDual:
 					return KxPTPCNamespace.Private;
@@ -116,55 +115,46 @@ namespace Jalrovik.Driver.Core.UPDLibrary.Features
 				f.Options.Add(op);
 				op.ScoredProperties.Add(new KxPTPCScoredProperty(Angle, GetNS) { ScoredPropertyType = KxPTScoredPropertyType.Value, ScoredPropertyValueType = KxPTPCValueType.Int, ScoredPropertyValue = "0" });
 				op.ScoredProperties.Add(new KxPTPCScoredProperty(SheetCapacity, GetNS) { ScoredPropertyType = KxPTScoredPropertyType.Value, ScoredPropertyValueType = KxPTPCValueType.Int, ScoredPropertyValue = "20" });
-				op.ScoredProperties.Add(new KxPTPCScoredProperty(Count, GetNS) { ScoredPropertyType = KxPTScoredPropertyType.ParameterRef, ScoredPropertyValueNamespace = GetNS(JobStapleCount), ScoredPropertyValue = JobStapleCount });
 
 				op = new KxPCOption(StapleDualRight, StapleConstrains, GetNS);
 				f.Options.Add(op);
 				op.ScoredProperties.Add(new KxPTPCScoredProperty(Angle, GetNS) { ScoredPropertyType = KxPTScoredPropertyType.Value, ScoredPropertyValueType = KxPTPCValueType.Int, ScoredPropertyValue = "0" });
 				op.ScoredProperties.Add(new KxPTPCScoredProperty(SheetCapacity, GetNS) { ScoredPropertyType = KxPTScoredPropertyType.Value, ScoredPropertyValueType = KxPTPCValueType.Int, ScoredPropertyValue = "20" });
-				op.ScoredProperties.Add(new KxPTPCScoredProperty(Count, GetNS) { ScoredPropertyType = KxPTScoredPropertyType.ParameterRef, ScoredPropertyValueNamespace = GetNS(JobStapleCount), ScoredPropertyValue = JobStapleCount });
 
 				op = new KxPCOption(StapleTopLeft, StapleConstrains, GetNS);
 				f.Options.Add(op);
 				op.ScoredProperties.Add(new KxPTPCScoredProperty(Angle, GetNS) { ScoredPropertyType = KxPTScoredPropertyType.Value, ScoredPropertyValueType = KxPTPCValueType.Int, ScoredPropertyValue = "0" });
 				op.ScoredProperties.Add(new KxPTPCScoredProperty(SheetCapacity, GetNS) { ScoredPropertyType = KxPTScoredPropertyType.Value, ScoredPropertyValueType = KxPTPCValueType.Int, ScoredPropertyValue = "20" });
-				op.ScoredProperties.Add(new KxPTPCScoredProperty(Count, GetNS) { ScoredPropertyType = KxPTScoredPropertyType.ParameterRef, ScoredPropertyValueNamespace = GetNS(JobStapleCount), ScoredPropertyValue = JobStapleCount });
 
 				op = new KxPCOption(StapleTopRight, StapleConstrains, GetNS);
 				f.Options.Add(op);
 				op.ScoredProperties.Add(new KxPTPCScoredProperty(Angle, GetNS) { ScoredPropertyType = KxPTScoredPropertyType.Value, ScoredPropertyValueType = KxPTPCValueType.Int, ScoredPropertyValue = "0" });
 				op.ScoredProperties.Add(new KxPTPCScoredProperty(SheetCapacity, GetNS) { ScoredPropertyType = KxPTScoredPropertyType.Value, ScoredPropertyValueType = KxPTPCValueType.Int, ScoredPropertyValue = "20" });
-				op.ScoredProperties.Add(new KxPTPCScoredProperty(Count, GetNS) { ScoredPropertyType = KxPTScoredPropertyType.ParameterRef, ScoredPropertyValueNamespace = GetNS(JobStapleCount), ScoredPropertyValue = JobStapleCount });
 
 				op = new KxPCOption(StapleBottomLeft, StapleConstrains, GetNS);
 				f.Options.Add(op);
 				op.ScoredProperties.Add(new KxPTPCScoredProperty(Angle, GetNS) { ScoredPropertyType = KxPTScoredPropertyType.Value, ScoredPropertyValueType = KxPTPCValueType.Int, ScoredPropertyValue = "0" });
 				op.ScoredProperties.Add(new KxPTPCScoredProperty(SheetCapacity, GetNS) { ScoredPropertyType = KxPTScoredPropertyType.Value, ScoredPropertyValueType = KxPTPCValueType.Int, ScoredPropertyValue = "20" });
-				op.ScoredProperties.Add(new KxPTPCScoredProperty(Count, GetNS) { ScoredPropertyType = KxPTScoredPropertyType.ParameterRef, ScoredPropertyValueNamespace = GetNS(JobStapleCount), ScoredPropertyValue = JobStapleCount });
 
 				op = new KxPCOption(StapleBottomRight, StapleConstrains, GetNS);
 				f.Options.Add(op);
 				op.ScoredProperties.Add(new KxPTPCScoredProperty(Angle, GetNS) { ScoredPropertyType = KxPTScoredPropertyType.Value, ScoredPropertyValueType = KxPTPCValueType.Int, ScoredPropertyValue = "0" });
 				op.ScoredProperties.Add(new KxPTPCScoredProperty(SheetCapacity, GetNS) { ScoredPropertyType = KxPTScoredPropertyType.Value, ScoredPropertyValueType = KxPTPCValueType.Int, ScoredPropertyValue = "20" });
-				op.ScoredProperties.Add(new KxPTPCScoredProperty(Count, GetNS) { ScoredPropertyType = KxPTScoredPropertyType.ParameterRef, ScoredPropertyValueNamespace = GetNS(JobStapleCount), ScoredPropertyValue = JobStapleCount });
 
 				op = new KxPCOption(StapleDual, StapleConstrains, GetNS);
 				f.Options.Add(op);
 				op.ScoredProperties.Add(new KxPTPCScoredProperty(Angle, GetNS) { ScoredPropertyType = KxPTScoredPropertyType.Value, ScoredPropertyValueType = KxPTPCValueType.Int, ScoredPropertyValue = "0" });
 				op.ScoredProperties.Add(new KxPTPCScoredProperty(SheetCapacity, GetNS) { ScoredPropertyType = KxPTScoredPropertyType.Value, ScoredPropertyValueType = KxPTPCValueType.Int, ScoredPropertyValue = "20" });
-				op.ScoredProperties.Add(new KxPTPCScoredProperty(Count, GetNS) { ScoredPropertyType = KxPTScoredPropertyType.ParameterRef, ScoredPropertyValueNamespace = GetNS(JobStapleCount), ScoredPropertyValue = JobStapleCount });
 
                 op = new KxPCOption(StapleDualTop, StapleConstrains, GetNS);
                 f.Options.Add(op);
                 op.ScoredProperties.Add(new KxPTPCScoredProperty(Angle, GetNS) { ScoredPropertyType = KxPTScoredPropertyType.Value, ScoredPropertyValueType = KxPTPCValueType.Int, ScoredPropertyValue = "0" });
                 op.ScoredProperties.Add(new KxPTPCScoredProperty(SheetCapacity, GetNS) { ScoredPropertyType = KxPTScoredPropertyType.Value, ScoredPropertyValueType = KxPTPCValueType.Int, ScoredPropertyValue = "20" });
-                op.ScoredProperties.Add(new KxPTPCScoredProperty(Count, GetNS) { ScoredPropertyType = KxPTScoredPropertyType.ParameterRef, ScoredPropertyValueNamespace = GetNS(JobStapleCount), ScoredPropertyValue = JobStapleCount });
 
                 op = new KxPCOption(StapleDualBottom, StapleConstrains, GetNS);
                 f.Options.Add(op);
                 op.ScoredProperties.Add(new KxPTPCScoredProperty(Angle, GetNS) { ScoredPropertyType = KxPTScoredPropertyType.Value, ScoredPropertyValueType = KxPTPCValueType.Int, ScoredPropertyValue = "0" });
                 op.ScoredProperties.Add(new KxPTPCScoredProperty(SheetCapacity, GetNS) { ScoredPropertyType = KxPTScoredPropertyType.Value, ScoredPropertyValueType = KxPTPCValueType.Int, ScoredPropertyValue = "20" });
-                op.ScoredProperties.Add(new KxPTPCScoredProperty(Count, GetNS) { ScoredPropertyType = KxPTScoredPropertyType.ParameterRef, ScoredPropertyValueNamespace = GetNS(JobStapleCount), ScoredPropertyValue = JobStapleCount });
 
                 if(IsSupportSaddleStitch)
                 {
@@ -179,15 +169,13 @@ namespace Jalrovik.Driver.Core.UPDLibrary.Features
                     op.ScoredProperties.Add(new KxPTPCScoredProperty(SheetCapacity, GetNS) { ScoredPropertyType = KxPTScoredPropertyType.Value, ScoredPropertyValueType = KxPTPCValueType.Int, ScoredPropertyValue = "20" });
                 }
 
-				printCap.Parameters.Add(
-				new KxPCParameterDef(JobStapleCount, GetNS)
+				var countFeature = new KxPCFeature(JobStapleCount, GetNS);
+				printCap.Features.Add(countFeature);
+				countFeature.Options.Add(new KxPCOption("None", KxPTPCConstraint.None, GetNS));
+				for (int i = 2; i <= MaxStaple; i++)
 				{
-					ParameterDefValueType = KxPTPCValueType.Int,
-					DefValue = "0",
-					MinValue = "0",
-					MaxValue = MaxStaple.ToString(),
-					Unit = "count"
-				});
+					countFeature.Options.Add(new KxPCOption(Every + i, StapleConstrains, KxPTPCNamespace.Private));
+				}
             }
 		}
 
@@ -217,7 +205,7 @@ namespace Jalrovik.Driver.Core.UPDLibrary.Features
                     var printRet = new Dictionary<string, string>()
                     {
                         { Feature, ((enumStapleAllDocuments)(result[0])).ToString() },
-                        { JobStapleCount, result[1].ToString() }
+                        { JobStapleCount, result[1] == 0 ? "None" : Every + result[1] }
                     };
                     // Add UPD data to print capabilities
                     this.AddToPrintTicket(printCap, pt, printRet);
@@ -227,7 +215,7 @@ namespace Jalrovik.Driver.Core.UPDLibrary.Features
                     var printRet = new Dictionary<string, string>()
                     {
                         { Feature, enumStapleAllDocuments.None.ToString() },
-                        { JobStapleCount, ((ushort)(0)).ToString() }
+                        { JobStapleCount, "None" }
                     };
                     // Add UPD data to print capabilities
                     this.AddToPrintTicket(printCap, pt, printRet);
@@ -267,9 +255,9 @@ namespace Jalrovik.Driver.Core.UPDLibrary.Features
                         result[0] |= (ushort)Enum.Parse(typeof(enumStapleAllDocuments),printCapValues[Feature]);
                     }
 
-                    if (printCapValues.ContainsKey(JobStapleCount))
+                    if (printCapValues.ContainsKey(JobStapleCount) && printCapValues[JobStapleCount] != "None")
                     {
-                        result[1] |= ushort.Parse(printCapValues[JobStapleCount]);
+                        result[1] |= ushort.Parse(printCapValues[JobStapleCount].Substring(Every.Length));
                     }
 
                     // Write array to DDMe data

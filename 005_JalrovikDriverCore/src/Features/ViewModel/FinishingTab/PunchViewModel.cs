@@ -49,7 +49,7 @@ namespace Jalrovik.Driver.Core.Features.ViewModel.FinishingTab
         protected List<FListElement<PunchValue>> _PunchList = null;
         protected FListElement<PunchPositionValue> _PunchPosition = new FListElement<PunchPositionValue>(PunchPositionValue.Position1);
 
-        // psk:JobHolePunch holds the hole count as its sub feature
+        // psk:JobHolePunch, set on beside the hole count
         protected PSFeature featureHolePunchFromCap = null;
         protected PSFeature featureHolePunchFromTicket = null;
         #endregion
@@ -82,7 +82,7 @@ namespace Jalrovik.Driver.Core.Features.ViewModel.FinishingTab
                 return ErrStatus.STATUS_NOT_AVAILABLE;
             }
 
-            if (GetPTPCFeatureProperties<PunchValue>(featureHolePunchFromCap, featureHolePunchFromTicket, vmPTPCFeatureName, ref vmPTPCNameUsed, ref vmPTPCUriUsed, ref featureFromCap, ref featureFromTicket, ref _Punch, out _PunchList) != ErrStatus.STATUS_OK)
+            if (GetPTPCFeatureProperties<PunchValue>(null, null, vmPTPCFeatureName, ref vmPTPCNameUsed, ref vmPTPCUriUsed, ref featureFromCap, ref featureFromTicket, ref _Punch, out _PunchList) != ErrStatus.STATUS_OK)
             {
                 return ErrStatus.STATUS_NOT_AVAILABLE;
             }
