@@ -50,7 +50,7 @@ namespace Jalrovik.Driver.Core.UPDLibrary
 
             _Features = new List<IFeature>()
             {
-                new GpdFeature( _DriverPropertyBag, _QueuePropertyBag, _GpdData ),
+                new GpdFeature( _DriverPropertyBag, _QueuePropertyBag, _GpdData, _IsPCLXL ),
                 new JobDriverVersionFeature( driverVersion ),
                 new PrintMediaSizeFeature( _DriverPropertyBag ),
                 new CustomPaperListFeature(),

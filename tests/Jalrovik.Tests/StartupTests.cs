@@ -30,13 +30,11 @@ namespace Jalrovik.Tests
         {
             public UPDPrinterExtensionEventArgs Args;
             readonly string sourceApplication;
-            readonly bool pcl;
 
             public Initializer(string model, MemoryStream stored, UPDPrinterPropertyBag queueBag, string sourceApplication, bool pcl)
             {
                 stored.Seek(0, SeekOrigin.Begin);
                 Args = new UPDPrinterExtensionEventArgs(model, stored, queueBag, pcl);
-                this.pcl = pcl;
                 this.sourceApplication = sourceApplication;
             }
 
@@ -65,7 +63,7 @@ namespace Jalrovik.Tests
             public void LoadGlobalSettingsApplicationInfo() { }
             public void InitializeUIHelp() { }
             public bool IsNetManagerAvailable() { return false; }
-            public bool IsPCLXL() { return pcl; }
+            public bool IsPCLXL() { return Args.Ticket.GetFeature("JobOutputDocumentType", "http://schemas.jalrovik.com/printers/KxDriver/v_1_0_").SelectedOption.Name.Contains("PCL"); }
             //  the printing defaults of the queue: the model's defaults
             public Stream GetPrintingDefaultsPrintTicketXMLStream() { return Args.ConvertUpdPTStream(new MemoryStream()); }
             public bool AnalyzeVMInitializeResult(ErrStatus ret) { return ret == ErrStatus.OK; }
@@ -121,6 +119,14 @@ namespace Jalrovik.Tests
 
             Initializer read = Start(model, stored);
             Assert.Equal(3, Get<CopiesViewModel>(read, FeatureType.Copies).Copies);
+        }
+
+        [Fact]
+        public void PclDriverStartsAsThePclDriver()
+        {
+            Initializer init = Start(Colour, new MemoryStream(), pcl: true);
+            Assert.True(init.IsPCLXL());                                          // the ticket's output type, as 003 reads it
+            Assert.NotNull(init.ViewModelContainer.GetFeatureViewModel(FeatureType.TwoColor));
         }
 
         [Fact]

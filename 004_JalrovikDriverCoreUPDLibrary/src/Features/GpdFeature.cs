@@ -18,6 +18,7 @@ namespace Jalrovik.Driver.Core.UPDLibrary.Features
             Account_00000024,  Account_00000025,  Account_00000026,  Account_00000027,  Account_00000028,  Account_00000029,  Account_00000030 }
 
         private int FeatureDataSize = 4;
+        private bool _IsPCLXL;
 
         private static KxPTPCNamespace GetNS(string s)
         {
@@ -291,7 +292,7 @@ namespace Jalrovik.Driver.Core.UPDLibrary.Features
                 "NorthAmericaMonarchEnvelope", "NorthAmericaPersonalEnvelope", "ISOA2", "ISOA6", "JISB6", "ISOA0", "ISOA1", "JISB1", "JISB2", "JISB3", "Oficio2", "PRC8K", "PRC16K",
                 "Foolscap", "LedgerFull", "KAKUGATA2", "NAGAGATA3", "NAGAGATA4", "YOUNAGA3" };
 
-        public GpdFeature(IPrinterPropertyBag dpb, IPrinterPropertyBag qpb, GpdData gpd) : base(dpb, qpb, gpd) { }
+        public GpdFeature(IPrinterPropertyBag dpb, IPrinterPropertyBag qpb, GpdData gpd, bool isPCLXL) : base(dpb, qpb, gpd) { _IsPCLXL = isPCLXL; }
 
         public override void AddToPrintCapabities(KxPrintCapabilities printCap)
         {
@@ -550,7 +551,7 @@ namespace Jalrovik.Driver.Core.UPDLibrary.Features
                 updVal.Add("PageMediaType", GetPTData(pc, ptData, "PageMediaType", null));
                 updVal.Add("PageOutputColor", GetPTData(pc, ptData, "PageOutputColor", pc?.Features?.FirstOrDefault(x => x.FeatureName == "PageOutputColor")?.Options?.FirstOrDefault(x => x.OptionName == "Color")!=null?"Color":null));
                 updVal.Add("DocumentCollate", GetPTData(pc, ptData, "DocumentCollate", null));
-                updVal.Add("JobOutputDocumentType", GetPTData(pc, ptData, "JobOutputDocumentType", null));
+                updVal.Add("JobOutputDocumentType", GetPTData(pc, ptData, "JobOutputDocumentType", _IsPCLXL ? "PCLXL" : null));
 
                 // JobOutput Bind, GlossMode, JobAccounting, EdgeSmoothing
                 UInt16[] outputValues = updData.ReadData(UPDData.FeaturesEnum.GPDPrintSettings);
