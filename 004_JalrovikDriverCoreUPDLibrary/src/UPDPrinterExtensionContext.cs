@@ -21,7 +21,7 @@ namespace Jalrovik.Driver.Core.UPDLibrary
         {
             _context = printContext;
 
-            _DriverModel = new ModelMap(model, IsJpRegion(printContext?.Queue?.GetProperties()));
+            _DriverModel = new ModelMap(model, IsJpRegion(printContext?.Queue?.GetProperties()), isPCLXL);
 
             _PTDataStream = null;
             _StandAloneQPB = null;

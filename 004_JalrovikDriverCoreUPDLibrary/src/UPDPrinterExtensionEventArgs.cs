@@ -20,7 +20,7 @@ namespace Jalrovik.Driver.Core.UPDLibrary
         {
             _EventArgs = eventArgs;
 
-            _DriverModel = new ModelMap(model, IsJpRegion(eventArgs?.Queue?.GetProperties()));
+            _DriverModel = new ModelMap(model, IsJpRegion(eventArgs?.Queue?.GetProperties()), isPCLDriver);
 
             _PTDataStream = null;
             _StandAloneQPB = null;
@@ -32,7 +32,7 @@ namespace Jalrovik.Driver.Core.UPDLibrary
         {
             _EventArgs = null;
 
-            _DriverModel = new ModelMap(model, IsJpRegion(standAloneQPB));
+            _DriverModel = new ModelMap(model, IsJpRegion(standAloneQPB), isPCLDriver);
 
             _PTDataStream = ptData;
 

@@ -165,5 +165,11 @@ namespace Jalrovik.Tests
             Assert.NotNull(UPDPrinterExtensionEventArgs.ConvertEventArgs(Session(Mono, new MemoryStream(), queueBag), out err));
             Assert.Equal(0, err);
         }
+
+        [Fact]
+        public void MonoModelIsRefusedAsThePclDriver()
+        {
+            Assert.Throws<ArgumentException>(() => new UPDPrinterExtensionEventArgs(Mono, new MemoryStream(), new UPDPrinterPropertyBag(), true));
+        }
     }
 }

@@ -49,9 +49,9 @@ namespace Jalrovik.Driver.Core.UPDLibrary.Data
 
         #region Constructors
 
-        public ModelMap(string driverModel, bool isJpRegion)
+        public ModelMap(string driverModel, bool isJpRegion, bool isPCLXL)
         {
-            var entries = _Models.Where(x => String.Equals(x.DriverName, driverModel, StringComparison.OrdinalIgnoreCase));
+            var entries = _Models.Where(x => String.Equals(x.DriverName, driverModel, StringComparison.OrdinalIgnoreCase) && (!isPCLXL || x.IsPCLXLSupported));
             var entry = entries.FirstOrDefault(x => x.IsJpRegion == isJpRegion) ?? entries.FirstOrDefault(x => !x.IsJpRegion);
 
             if (entry == null)
