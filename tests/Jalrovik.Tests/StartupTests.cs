@@ -1,17 +1,23 @@
+using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Threading;
+using System.Threading.Tasks;
 using Jalrovik.Driver.Core;
 using Jalrovik.Driver.Core.Features;
 using Jalrovik.Driver.Core.Features.ViewModel;
 using Jalrovik.Driver.Core.Features.ViewModel.BasicTab;
 using Jalrovik.Driver.Core.Features.ViewModel.Common;
 using Jalrovik.Driver.Core.Features.ViewModel.JobTab;
+using Jalrovik.Driver.Core.Features.ViewModel.PrinterProperties;
 using Jalrovik.Driver.Core.Helpers;
 using Jalrovik.Driver.Core.InterfaceLibrary;
 using Jalrovik.Driver.Core.InterfaceLibrary.Tools;
 using Jalrovik.Driver.Core.Modules.AppInitializer;
 using Jalrovik.Driver.Core.Modules.KXPrintSchema;
 using Jalrovik.Driver.Core.Modules.Profiles;
+using Jalrovik.Driver.Core.Properties;
 using Jalrovik.Driver.Core.Types;
 using Jalrovik.Driver.Core.UPDLibrary;
 using Jalrovik.Driver.DesktopApp.KXXmlDom;
@@ -29,6 +35,7 @@ namespace Jalrovik.Tests
         internal class Initializer : IDriverAppInitializer
         {
             public UPDPrinterExtensionEventArgs Args;
+            public NetManagerServer Server;
             readonly string sourceApplication;
             readonly bool pcl;
 
@@ -52,15 +59,15 @@ namespace Jalrovik.Tests
                 DriverPropertyBag = Args.DriverProperties;
             }
             public void LoadIsAdminFunc() { }
-            public void LoadHelperContainerSeltezoMessageBox() { }
+            public void LoadHelperContainerSeltezoMessageBox() { HelperContainer.MessageBox = Server; }
             public void LoadHelperContainerImageFile() { }
             public void LoadHelperContainerLoadStatus() { HelperContainer.LoadStatus = new LoadStatusImplGeneric(); }
-            public void LoadHelperContainerPMClient() { }
+            public void LoadHelperContainerPMClient() { HelperContainer.PMClient = Server; }
             public void LoadHelperContainerProfileImportMessageBox() { }
             public void LoadHelperContainerWatermark() { }
             public void LoadHelperContainerUACHelper() { }
-            public void LoadHelperContainerProgressMessage() { }
-            public void LoadHelperContainerUIThreadExecutionContext() { }
+            public void LoadHelperContainerProgressMessage() { HelperContainer.ProgressMessage = Server; }
+            public void LoadHelperContainerUIThreadExecutionContext() { HelperContainer.UIThreadExecutionContext = Server; }
             public void LoadGlobalSettingsSourceApplication() { GlobalSettings.SourceApplication = sourceApplication ?? Args.SourceApplication; }
             public void LoadGlobalSettingsApplicationInfo() { }
             public void InitializeUIHelp() { }
@@ -81,9 +88,30 @@ namespace Jalrovik.Tests
             public IKyAes KyAes { get; set; }
         }
 
-        internal static Initializer Start(string model, MemoryStream stored, UPDPrinterPropertyBag queueBag = null, string sourceApplication = null, bool pcl = false)
+        //  A NetManager server that lets one user in and serves policies ("PV.Off" unless set), with the message box,
+        //  progress message and UI thread its verification talks through.
+        internal class NetManagerServer : IPMClient, IMessageBox, IProgressMessage, IUIThreadExecutionContext
         {
-            Initializer init = new Initializer(model, stored, queueBag ?? new UPDPrinterPropertyBag(), sourceApplication, pcl);
+            public Dictionary<string, string> Policies = new Dictionary<string, string>();
+            public List<string> Messages = new List<string>();
+            public int Logins;
+
+            public Task<PMCLIENT_Result> Initialize(string serverName, string portNumber, string userName, string password, bool isWindowsAuth, bool forceInit)
+            {
+                Logins++;
+                return Task.FromResult(userName == "anna" && password == "secret" ? PMCLIENT_Result.PMCLIENT_RESULT_OK : PMCLIENT_Result.PMCLIENT_RESULT_AUTHENTICATION_ERROR);
+            }
+            public string Get(string policyName) { return Policies.TryGetValue(policyName, out string value) ? value : "PV.Off"; }
+            public void Destroy() { }
+            public Task ShowAsync(string message, string title, MessageBoxButton button) { Messages.Add(message); return Task.CompletedTask; }
+            public void ShowProgressMessage(string message, bool isIndeterminate) { }
+            public void HideProgressMessage() { }
+            public void Execute(Action action) { action(); }
+        }
+
+        internal static Initializer Start(string model, MemoryStream stored, UPDPrinterPropertyBag queueBag = null, string sourceApplication = null, bool pcl = false, NetManagerServer server = null)
+        {
+            Initializer init = new Initializer(model, stored, queueBag ?? new UPDPrinterPropertyBag(), sourceApplication, pcl) { Server = server };
             new DriverAppInitializeAlgo(init).Run();
             Assert.True(init.ViewModelContainer.IsInitializationFinished);
             return init;
@@ -182,6 +210,40 @@ namespace Jalrovik.Tests
             Assert.True(init.ViewModelContainer.LockUnlock.IsLocked);
             Assert.True(init.ViewModelContainer.LockUnlock.Unlock("4711"));
             Assert.False(color.IsLockBWMode);
+        }
+
+        //  NetManager: the verified server, port, user and password are kept, so the next start logs in and applies
+        //  the policies; an eco-print restriction among them is told.
+        [Fact]
+        public void NetManagerLoginIsKeptAndTheNextStartLogsIn()
+        {
+            MemoryStream stored = new MemoryStream();
+            UPDPrinterPropertyBag queueBag = new UPDPrinterPropertyBag();
+            queueBag.SetBool("SupportNetManager", true);
+            Initializer init = Start(Colour, stored, queueBag, null, true);
+            OutputDocumentTypeViewModel output = Get<OutputDocumentTypeViewModel>(init, FeatureType.OutputDocumentType);
+            output.OutputDocumentType = output.OutputDocumentTypeList.Find(x => x.enumType == OutputDocumentTypeViewModel.OutputDocumentTypeValue.PCLXL);
+            Ok(init);
+
+            NetManagerServer server = new NetManagerServer();
+            server.Policies["DR.EcoPrintRestriction"] = "On";
+            init = Start(Colour, stored, queueBag, null, true, server);
+            KNetManagerViewModel netManager = Get<KNetManagerViewModel>(init, FeatureType.KMNetManager);
+            netManager.KNetManagerBool = true;
+            netManager.Address = "pm.example.com";
+            netManager.Port = "9000";
+            netManager.UserName = "anna";
+            netManager.Password = "secret";
+            netManager.VerifyNetManagerCommand.Execute(null);
+            Assert.True(SpinWait.SpinUntil(() => !netManager.VerifyNetManagerCommand.CanExecute(null), 5000));
+            Ok(init);
+
+            server.Messages.Clear();
+            netManager = Get<KNetManagerViewModel>(Start(Colour, stored, queueBag, null, true, server), FeatureType.KMNetManager);
+            Assert.True(netManager.KNetManagerBool);
+            Assert.Equal(new[] { "pm.example.com", "9000", "anna", "secret" }, new[] { netManager.Address, netManager.Port, netManager.UserName, netManager.Password });
+            Assert.Equal(2, server.Logins);
+            Assert.Equal(new[] { Resources.PrintRestrictionWarning }, server.Messages);
         }
 
         [Fact]

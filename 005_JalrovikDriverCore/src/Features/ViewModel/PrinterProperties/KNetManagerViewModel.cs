@@ -1381,7 +1381,7 @@ namespace Jalrovik.Driver.Core.Features.ViewModel.PrinterProperties
                 _isRestrictPrint = false;
                 if (KNetManager.KNetPolicies != null && KNetManager.KNetPolicies.ContainsKey(Policies.DREcoPrintRestriction))
                 {
-                    var ecoPrint = (OnOffEnum)KNetManager.KNetPolicies[Policies.JEMonoPrint];
+                    var ecoPrint = (OnOffEnum)KNetManager.KNetPolicies[Policies.DREcoPrintRestriction];
 
                     if ((ecoPrint == OnOffEnum.On))
                     {
