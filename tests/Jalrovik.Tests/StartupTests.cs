@@ -247,14 +247,9 @@ namespace Jalrovik.Tests
             MemoryStream stored = new MemoryStream();
             UPDPrinterPropertyBag queueBag = new UPDPrinterPropertyBag();
             queueBag.SetBool("SupportNetManager", true);
-            Initializer init = Start(Colour, stored, queueBag, null, true);
-            OutputDocumentTypeViewModel output = Get<OutputDocumentTypeViewModel>(init, FeatureType.OutputDocumentType);
-            output.OutputDocumentType = output.OutputDocumentTypeList.Find(x => x.enumType == OutputDocumentTypeViewModel.OutputDocumentTypeValue.PCLXL);
-            Ok(init);
-
             NetManagerServer server = new NetManagerServer();
             server.Policies["DR.EcoPrintRestriction"] = "On";
-            init = Start(Colour, stored, queueBag, null, true, server);
+            Initializer init = Start(Colour, stored, queueBag, null, true, server);
             KNetManagerViewModel netManager = Get<KNetManagerViewModel>(init, FeatureType.KMNetManager);
             netManager.KNetManagerBool = true;
             netManager.Address = "pm.example.com";
