@@ -21,6 +21,7 @@ namespace Jalrovik.Driver.DesktopApp
         #region Fields
 
         private const string PCLOption = "/pcl";
+        private const string Usage = "obnera.exe <driver model> [<print ticket file>] [/pcl]";
         private const string TelemetrySettingsFile = "Telemetry.xml";
         private const string QueuePropertiesFile = "QueueProperties.xml";
         private const string UserPropertiesFolder = "Jalrovik";
@@ -50,7 +51,7 @@ namespace Jalrovik.Driver.DesktopApp
             bool isPCL = args.Length < e.Args.Length;
             if (args.Length == 0)
             {
-                MessageBox.Show("obnera.exe <driver model> [<print ticket file>] [/pcl]");
+                MessageBox.Show(Usage);
                 Shutdown(1);
                 return;
             }
@@ -81,7 +82,17 @@ namespace Jalrovik.Driver.DesktopApp
                     queueProperties.SetString(setting.GetAttribute("key"), setting.GetAttribute("value"));
                 }
             }
-            _EventArgs = new UPDPrinterExtensionEventArgs(args[0], _TicketStream, queueProperties, isPCL);
+            try
+            {
+                _EventArgs = new UPDPrinterExtensionEventArgs(args[0], _TicketStream, queueProperties, isPCL);
+            }
+            catch (ArgumentException ex)
+            {
+                // an unknown model, or a model without PCL XL as the PCL driver
+                MessageBox.Show(ex.Message + Environment.NewLine + Usage);
+                Shutdown(1);
+                return;
+            }
 
             // the user properties of this model, kept between runs as the host keeps them per user
             _UserPropertiesFile = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), UserPropertiesFolder, args[0] + ".xml");
