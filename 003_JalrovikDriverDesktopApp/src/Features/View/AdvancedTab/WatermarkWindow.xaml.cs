@@ -19,6 +19,7 @@ using System.Windows.Media;
 using System.Windows.Threading;
 using AppProperties = Jalrovik.Driver.Core.Properties;
 using KeyBoard = System.Windows.Input.Keyboard;
+using WatermarkFontStyle = Jalrovik.Driver.Core.Features.ViewModel.AdvancedTab.FontStyle;
 
 namespace Jalrovik.Driver.DesktopApp.Features.View.AdvancedTab
 {
@@ -398,6 +399,28 @@ namespace Jalrovik.Driver.DesktopApp.Features.View.AdvancedTab
         }
 
         /// <summary>
+        /// Event to set the text's font style from the bold and italic toggles together
+        /// </summary>
+        /// <param name="sender"></param>
+        /// <param name="e"></param>
+        private void FontStyle_Click(object sender, RoutedEventArgs e)
+        {
+            bool bold = FontBold.IsChecked == true;
+            bool italic = FontItalic.IsChecked == true;
+            wvm.Watermark.Text.FontStyle = bold ? (italic ? WatermarkFontStyle.BoldItalic : WatermarkFontStyle.Bold) : (italic ? WatermarkFontStyle.Italic : WatermarkFontStyle.Regular);
+        }
+
+        /// <summary>
+        /// Event to keep the name typed into the name box; the list shows it
+        /// </summary>
+        /// <param name="sender"></param>
+        /// <param name="e"></param>
+        private void SaveButton_Click(object sender, RoutedEventArgs e)
+        {
+            WatermarkName.GetBindingExpression(TextBox.TextProperty).UpdateSource();
+        }
+
+        /// <summary>
         /// Event to show the unlock password dialog
         /// </summary>
         /// <param name="sender"></param>
@@ -438,6 +461,46 @@ namespace Jalrovik.Driver.DesktopApp.Features.View.AdvancedTab
         public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
         {
             throw new NotSupportedException();
+        }
+
+        #endregion
+    }
+
+    [ValueConversion(typeof(WatermarkFontStyle), typeof(bool))]
+    public class FontStyleHasPart : IValueConverter
+    {
+        #region IValueConverter Members
+
+        // the style has the part (Bold, Italic) named by the parameter
+        public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
+        {
+            if (value == null || parameter == null)
+                return false;
+
+            return value.ToString().Contains(parameter.ToString());
+        }
+
+        public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
+        {
+            throw new NotSupportedException();
+        }
+
+        #endregion
+    }
+
+    [ValueConversion(typeof(PrintOnCoverValue), typeof(bool))]
+    public class PrintOnCoverBoolConverter : IValueConverter
+    {
+        #region IValueConverter Members
+
+        public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
+        {
+            return value is PrintOnCoverValue && (PrintOnCoverValue)value == PrintOnCoverValue.On;
+        }
+
+        public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
+        {
+            return (value is bool && (bool)value) ? PrintOnCoverValue.On : PrintOnCoverValue.Off;
         }
 
         #endregion
