@@ -1,4 +1,7 @@
+using System;
+using System.Globalization;
 using System.Windows.Controls;
+using System.Windows.Data;
 using System.Windows.Media.Effects;
 using Jalrovik.Driver.Core.Features;
 using Jalrovik.Driver.Core.Features.ViewModel;
@@ -283,6 +286,21 @@ namespace Jalrovik.Driver.DesktopApp.Features.View
                     }
                 }
             }
+        }
+    }
+
+    // the number an enum value stands for, as the pages per sheet of NUpViewModel.NUpValue
+    [ValueConversion(typeof(Enum), typeof(int))]
+    public class EnumIntConverter : IValueConverter
+    {
+        public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
+        {
+            return System.Convert.ToInt32(value);
+        }
+
+        public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
+        {
+            throw new NotSupportedException();
         }
     }
 }
