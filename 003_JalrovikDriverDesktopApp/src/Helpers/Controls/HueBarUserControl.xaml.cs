@@ -69,7 +69,7 @@ namespace Jalrovik.Driver.DesktopApp.Helpers.Controls
                     case "Cyan":
                     case "Magenta":
                     case "Yellow":
-                    case "Master":
+                    case "HueMaster":
                         return str;
                     default:
                         return null;
