@@ -76,6 +76,22 @@ namespace Jalrovik.Driver.Core.Features.ViewModel.BasicTab
 				}
 			}
 		}
+
+		public int CopiesMin
+		{
+			get
+			{
+				return _CopiesMin;
+			}
+		}
+
+		public int CopiesMax
+		{
+			get
+			{
+				return _CopiesMax;
+			}
+		}
 		#endregion
 
 		public override ErrStatus SaveState(VMCPropertyStorage propertyStorage)
