@@ -28,7 +28,8 @@ namespace Jalrovik.Driver.DesktopApp.KXXmlDom
         public IKXXmlNode SelectSingleNode(string xPath, IKXXmlNamespaceManager namespaceManager)
         {
             XmlNamespaceManager manager = ((KXXmlNamespaceManager)namespaceManager).namespaceManager;
-            return new KXXmlNode(xmlDocument.SelectSingleNode(xPath, manager));
+            XmlNode selectedNode = xmlDocument.SelectSingleNode(xPath, manager);
+            return selectedNode == null ? null : new KXXmlNode(selectedNode);
         }
 
         public bool Save(Stream stream)
