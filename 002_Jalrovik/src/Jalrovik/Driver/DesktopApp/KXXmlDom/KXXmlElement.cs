@@ -20,7 +20,10 @@ namespace Jalrovik.Driver.DesktopApp.KXXmlDom
 
         public IKXXmlAttribute GetAttribute(string attribute)
         {
-            return new KXXmlAttribute(xmlElement.GetAttributeNode(attribute));
+            XmlAttribute attributeNode = xmlElement.GetAttributeNode(attribute);
+            if (attributeNode is null)
+                return null;
+            return new KXXmlAttribute(attributeNode);
         }
 
         public IKXXmlAttribute GetAttributeAtIndex(int index)
