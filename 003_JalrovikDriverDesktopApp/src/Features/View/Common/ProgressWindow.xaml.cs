@@ -55,6 +55,7 @@ namespace Jalrovik.Driver.DesktopApp.Features.View.Common
                 if (value >= 0 && value <= 100)
                 {
                     _Progress = value;
+                    this.ProgressUI.Value = value;
                 }
             } 
         }
