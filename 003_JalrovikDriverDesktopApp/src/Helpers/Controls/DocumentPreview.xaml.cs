@@ -44,8 +44,12 @@ namespace Jalrovik.Driver.DesktopApp.Helpers.Controls
         public DocumentPreview()
         {
             InitializeComponent();
-            LayoutUpdated += (sender, e) =>
+            SizeChanged += (sender, e) =>
             {                
+                UpdateDocumentPreview(null, null);
+            };
+            PaperGrid.SizeChanged += (sender, e) =>
+            {
                 UpdateDocumentPreview(null, null);
             };
             
