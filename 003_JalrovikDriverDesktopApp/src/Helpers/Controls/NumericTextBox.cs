@@ -105,17 +105,22 @@ namespace Jalrovik.Driver.DesktopApp.Helpers.Controls
             var textBox = d as NumericTextBox;
             if (textBox != null)
             {
-                string actualText = GetActualDisplayedText(textBox);
+                string actualText = GetActualDisplayedText(textBox).Replace(CultureInfo.CurrentCulture.NumberFormat.PercentSymbol, "").Trim();
                 String Format = textBox.StringFormat;
+                bool isPercent = Format != null && Format.StartsWith("P");
                 decimal val;
                 // Validate User input fro Prent Format /Decimal Format Values
                 if (decimal.TryParse(actualText, out val) || decimal.TryParse(textBox.Text, out val))
                 {
-                    if (val.ToString(Format) != textBox.Value.ToString(Format))
+                    if ((isPercent ? val / 100 : val).ToString(Format) != textBox.Value.ToString(Format))
                     {
                         textBox.Text = textBox.Value.ToString(textBox.StringFormat);
                     }
-                }                
+                }
+                else
+                {
+                    textBox.Text = textBox.Value.ToString(textBox.StringFormat);
+                }
             }
         }
         private static object CoerceValue(DependencyObject d, object value)
@@ -228,7 +233,7 @@ namespace Jalrovik.Driver.DesktopApp.Helpers.Controls
             {
                 if (newText != null)
                 {
-                    Value = decimal.Parse(newText);
+                    Value = newText == MinValue.ToString(StringFormat) ? MinValue : MaxValue;
                 }
             }
             Text = Value.ToString(StringFormat);
@@ -249,9 +254,9 @@ namespace Jalrovik.Driver.DesktopApp.Helpers.Controls
                     decimal val;
                     if (IsValidUserInputWithMinCheck(e.NewValue as string, MinValue, MaxValue, StringFormat, out newText))
                     {
-                        if (decimal.TryParse(e.NewValue as string, out val))
+                        if (decimal.TryParse((e.NewValue as string).Replace(CultureInfo.CurrentCulture.NumberFormat.PercentSymbol, "").Trim(), out val))
                         {
-                            this.Value = val;
+                            this.Value = StringFormat.StartsWith("P") ? val / 100 : val;
                         }
                     }
                     
@@ -382,11 +387,11 @@ namespace Jalrovik.Driver.DesktopApp.Helpers.Controls
             {
                 if (format.StartsWith("F"))
                 {
-                    decimals = int.Parse(format.TrimStart('F'));
+                    decimals = format.Length > 1 ? int.Parse(format.TrimStart('F')) : CultureInfo.CurrentCulture.NumberFormat.NumberDecimalDigits;
                 }
                 else if (format.StartsWith("P"))
                 {
-                    decimals = int.Parse(format.TrimStart('P'));
+                    decimals = format.Length > 1 ? int.Parse(format.TrimStart('P')) : CultureInfo.CurrentCulture.NumberFormat.PercentDecimalDigits;
                     if (1.ToString("P0").StartsWith(CultureInfo.CurrentCulture.NumberFormat.PercentSymbol))
                     {
                         prefixSymbol = CultureInfo.CurrentCulture.NumberFormat.PercentSymbol;
@@ -501,11 +506,11 @@ namespace Jalrovik.Driver.DesktopApp.Helpers.Controls
             {
                 if (format.StartsWith("F"))
                 {
-                    decimals = int.Parse(format.TrimStart('F'));
+                    decimals = format.Length > 1 ? int.Parse(format.TrimStart('F')) : CultureInfo.CurrentCulture.NumberFormat.NumberDecimalDigits;
                 }
                 else if (format.StartsWith("P"))
                 {
-                    decimals = int.Parse(format.TrimStart('P'));
+                    decimals = format.Length > 1 ? int.Parse(format.TrimStart('P')) : CultureInfo.CurrentCulture.NumberFormat.PercentDecimalDigits;
                     if (1.ToString("P0").StartsWith(CultureInfo.CurrentCulture.NumberFormat.PercentSymbol))
                     {
                         prefixSymbol = CultureInfo.CurrentCulture.NumberFormat.PercentSymbol;
@@ -555,7 +560,7 @@ namespace Jalrovik.Driver.DesktopApp.Helpers.Controls
                     textToValidate = textToValidate.TrimEnd(suffixSymbol[0]).Trim(); //remove the percentage symbol for validation
                 }
                 decimal v;
-                if (decimal.TryParse(text, out v))
+                if (decimal.TryParse(textToValidate, out v))
                 {
                     if (isPercent)
                     {
@@ -628,10 +633,7 @@ namespace Jalrovik.Driver.DesktopApp.Helpers.Controls
                 proposed = proposed.Remove(textBox.SelectionStart, textBox.SelectionLength);
             }
             //Take subset at caret position
-            if (textBox.CanUndo)
-            {
-                proposed = proposed.Insert(textBox.CaretIndex, newText);
-            }
+            proposed = proposed.Insert(textBox.CaretIndex, newText);
             return proposed;
         }
         #endregion
