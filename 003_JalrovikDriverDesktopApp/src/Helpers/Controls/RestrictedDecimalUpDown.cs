@@ -371,12 +371,12 @@ namespace Jalrovik.Driver.DesktopApp.Helpers.Controls
             // Fixed-Point : "F"
             else if (format.StartsWith("F"))
             {
-                numberOfDecimals = int.Parse(format.TrimStart('F'));
+                numberOfDecimals = format.Length > 1 ? int.Parse(format.TrimStart('F')) : CultureInfo.CurrentCulture.NumberFormat.NumberDecimalDigits;
             }
             // Percent : "P"
             else if (format.StartsWith("P"))
             {
-                numberOfDecimals = int.Parse(format.TrimStart('P'));
+                numberOfDecimals = format.Length > 1 ? int.Parse(format.TrimStart('P')) : CultureInfo.CurrentCulture.NumberFormat.PercentDecimalDigits;
                 if (1.ToString("P0").StartsWith(CultureInfo.CurrentCulture.NumberFormat.PercentSymbol))
                     negativeSign = CultureInfo.CurrentCulture.NumberFormat.PercentSymbol;
                 else
@@ -512,12 +512,12 @@ namespace Jalrovik.Driver.DesktopApp.Helpers.Controls
             // Fixed-Point : "F"
             else if (format.StartsWith("F"))
             {
-                numberOfDecimals = int.Parse(format.TrimStart('F'));
+                numberOfDecimals = format.Length > 1 ? int.Parse(format.TrimStart('F')) : CultureInfo.CurrentCulture.NumberFormat.NumberDecimalDigits;
             }
             // Percent : "P"
             else if (format.StartsWith("P"))
             {
-                numberOfDecimals = int.Parse(format.TrimStart('P'));
+                numberOfDecimals = format.Length > 1 ? int.Parse(format.TrimStart('P')) : CultureInfo.CurrentCulture.NumberFormat.PercentDecimalDigits;
                 if (1.ToString("P0").StartsWith(CultureInfo.CurrentCulture.NumberFormat.PercentSymbol))
                     negativeSign = CultureInfo.CurrentCulture.NumberFormat.PercentSymbol;
                 else
@@ -632,7 +632,7 @@ namespace Jalrovik.Driver.DesktopApp.Helpers.Controls
                 text = text.Remove(textBox.SelectionStart, textBox.SelectionLength);
             }
 
-            if (textBox.CanUndo)
+            if (newText != null)
             {
                 text = text.Insert(textBox.CaretIndex, newText);
             }
