@@ -488,7 +488,7 @@ namespace Jalrovik.Driver.DesktopApp.Helpers.Controls
                 text = text.Remove(textBox.SelectionStart, textBox.SelectionLength);
             }
 
-            if (textBox.CanUndo)
+            if (newText != null)
             {
                 text = text.Insert(textBox.CaretIndex, newText);
             }
