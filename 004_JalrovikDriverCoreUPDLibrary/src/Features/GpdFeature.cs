@@ -545,7 +545,7 @@ namespace Jalrovik.Driver.Core.UPDLibrary.Features
                 updVal.Add("PageMediaSize", GetPTData(pc, ptData, "PageMediaSize", null));
                 updVal.Add("PageMediaSizeMediaSizeWidth", GetPTData(pc, ptData, "PageMediaSizeMediaSizeWidth", null));
                 updVal.Add("PageMediaSizeMediaSizeHeight", GetPTData(pc, ptData, "PageMediaSizeMediaSizeHeight", null));
-                updVal.Add("PageInputBin", GetPTInputBinFromUPD(pc, GetPTData(pc, ptData, "PageInputBin", null)));
+                updVal.Add("PageInputBin", GetPTInputBinFromUPD(pc, ptData.Features.FirstOrDefault(x => x.FeatureName == "PageInputBin")?.Option?.OptionName));
                 updVal.Add("PageOrientation", GetPTData(pc, ptData, "PageOrientation", null));
                 updVal.Add("JobDuplexAllDocumentsContiguously", GetPTData(pc, ptData, "JobDuplexAllDocumentsContiguously", null));
                 updVal.Add("PageMediaType", GetPTData(pc, ptData, "PageMediaType", null));
@@ -685,7 +685,7 @@ namespace Jalrovik.Driver.Core.UPDLibrary.Features
                 }
                 return inputBinOption.FirstOrDefault()?.OptionName;
             }
-            throw new System.IO.InvalidDataException();
+            return null;
         }
 
         private string GetUPDInputBinFromPT(string inputBin)
