@@ -194,7 +194,7 @@ namespace Jalrovik.Driver.Core.UPDLibrary.GPD
             {"ENV_C4", "ISOC4Envelope"},
             {"ENV_C5", "ISOC5Envelope"},
             {"ENV_C6", "ISOC6Envelope"},
-            {"ENV_C65", "ISOC65Envelope"},
+            {"ENV_C65", "ISOC6C5Envelope"},
             {"ENV_DL", "ISODLEnvelope"},
             {"ENV_INVITE", "OtherMetricInviteEnvelope"},
             {"ENV_ITALY", "OtherMetricItalianEnvelope"},
@@ -363,6 +363,7 @@ namespace Jalrovik.Driver.Core.UPDLibrary.GPD
             new GpdPaperSizeOption("PRC1EnvelopeRotated", 165000, 102000),
             new GpdPaperSizeOption("PRC10Envelope", 324000, 458000),
             new GpdPaperSizeOption("PRC10EnvelopeRotated", 458000, 324000),
+            new GpdPaperSizeOption("PRC16K", 146000, 215000),
             new GpdPaperSizeOption("PRC16KRotated", 215000, 146000),
             new GpdPaperSizeOption("PRC2Envelope", 102000, 176000),
             new GpdPaperSizeOption("PRC2EnvelopeRotated", 176000, 102000),
@@ -756,7 +757,7 @@ namespace Jalrovik.Driver.Core.UPDLibrary.GPD
                     var cc = new GpdConstraintCombination(feature, option, new List<GpdPrinterProperty>());
                     foreach (var item in splittedCombi)
                     {
-                        cc.ConstraintCombination.Add(new GpdPrinterProperty(item.Split('.')[0], item.Split('.')[1]));
+                        cc.ConstraintCombination.Add(new GpdPrinterProperty(item.Trim().Split('.')[0], item.Trim().Split('.')[1]));
                     }
                     param.DeviceConstraintCombinations.Add(cc);
                 }
