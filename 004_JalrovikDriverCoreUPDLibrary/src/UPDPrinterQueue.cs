@@ -29,7 +29,7 @@ namespace Jalrovik.Driver.Core.UPDLibrary
 
         public string Name => _PrinterQueue?.Name ?? _Model?.ModelName;
 
-        public event EventHandler<PrinterQueueEventArgs> OnBidiResponseReceived { add => _PrinterQueue.OnBidiResponseReceived += value; remove => _PrinterQueue.OnBidiResponseReceived -= value; }
+        public event EventHandler<PrinterQueueEventArgs> OnBidiResponseReceived { add { if (_PrinterQueue != null) _PrinterQueue.OnBidiResponseReceived += value; } remove { if (_PrinterQueue != null) _PrinterQueue.OnBidiResponseReceived -= value; } }
 
         public IPrinterPropertyBag GetProperties()
         {
