@@ -391,9 +391,9 @@ namespace Jalrovik.Driver.Core.Features.ViewModel.BasicTab
                     }
 
                     CarbonCopySettingList[ccSerializedCounter].CarbonCopyMediaSource = CarbonCopySettingList[ccSerializedCounter].CarbonCopyMediaSourceList.Find(x => x.enumType ==
-                        ccSettingSerializableList[ccSerializedCounter].MediaSource);
+                        ccSettingSerializableList[ccSerializedCounter].MediaSource) ?? CarbonCopySettingList[ccSerializedCounter].CarbonCopyMediaSourceList.FirstOrDefault();
                     CarbonCopySettingList[ccSerializedCounter].CarbonCopyMediaType = CarbonCopySettingList[ccSerializedCounter].CarbonCopyMediaTypeList.FirstOrDefault(x => 
-                        x.enumType == ccSettingSerializableList[ccSerializedCounter].MediaType);
+                        x.enumType == ccSettingSerializableList[ccSerializedCounter].MediaType) ?? CarbonCopySettingList[ccSerializedCounter].CarbonCopyMediaTypeList.FirstOrDefault();
                 }
             }
 
