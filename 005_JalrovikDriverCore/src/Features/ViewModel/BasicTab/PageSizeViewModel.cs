@@ -317,7 +317,7 @@ namespace Jalrovik.Driver.Core.Features.ViewModel.BasicTab
                     {
                         if(msoContainer.MediaSizes[i].Value == x.enumType)
                         {
-                            return -1;
+                            return msoContainer.MediaSizes[i].Value == y.enumType ? 0 : -1;
                         }
                         else if(msoContainer.MediaSizes[i].Value == y.enumType)
                         {
