@@ -97,6 +97,8 @@ namespace Jalrovik.Driver.Core.Features.ViewModel.FinishingTab
         protected LengthNumber _GutterY = new LengthNumber();
         protected int _GutterMin = 0;
         protected int _GutterMax = 0;
+        protected int _GutterYMin = 0;
+        protected int _GutterYMax = 0;
 
         // parameters: [0] gutter, [1] gutter Y, [2] booklet binding, [3] base orientation, [4] small paper portrait, [5] small paper landscape
         protected PSParameterDef[] paramFromCap = new PSParameterDef[6];
@@ -149,6 +151,8 @@ namespace Jalrovik.Driver.Core.Features.ViewModel.FinishingTab
             {
                 _GutterY.Microns = gutterY;
             }
+            _GutterYMin = gutterYMin;
+            _GutterYMax = gutterYMax;
 
             _BindingEdgeBooklet = EnumUtil.ParseEnumDbg<BookletBindingEdgeValue>(GetParameterString(2));
             _BaseOrientation = EnumUtil.ParseEnumDbg<BaseOrientationValue>(GetParameterString(3));
@@ -358,7 +362,7 @@ namespace Jalrovik.Driver.Core.Features.ViewModel.FinishingTab
             }
             set
             {
-                if (value != _GutterY && value.Microns >= _GutterMin && value.Microns <= _GutterMax)
+                if (value != _GutterY && value.Microns >= _GutterYMin && value.Microns <= _GutterYMax)
                 {
                     IsModified = true;
                     _GutterY = value;
