@@ -148,6 +148,11 @@ namespace Jalrovik.Driver.Core.Features.ViewModel.FinishingTab
         {
             SetPTPCFeatureOption(base.GetUri(Staple.enumType), Staple.enumType.ToString(), featureFromCap, featureFromTicket);
 
+            if (_StapleInboxCountList == null)
+            {
+                return ErrStatus.STATUS_OK;
+            }
+
             if (_StapleCount == 0)
             {
                 _StapleInboxCount = _StapleInboxCountList.Find(x => x.enumType == StapleInboxCountValue.None);
