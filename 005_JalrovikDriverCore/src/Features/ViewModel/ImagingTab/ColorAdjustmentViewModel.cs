@@ -1022,6 +1022,10 @@ namespace Jalrovik.Driver.Core.Features.ViewModel.ImagingTab
                 HSLHueYellow = new decimal(0.0);
             }
 
+            if ((_ColorAdjustmentID < 1) || (_ColorAdjustmentID > 3))
+            {
+                return;
+            }
             _CustomColorList[_ColorAdjustmentID - 1].ColorAdjustment = _ColorAdjustment.enumType;
             _CustomColorList[_ColorAdjustmentID - 1].HSLHueAdjModify = HSLHueAdjModify.enumType;
             _CustomColorList[_ColorAdjustmentID - 1].PreviewImageIndex = PreviewImageIndex;
@@ -1545,7 +1549,10 @@ namespace Jalrovik.Driver.Core.Features.ViewModel.ImagingTab
                     HandleValue(ref _HSLHueAdjModify, ref _HSLHueAdjModifyList, HSLHueAdjModifyProperty, HSLHueAdjModifyListProperty, FVMValue.HSLHueAdjModify, value);
 
                     int customID = _ColorAdjustmentID - 1;
-                    _CustomColorList[customID].HSLHueAdjModify = value.enumType;
+                    if ((_ColorAdjustmentID > 0) && (_ColorAdjustmentID <= 3))
+                    {
+                        _CustomColorList[customID].HSLHueAdjModify = value.enumType;
+                    }
                     NotifyPropertyChange(HSLHueSelectedProperty);
                     NotifyPropertyChange(HSLHueSelectedMinValueProperty);
                     NotifyPropertyChange(HSLHueSelectedMaxValueProperty);
@@ -1929,7 +1936,10 @@ namespace Jalrovik.Driver.Core.Features.ViewModel.ImagingTab
                 {
                     _PreviewImageIndex = value;
                     int customID = _ColorAdjustmentID - 1;
-                    _CustomColorList[customID].PreviewImageIndex = value;
+                    if ((_ColorAdjustmentID > 0) && (_ColorAdjustmentID <= 3))
+                    {
+                        _CustomColorList[customID].PreviewImageIndex = value;
+                    }
                     NotifyPropertyChange(PreviewImageIndexProperty);
                 }
             }
@@ -1948,7 +1958,10 @@ namespace Jalrovik.Driver.Core.Features.ViewModel.ImagingTab
                     IsModified = true;
                     _RGBRedLevel = value;
                     int customID = _ColorAdjustmentID - 1;
-                    _CustomColorList[customID].RGBRedLevel = value;
+                    if ((_ColorAdjustmentID > 0) && (_ColorAdjustmentID <= 3))
+                    {
+                        _CustomColorList[customID].RGBRedLevel = value;
+                    }
                     NotifyPropertyChange(RGBRedLevelProperty);
                     FeatureChangeNotificationSend(FeatureVMFeatureType, FVMValue.RGBRedLevel, _RGBRedLevel);
                 }
@@ -2000,7 +2013,10 @@ namespace Jalrovik.Driver.Core.Features.ViewModel.ImagingTab
                     IsModified = true;
                     _RGBGreenLevel = value;
                     int customID = _ColorAdjustmentID - 1;
-                    _CustomColorList[customID].RGBGreenLevel = value;
+                    if ((_ColorAdjustmentID > 0) && (_ColorAdjustmentID <= 3))
+                    {
+                        _CustomColorList[customID].RGBGreenLevel = value;
+                    }
                     NotifyPropertyChange(RGBGreenLevelProperty);
                     FeatureChangeNotificationSend(FeatureVMFeatureType, FVMValue.RGBGreenLevel, _RGBGreenLevel);
                 }
@@ -2052,7 +2068,10 @@ namespace Jalrovik.Driver.Core.Features.ViewModel.ImagingTab
                     IsModified = true;
                     _RGBBlueLevel = value;
                     int customID = _ColorAdjustmentID - 1;
-                    _CustomColorList[customID].RGBBlueLevel = value;
+                    if ((_ColorAdjustmentID > 0) && (_ColorAdjustmentID <= 3))
+                    {
+                        _CustomColorList[customID].RGBBlueLevel = value;
+                    }
                     NotifyPropertyChange(RGBBlueLevelProperty);
                     FeatureChangeNotificationSend(FeatureVMFeatureType, FVMValue.RGBBlueLevel, _RGBBlueLevel);
                 }
@@ -2104,7 +2123,10 @@ namespace Jalrovik.Driver.Core.Features.ViewModel.ImagingTab
                     IsModified = true;
                     _HSLHueMaster = value;
                     int customID = _ColorAdjustmentID - 1;
-                    _CustomColorList[customID].HSLHueMaster = value;
+                    if ((_ColorAdjustmentID > 0) && (_ColorAdjustmentID <= 3))
+                    {
+                        _CustomColorList[customID].HSLHueMaster = value;
+                    }
                     NotifyPropertyChange(HSLHueMasterProperty);
                     NotifyPropertyChange(HSLHueSelectedProperty);
                     FeatureChangeNotificationSend(FeatureVMFeatureType, FVMValue.HSLHueMaster, _HSLHueMaster);
@@ -2159,7 +2181,10 @@ namespace Jalrovik.Driver.Core.Features.ViewModel.ImagingTab
                     IsModified = true;
                     _HSLHueRed = value;
                     int customID = _ColorAdjustmentID - 1;
-                    _CustomColorList[customID].HSLHueRed = value;
+                    if ((_ColorAdjustmentID > 0) && (_ColorAdjustmentID <= 3))
+                    {
+                        _CustomColorList[customID].HSLHueRed = value;
+                    }
                     NotifyPropertyChange(HSLHueRedProperty);
                     NotifyPropertyChange(HSLHueSelectedProperty);
                     FeatureChangeNotificationSend(FeatureVMFeatureType, FVMValue.HSLHueRed, _HSLHueRed);
@@ -2214,7 +2239,10 @@ namespace Jalrovik.Driver.Core.Features.ViewModel.ImagingTab
                     IsModified = true;
                     _HSLHueGreen = value;
                     int customID = _ColorAdjustmentID - 1;
-                    _CustomColorList[customID].HSLHueGreen = value;
+                    if ((_ColorAdjustmentID > 0) && (_ColorAdjustmentID <= 3))
+                    {
+                        _CustomColorList[customID].HSLHueGreen = value;
+                    }
                     NotifyPropertyChange(HSLHueGreenProperty);
                     NotifyPropertyChange(HSLHueSelectedProperty);
                     FeatureChangeNotificationSend(FeatureVMFeatureType, FVMValue.HSLHueGreen, _HSLHueGreen);
@@ -2269,7 +2297,10 @@ namespace Jalrovik.Driver.Core.Features.ViewModel.ImagingTab
                     IsModified = true;
                     _HSLHueBlue = value;
                     int customID = _ColorAdjustmentID - 1;
-                    _CustomColorList[customID].HSLHueBlue = value;
+                    if ((_ColorAdjustmentID > 0) && (_ColorAdjustmentID <= 3))
+                    {
+                        _CustomColorList[customID].HSLHueBlue = value;
+                    }
                     NotifyPropertyChange(HSLHueBlueProperty);
                     NotifyPropertyChange(HSLHueSelectedProperty);
                     FeatureChangeNotificationSend(FeatureVMFeatureType, FVMValue.HSLHueBlue, _HSLHueBlue);
@@ -2324,7 +2355,10 @@ namespace Jalrovik.Driver.Core.Features.ViewModel.ImagingTab
                     IsModified = true;
                     _HSLHueCyan = value;
                     int customID = _ColorAdjustmentID - 1;
-                    _CustomColorList[customID].HSLHueCyan = value;
+                    if ((_ColorAdjustmentID > 0) && (_ColorAdjustmentID <= 3))
+                    {
+                        _CustomColorList[customID].HSLHueCyan = value;
+                    }
                     NotifyPropertyChange(HSLHueCyanProperty);
                     NotifyPropertyChange(HSLHueSelectedProperty);
                     FeatureChangeNotificationSend(FeatureVMFeatureType, FVMValue.HSLHueCyan, _HSLHueCyan);
@@ -2379,7 +2413,10 @@ namespace Jalrovik.Driver.Core.Features.ViewModel.ImagingTab
                     IsModified = true;
                     _HSLHueMagenta = value;
                     int customID = _ColorAdjustmentID - 1;
-                    _CustomColorList[customID].HSLHueMagenta = value;
+                    if ((_ColorAdjustmentID > 0) && (_ColorAdjustmentID <= 3))
+                    {
+                        _CustomColorList[customID].HSLHueMagenta = value;
+                    }
                     NotifyPropertyChange(HSLHueMagentaProperty);
                     NotifyPropertyChange(HSLHueSelectedProperty);
                     FeatureChangeNotificationSend(FeatureVMFeatureType, FVMValue.HSLHueMagenta, _HSLHueMagenta);
@@ -2434,7 +2471,10 @@ namespace Jalrovik.Driver.Core.Features.ViewModel.ImagingTab
                     IsModified = true;
                     _HSLHueYellow = value;
                     int customID = _ColorAdjustmentID - 1;
-                    _CustomColorList[customID].HSLHueYellow = value;
+                    if ((_ColorAdjustmentID > 0) && (_ColorAdjustmentID <= 3))
+                    {
+                        _CustomColorList[customID].HSLHueYellow = value;
+                    }
                     NotifyPropertyChange(HSLHueYellowProperty);
                     NotifyPropertyChange(HSLHueSelectedProperty);
                     FeatureChangeNotificationSend(FeatureVMFeatureType, FVMValue.HSLHueYellow, _HSLHueYellow);
@@ -2489,7 +2529,10 @@ namespace Jalrovik.Driver.Core.Features.ViewModel.ImagingTab
                     IsModified = true;
                     _HSLSaturation = value;
                     int customID = _ColorAdjustmentID - 1;
-                    _CustomColorList[customID].HSLSaturation = value;
+                    if ((_ColorAdjustmentID > 0) && (_ColorAdjustmentID <= 3))
+                    {
+                        _CustomColorList[customID].HSLSaturation = value;
+                    }
                     NotifyPropertyChange(HSLSaturationProperty);
                     FeatureChangeNotificationSend(FeatureVMFeatureType, FVMValue.HSLSaturation, _HSLSaturation);
                 }
@@ -2541,7 +2584,10 @@ namespace Jalrovik.Driver.Core.Features.ViewModel.ImagingTab
                     IsModified = true;
                     _HSLLightness = value;
                     int customID = _ColorAdjustmentID - 1;
-                    _CustomColorList[customID].HSLLightness = value;
+                    if ((_ColorAdjustmentID > 0) && (_ColorAdjustmentID <= 3))
+                    {
+                        _CustomColorList[customID].HSLLightness = value;
+                    }
                     NotifyPropertyChange(HSLLightnessProperty);
                     FeatureChangeNotificationSend(FeatureVMFeatureType, FVMValue.HSLLightness, _HSLLightness);
                 }
@@ -2593,7 +2639,10 @@ namespace Jalrovik.Driver.Core.Features.ViewModel.ImagingTab
                     IsModified = true;
                     _HSLContrast = value;
                     int customID = _ColorAdjustmentID - 1;
-                    _CustomColorList[customID].HSLContrast = value;
+                    if ((_ColorAdjustmentID > 0) && (_ColorAdjustmentID <= 3))
+                    {
+                        _CustomColorList[customID].HSLContrast = value;
+                    }
                     NotifyPropertyChange(HSLContrastProperty);
                     FeatureChangeNotificationSend(FeatureVMFeatureType, FVMValue.HSLContrast, _HSLContrast);
                 }
