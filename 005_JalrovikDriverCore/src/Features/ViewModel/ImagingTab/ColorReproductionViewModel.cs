@@ -81,11 +81,11 @@ namespace Jalrovik.Driver.Core.Features.ViewModel.ImagingTab
         {
             get
             {
-                return _ColorReproduction.enumType;
+                return _ColorReproduction != null ? _ColorReproduction.enumType : _ColorReproductionDefault;
             }
             set
             {
-                if (value != _ColorReproduction.enumType)
+                if (_ColorReproduction == null || value != _ColorReproduction.enumType)
                 {
                     ColorReproduction = FListUtil.GetElementFromList(ColorReproductionList, value);
                     NotifyPropertyChange(ColorReproductionPropProperty);
@@ -109,7 +109,8 @@ namespace Jalrovik.Driver.Core.Features.ViewModel.ImagingTab
                     this.HandleValue(ref this._ColorReproduction, ref this._ColorReproductionList, ColorReproductionViewModel.ColorReproductionProperty, ColorReproductionViewModel.ColorReproductionListProperty, FVMValue.ColorReproduction, value, new string[] { ColorReproductionPropProperty });
                     if (_ColorReproduction != null && _ColorReproduction.enumType == ColorReproductionValue.None_Advanced)
                     {
-                        _ColorRepNoneICM = ColorReproductionValue.None;
+                        ColorRepNoneICM = ColorReproductionValue.None;
+                        NotifyPropertyChange("ColorCorrection");
                     }
                     UpdateIsColorReproSettingsButtonAvailable();
                     UpdateSummaryTree();
@@ -706,7 +707,7 @@ namespace Jalrovik.Driver.Core.Features.ViewModel.ImagingTab
                                                                          ColorReproductionViewModel.ColorReproductionProperty,
                                                                          baseStorage))
             {
-                if (this.ColorReproduction.enumType != resultValue)
+                if (this.ColorReproduction != null && this.ColorReproduction.enumType != resultValue)
                 {
                     return true;
                 }
