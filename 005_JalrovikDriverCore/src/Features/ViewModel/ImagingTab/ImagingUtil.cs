@@ -11,7 +11,7 @@ namespace Jalrovik.Driver.Core.Features.ViewModel.ImagingTab
         public static ErrStatus GetPrintQualityList(ViewModelContainer viewModelContainer, ref String selectedOption, out List<FListElement<String>> optionList)
         {
             optionList = new List<FListElement<string>>();
-            if (viewModelContainer.featureVMListByFeatureType.ContainsKey(FeatureType.MediaType))
+            if (viewModelContainer.featureVMListByFeatureType.ContainsKey(FeatureType.PrintQuality))
             {
                 PrintQualityViewModel printQualityViewModel = viewModelContainer.GetFeatureViewModel(FeatureType.PrintQuality) as PrintQualityViewModel;
 
