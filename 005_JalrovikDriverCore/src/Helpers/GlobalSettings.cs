@@ -109,6 +109,10 @@ namespace Jalrovik.Driver.Core.Helpers
         public static void InitializeModelSettings(PropertyBagHelper driverPropertyBag)
         {
             _DriverPropertyBag = driverPropertyBag;
+            _MaxUserNameLength = null;
+            _MaxPasswordLength = null;
+            _IsA3Machine = null;
+            UserNameAcceptsNonUPNOnly = false;
             IsExtendedUserLogin = false;
             int isExtendedLogin;
             if (_DriverPropertyBag != null && _DriverPropertyBag.GetInt("ExtUserLogin", out isExtendedLogin) == ErrStatus.STATUS_OK)
