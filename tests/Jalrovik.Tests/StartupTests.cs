@@ -240,7 +240,7 @@ namespace Jalrovik.Tests
         }
 
         //  NetManager: the verified server, port, user and password are kept, so the next start logs in and applies
-        //  the policies; an eco-print restriction among them is told.
+        //  the policies; an eco-print restriction among them is told, and a pages-per-sheet value it does not know is Off.
         [Fact]
         public void NetManagerLoginIsKeptAndTheNextStartLogsIn()
         {
@@ -249,6 +249,7 @@ namespace Jalrovik.Tests
             queueBag.SetBool("SupportNetManager", true);
             NetManagerServer server = new NetManagerServer();
             server.Policies["DR.EcoPrintRestriction"] = "On";
+            server.Policies["DR.MultiplePagePerSheetRestriction"] = "Off";
             Initializer init = Start(Colour, stored, queueBag, null, true, server);
             KNetManagerViewModel netManager = Get<KNetManagerViewModel>(init, FeatureType.KMNetManager);
             netManager.KNetManagerBool = true;

@@ -192,7 +192,11 @@ namespace Jalrovik.Driver.Core.Modules.KNetManager
 
         protected static void AddPolicyMultiplePagePerSheet(Dictionary<Policies, object> dict, Policies policy, string value)
         {
-            NupEnum policyValueEnum = NupEnumDictionary[value];
+            NupEnum policyValueEnum;
+            if (value == null || !NupEnumDictionary.TryGetValue(value, out policyValueEnum))
+            {
+                policyValueEnum = NupEnum.Off;
+            }
 
             dict.Add(policy, policyValueEnum);
         }
