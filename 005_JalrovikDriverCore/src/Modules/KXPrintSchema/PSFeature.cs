@@ -79,7 +79,7 @@ namespace Jalrovik.Driver.Core.Modules.KXPrintSchema
                 xsdPrefix = "xsd";
             }
 
-            IKXXmlElement xmlElement = xmlDocUse.CreateElement(psfPrefix + ":Feature", xmlNSMTicket.LookupNamespace("psf"));
+            IKXXmlElement xmlElement = xmlDocUse.CreateElement(psfPrefix + ":Feature", UriString.psf);
             xmlNode = xmlElement;
             IKXXmlAttribute xmlAttribute2 = xmlElement.SetAttributeNode("name", "");
             xmlAttribute2.SetValue(featureName);
