@@ -871,7 +871,7 @@ namespace Jalrovik.Driver.Core.Modules.ModelSpecificOptions
             var mediaType = MediaTypes.FirstOrDefault(x => x.Value == mediaTypeValue);
             if (mediaType != null)
             {
-                isZFoldable = mediaType.SupportedFold != FoldValue.NoFoldSupport && mediaType.SupportedFold != FoldValue.ZFoldOnly;
+                isZFoldable = mediaType.SupportedFold != FoldValue.NoFoldSupport && mediaType.SupportedFold != FoldValue.HalfZFoldOnly;
             }
 
             return ErrStatus.STATUS_OK;
@@ -884,7 +884,7 @@ namespace Jalrovik.Driver.Core.Modules.ModelSpecificOptions
             var mediaType = MediaTypes.FirstOrDefault(x => x.Value == mediaTypeValue);
             if (mediaType != null)
             {
-                isHalfZFoldable = mediaType.SupportedFold != FoldValue.NoFoldSupport && mediaType.SupportedFold != FoldValue.HalfZFoldOnly;
+                isHalfZFoldable = mediaType.SupportedFold != FoldValue.NoFoldSupport && mediaType.SupportedFold != FoldValue.ZFoldOnly;
             }
 
             return ErrStatus.STATUS_OK;
@@ -1108,7 +1108,7 @@ namespace Jalrovik.Driver.Core.Modules.ModelSpecificOptions
             var mediaSize = MediaSizes.FirstOrDefault(x => x.Value == mediaSizeValue);
             if (mediaSize != null)
             {
-                isZFoldable = mediaSize.SupportedFold != FoldValue.NoFoldSupport && mediaSize.SupportedFold != FoldValue.ZFoldOnly;
+                isZFoldable = mediaSize.SupportedFold != FoldValue.NoFoldSupport && mediaSize.SupportedFold != FoldValue.HalfZFoldOnly;
             }
 
             return ErrStatus.STATUS_OK;
@@ -1121,7 +1121,7 @@ namespace Jalrovik.Driver.Core.Modules.ModelSpecificOptions
             var mediaSize = MediaSizes.FirstOrDefault(x => x.Value == mediaSizeValue);
             if (mediaSize != null)
             {
-                isHalfZFoldable = mediaSize.SupportedFold != FoldValue.NoFoldSupport && mediaSize.SupportedFold != FoldValue.HalfZFoldOnly;
+                isHalfZFoldable = mediaSize.SupportedFold != FoldValue.NoFoldSupport && mediaSize.SupportedFold != FoldValue.ZFoldOnly;
             }
 
             return ErrStatus.STATUS_OK;
