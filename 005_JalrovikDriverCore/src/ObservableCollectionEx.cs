@@ -17,6 +17,7 @@ namespace Jalrovik.Driver.Core
         {
             switch (e.Action)
             {
+                case NotifyCollectionChangedAction.Replace:
                 case NotifyCollectionChangedAction.Remove:
                     if (e.OldItems != null)
                     {
@@ -28,6 +29,10 @@ namespace Jalrovik.Driver.Core
                                 item.PropertyChanged -= EntityViewModelPropertyChanged;
                             }
                         }
+                    }
+                    if (e.Action == NotifyCollectionChangedAction.Replace)
+                    {
+                        goto case NotifyCollectionChangedAction.Add;
                     }
                     break;
                 case NotifyCollectionChangedAction.Add:
