@@ -89,9 +89,9 @@ namespace Jalrovik.Driver.Core.Modules.ModelSpecificOptions
                 case MediaSourceValueId.DMBIN_CASSETTE:
                     return SourceViewModel.SourceValue.Cassette;
                 case MediaSourceValueId.DMBIN_MIDDLE:
-                    return SourceViewModel.SourceValue.Cassette2;
-                case MediaSourceValueId.DMBIN_LOWER:
                     return SourceViewModel.SourceValue.Cassette3;
+                case MediaSourceValueId.DMBIN_LOWER:
+                    return SourceViewModel.SourceValue.Cassette2;
                 case MediaSourceValueId.DMBIN_USER_TRAY4:
                     return SourceViewModel.SourceValue.Cassette4;
                 case MediaSourceValueId.DMBIN_USER_LARGECAPACITY3_PF740:
