@@ -1,6 +1,9 @@
 using System.IO;
+using System.Linq;
 using Jalrovik.Driver.Core.Features;
 using Jalrovik.Driver.Core.Features.ViewModel.BasicTab;
+using Jalrovik.Driver.Core.Modules.AppInitializer;
+using Jalrovik.Driver.Core.Types;
 using Jalrovik.Driver.Core.UPDLibrary;
 using Xunit;
 using static Jalrovik.Tests.StartupTests;
@@ -97,6 +100,32 @@ namespace Jalrovik.Tests
             Assert.True(duplex.IsLockDuplex);
             Assert.False(duplex.FVMIsEnabled);
             Assert.Equal(DuplexViewModel.DuplexValue.OneSided, duplex.DuplexProp);
+        }
+
+        //  A driver property bag whose model data lists no media sizes.
+        class WithoutMediaSizes : UPDPrinterPropertyBag
+        {
+            readonly IPrinterPropertyBag bag;
+            public WithoutMediaSizes(IPrinterPropertyBag bag) { this.bag = bag; }
+            public override bool GetBool(string propertyName) => bag.GetBool(propertyName);
+            public override int GetInt(string propertyName) => bag.GetInt(propertyName);
+            public override byte[] GetBytes(string propertyName) => bag.GetBytes(propertyName);
+            public override string GetString(string propertyName) => propertyName == "MediaSize" ? base.GetString(propertyName) : bag.GetString(propertyName);
+        }
+
+        class InitializerWithoutMediaSizes : Initializer, IDriverAppInitializer
+        {
+            public InitializerWithoutMediaSizes() : base(Colour, new MemoryStream(), new UPDPrinterPropertyBag(), null, false) { }
+            public new void SetupPropertyBags() { base.SetupPropertyBags(); DriverPropertyBag = new WithoutMediaSizes(DriverPropertyBag); }
+        }
+
+        [Fact]
+        public void PageSizesWithoutModelDataTakeTheCapabilitiesSize()
+        {
+            InitializerWithoutMediaSizes init = new InitializerWithoutMediaSizes();
+            new DriverAppInitializeAlgo(init).Run();
+            SinglePageSizeViewModel a4 = Get<PageSizeViewModel>(init, FeatureType.PageSize).PageSizeList.First(x => x.enumType == "ISOA4");
+            Assert.Equal(new[] { 210000, 297000 }, new[] { a4.width, a4.height });
         }
     }
 }

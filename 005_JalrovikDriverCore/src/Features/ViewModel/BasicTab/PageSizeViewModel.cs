@@ -399,8 +399,9 @@ namespace Jalrovik.Driver.Core.Features.ViewModel.BasicTab
                     PSFeature featureMediaSize = kxPTPCHelper.GetFeatureFromPrintCapabilities(vmPTPCFeatureName[0, 0], vmPTPCFeatureName[0, 1]);
                     PSOption optionMediaSize = featureMediaSize.GetOption(predefinedPageSizes[i].enumType.ToString(), GetUri(predefinedPageSizes[i].enumType));
                     PSScoredProperty scoredPropWidth = optionMediaSize.GetScoredProperty("MediaSizeWidth", UriString.psk);
-                    widthValue.Microns = Convert.ToInt32(msoContainer?.MediaSizes?.FirstOrDefault(x => x.Value == predefinedPageSizes[i].enumType)?.PaperSize.Width.Microns);
-                    heightValue.Microns = Convert.ToInt32(msoContainer?.MediaSizes?.FirstOrDefault(x => x.Value == predefinedPageSizes[i].enumType)?.PaperSize.Height.Microns);
+                    PSScoredProperty scoredPropHeight = optionMediaSize.GetScoredProperty("MediaSizeHeight", UriString.psk);
+                    widthValue.Microns = Convert.ToInt32(msoContainer?.MediaSizes?.FirstOrDefault(x => x.Value == predefinedPageSizes[i].enumType)?.PaperSize.Width.Microns ?? Convert.ToInt32(scoredPropWidth?.Value));
+                    heightValue.Microns = Convert.ToInt32(msoContainer?.MediaSizes?.FirstOrDefault(x => x.Value == predefinedPageSizes[i].enumType)?.PaperSize.Height.Microns ?? Convert.ToInt32(scoredPropHeight?.Value));
                     if(GlobalSettings.Units == GlobalSettings.UnitOfMeasure.MM)
                     {
                         widthValue.MM = Math.Round(widthValue.MM, 1);
