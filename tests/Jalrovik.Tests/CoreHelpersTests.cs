@@ -160,6 +160,19 @@ namespace Jalrovik.Tests
 
         #endregion
 
+        #region Lengths
+
+        //  One length divided by another is one value in both units, so it compares with other lengths.
+        [Fact]
+        public void LengthDividedByLengthComparesWithLengths()
+        {
+            LengthNumber ratio = new LengthNumber { MM = 210 } / new LengthNumber { MM = 10 };
+            Assert.Equal(21, ratio.Microns);
+            Assert.True(ratio < new LengthNumber { MM = 0.1m });
+        }
+
+        #endregion
+
         #region Login string
 
         [Fact]

@@ -134,7 +134,7 @@ namespace Jalrovik.Driver.Core.Helpers
 
         public static LengthNumber operator /(LengthNumber x, LengthNumber y)
         {
-            return new LengthNumber(x.Microns / y.Microns, x._ThousanthsOfAnInch / y._ThousanthsOfAnInch);
+            return new LengthNumber { Microns = x.Microns / y.Microns };
         }
 
         public override int GetHashCode()
