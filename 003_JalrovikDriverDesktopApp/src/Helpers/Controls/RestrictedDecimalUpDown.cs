@@ -335,8 +335,10 @@ namespace Jalrovik.Driver.DesktopApp.Helpers.Controls
             Regex zeroFormatRegex = new Regex("^[0][.]?[0]*$");
             Regex numberFormatRegex = new Regex("^[F][\\d]*$");
             Regex percentFormatRegex = new Regex("^[P][\\d]*$");
-            if (min > max || !zeroFormatRegex.IsMatch(format) && !numberFormatRegex.IsMatch(format) && !percentFormatRegex.IsMatch(format))
+            if (min > max)
                 return false;
+            if (!zeroFormatRegex.IsMatch(format) && !numberFormatRegex.IsMatch(format) && !percentFormatRegex.IsMatch(format))
+                return true;
 
             // Currency : C
             // Scientific(Exponential) : E/e
